@@ -1,0 +1,9 @@
+using System;
+
+namespace Beldevo.DocGenWrapper
+{
+    public interface IBaseFlowObj
+    {
+        int Type { get; }
+    }
+}
