@@ -1,6 +1,6 @@
 using System;
-using Beldevo.DocGen.text.pdf;
-using Beldevo.DocGen.text;
+using iTextSharp.text.pdf;
+using iTextSharp.text;
 namespace Beldevo.DocGenWrapper
 {
   public class CNumberInfo

@@ -1,7 +1,7 @@
 using System;
 using System.Xml;
-using Beldevo.DocGen.text.pdf;
-using Beldevo.DocGen.text;
+using iTextSharp.text.pdf;
+using iTextSharp.text;
 namespace Beldevo.DocGenWrapper
 {
   public class ColorObj

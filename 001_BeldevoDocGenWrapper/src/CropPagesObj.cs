@@ -1,8 +1,8 @@
 using System;
 using System.Collections;
 using System.Xml;
-using Beldevo.DocGen.text;
-using Beldevo.DocGen.text.pdf;
+using iTextSharp.text;
+using iTextSharp.text.pdf;
 
 namespace Beldevo.DocGenWrapper
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Text;
-using Beldevo.DocGen.text.pdf;
+using iTextSharp.text.pdf;
 
 namespace Beldevo.DocGenWrapper
 {

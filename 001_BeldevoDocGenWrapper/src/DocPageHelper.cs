@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Xml;
-using Beldevo.DocGen.text.pdf;
+using iTextSharp.text.pdf;
 using System.IO;
-using Beldevo.DocGen.text;
+using iTextSharp.text;
 using System.Diagnostics;
 
 namespace Beldevo.DocGenWrapper
@@ -15,7 +15,7 @@ namespace Beldevo.DocGenWrapper
         protected FlowAreaObj m_CurrentFlowAreaObj;
         protected PageObj m_CurrentPageObj;
         protected List<PageObj> m_PageList;
-        protected Dictionary<string, Beldevo.DocGen.text.Image> m_ImageMapDict;
+        protected Dictionary<string, iTextSharp.text.Image> m_ImageMapDict;
         protected Dictionary<string, PdfReader> m_PDFReaderMapDict;
         protected Dictionary<string, PdfTemplate> m_PDFPageNameMapDict;
 
@@ -26,7 +26,7 @@ namespace Beldevo.DocGenWrapper
         public DocPageHelper()
         {
             m_PageList = new List<PageObj>();
-            m_ImageMapDict = new Dictionary<string, Beldevo.DocGen.text.Image>();
+            m_ImageMapDict = new Dictionary<string, iTextSharp.text.Image>();
             m_PDFReaderMapDict = new Dictionary<string, PdfReader>();
             m_PDFPageNameMapDict = new Dictionary<string, PdfTemplate>();
 

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing.Drawing2D;
 using System.Xml;
-using Beldevo.DocGen.text;
-using Beldevo.DocGen.text.pdf;
+using iTextSharp.text;
+using iTextSharp.text.pdf;
 namespace Beldevo.DocGenWrapper
 {
 	public class FlowAreaContainer

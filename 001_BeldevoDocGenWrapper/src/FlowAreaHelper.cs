@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
-using Beldevo.DocGen.text;
-using Beldevo.DocGen.text.pdf;
+using iTextSharp.text;
+using iTextSharp.text.pdf;
 using System.Xml;
 using System.IO;
-using Beldevo.DocGen.text.pdf.draw;
+using iTextSharp.text.pdf.draw;
 
 namespace Beldevo.DocGenWrapper
 {
@@ -16,7 +16,7 @@ namespace Beldevo.DocGenWrapper
         /// </summary>
         public static BaseColor GetBaseColor(XmlNode root)
         {
-            BaseColor baseColor = BaseColor.BLACK;
+            BaseColor baseColor = BaseColor.Black;
             if (root == null)
                 return baseColor;
 
@@ -44,7 +44,7 @@ namespace Beldevo.DocGenWrapper
                         }
                         else
                         {
-                            baseColor = BaseColor.BLACK;
+                            baseColor = BaseColor.Black;
                         }
                         break;
                     case 1://Cmyk
@@ -56,11 +56,11 @@ namespace Beldevo.DocGenWrapper
                             int m = int.Parse(valArr[1]);
                             int y = int.Parse(valArr[2]);
                             int k = int.Parse(valArr[3]);
-                            baseColor = new CMYKColor(c / 100.0f, m / 100.0f, y / 100.0f, k / 100.0f);
+                            baseColor = new CmykColor(c / 100.0f, m / 100.0f, y / 100.0f, k / 100.0f);
                         }
                         else
                         {
-                            baseColor = new CMYKColor(0, 0, 0, 1);
+                            baseColor = new CmykColor(0, 0, 0, 1);
                         }
                         break;
                     default:
@@ -78,7 +78,7 @@ namespace Beldevo.DocGenWrapper
                 return null;
             }
 
-            BaseColor baseColor = BaseColor.BLACK;
+            BaseColor baseColor = BaseColor.Black;
             int type = colorObj.ColorType;
             if (colorObj.IsRGB)
             {
@@ -93,7 +93,7 @@ namespace Beldevo.DocGenWrapper
                 int m = colorObj.Magenta;
                 int y = colorObj.Yellow;
                 int k = colorObj.Black;
-                baseColor = new CMYKColor(c / 100.0f, m / 100.0f, y / 100.0f, k / 100.0f);
+                baseColor = new CmykColor(c / 100.0f, m / 100.0f, y / 100.0f, k / 100.0f);
             }
 
             return baseColor;
@@ -121,7 +121,7 @@ namespace Beldevo.DocGenWrapper
             }
 
             // StrokeColor
-            BaseColor borderColor = BaseColor.BLACK;
+            BaseColor borderColor = BaseColor.Black;
             if (rootEle.HasAttribute("StrokeColor"))
             {
                 string attributeValue = rootEle.GetAttribute("StrokeColor");
@@ -162,7 +162,7 @@ namespace Beldevo.DocGenWrapper
             int borderType = borderObj.BorderType;
             rect.Border = borderType;
 
-            BaseColor borderColor = BaseColor.BLACK;
+            BaseColor borderColor = BaseColor.Black;
             bool borderStroke = borderObj.IsBorderStroke;
             if (borderStroke)
             {
@@ -191,7 +191,7 @@ namespace Beldevo.DocGenWrapper
             XmlElement rootEle = (XmlElement)root;
             if (root == null)
             {
-                return new Font(baseFont, size, style, BaseColor.BLACK);
+                return new Font(baseFont, size, style, BaseColor.Black);
             }
 
             //Name
@@ -299,7 +299,7 @@ namespace Beldevo.DocGenWrapper
             BaseColor color = GetBaseColor(fontObj.Color);
             if (color == null)
             {
-                color = BaseColor.BLACK;
+                color = BaseColor.Black;
             }
 
             Font font = new Font(baseFont, size, style, color);
@@ -1015,7 +1015,7 @@ namespace Beldevo.DocGenWrapper
                 BaseColor color = GetBaseColor(chunkObj.LineSeparatorColor);
                 if (color == null)
                 {
-                    color = BaseColor.BLACK;
+                    color = BaseColor.Black;
                 }
                 LineSeparator lineSeparator = new LineSeparator(width, percentage, color, alignment, offset);
                 return new Chunk(lineSeparator);
@@ -1182,7 +1182,7 @@ namespace Beldevo.DocGenWrapper
                     string contents = childNode.InnerText;
                     if (contents.Length > 0)
                     {
-                        phrase.Add(contents);
+                        phrase.Add(new Chunk(contents, font));
                     }
                 }
             }
@@ -2404,10 +2404,10 @@ namespace Beldevo.DocGenWrapper
                             cell.Border = border.Border;
                             if (border.BorderColor != null)
                             {
-                                if (border.BorderColor is CMYKColor)
+                                if (border.BorderColor is CmykColor)
                                 {
-                                    CMYKColor borderColor = (CMYKColor)border.BorderColor;
-                                    cell.BorderColor = new CMYKColor(borderColor.Cyan, borderColor.Magenta,
+                                    CmykColor borderColor = (CmykColor)border.BorderColor;
+                                    cell.BorderColor = new CmykColor(borderColor.Cyan, borderColor.Magenta,
                                         borderColor.Yellow, borderColor.Black);
                                 }
                                 else
@@ -2418,10 +2418,10 @@ namespace Beldevo.DocGenWrapper
 
                             if (border.BackgroundColor != null)
                             {
-                                if (border.BackgroundColor is CMYKColor)
+                                if (border.BackgroundColor is CmykColor)
                                 {
-                                    CMYKColor background = (CMYKColor)border.BackgroundColor;
-                                    cell.BackgroundColor = new CMYKColor(background.Cyan, background.Magenta,
+                                    CmykColor background = (CmykColor)border.BackgroundColor;
+                                    cell.BackgroundColor = new CmykColor(background.Cyan, background.Magenta,
                                         background.Yellow, background.Black);
                                 }
                                 else
@@ -2588,10 +2588,10 @@ namespace Beldevo.DocGenWrapper
                         cell.Border = border.Border;
                         if (border.BorderColor != null)
                         {
-                            if (border.BorderColor is CMYKColor)
+                            if (border.BorderColor is CmykColor)
                             {
-                                CMYKColor borderColor = (CMYKColor)border.BorderColor;
-                                cell.BorderColor = new CMYKColor(borderColor.Cyan, borderColor.Magenta,
+                                CmykColor borderColor = (CmykColor)border.BorderColor;
+                                cell.BorderColor = new CmykColor(borderColor.Cyan, borderColor.Magenta,
                                     borderColor.Yellow, borderColor.Black);
                             }
                             else
@@ -2602,10 +2602,10 @@ namespace Beldevo.DocGenWrapper
 
                         if (border.BackgroundColor != null)
                         {
-                            if (border.BackgroundColor is CMYKColor)
+                            if (border.BackgroundColor is CmykColor)
                             {
-                                CMYKColor background = (CMYKColor)border.BackgroundColor;
-                                cell.BackgroundColor = new CMYKColor(background.Cyan, background.Magenta,
+                                CmykColor background = (CmykColor)border.BackgroundColor;
+                                cell.BackgroundColor = new CmykColor(background.Cyan, background.Magenta,
                                     background.Yellow, background.Black);
                             }
                             else
@@ -2830,10 +2830,10 @@ namespace Beldevo.DocGenWrapper
                         cell.Border = border.Border;
                         if (border.BorderColor != null)
                         {
-                            if (border.BorderColor is CMYKColor)
+                            if (border.BorderColor is CmykColor)
                             {
-                                CMYKColor borderColor = (CMYKColor)border.BorderColor;
-                                cell.BorderColor = new CMYKColor(borderColor.Cyan, borderColor.Magenta,
+                                CmykColor borderColor = (CmykColor)border.BorderColor;
+                                cell.BorderColor = new CmykColor(borderColor.Cyan, borderColor.Magenta,
                                     borderColor.Yellow, borderColor.Black);
                             }
                             else
@@ -2846,10 +2846,10 @@ namespace Beldevo.DocGenWrapper
                        
                         if (border.BackgroundColor != null)
                         {
-                            if (border.BackgroundColor is CMYKColor)
+                            if (border.BackgroundColor is CmykColor)
                             {
-                                CMYKColor background = (CMYKColor)border.BackgroundColor;
-                                cell.BackgroundColor = new CMYKColor(background.Cyan, background.Magenta,
+                                CmykColor background = (CmykColor)border.BackgroundColor;
+                                cell.BackgroundColor = new CmykColor(background.Cyan, background.Magenta,
                                     background.Yellow, background.Black);
                             }
                             else

@@ -4,8 +4,8 @@ using System.Text;
 using System.Diagnostics;
 using System.IO;
 
-using Beldevo.DocGen.text;
-using Beldevo.DocGen.text.pdf;
+using iTextSharp.text;
+using iTextSharp.text.pdf;
 
 
 
@@ -3114,7 +3114,7 @@ namespace Beldevo.DocGenWrapper
         {
             int overFlag = 0;
             string outFileName = "f:\\out\\test_flowarea.pdf";
-            Document document = new Document(Beldevo.DocGen.text.PageSize.A4, 0, 0, 0, 0);
+            Document document = new Document(iTextSharp.text.PageSize.A4, 0, 0, 0, 0);
             PdfWriter writer = PdfWriter.GetInstance(document, new FileStream(outFileName, FileMode.Create));
 
             document.Open();

@@ -3,8 +3,8 @@ using System.Xml;
 using System.Collections;
 using System.IO;
 
-using Beldevo.DocGen.text;
-using Beldevo.DocGen.text.pdf;
+using iTextSharp.text;
+using iTextSharp.text.pdf;
 using Beldevo.Win32Wrapper;
 using System.Diagnostics;
 
@@ -159,15 +159,15 @@ namespace Beldevo.DocGenWrapper
 						bLongFileName = true;
 					}
 
-					Beldevo.DocGen.text.Image itext_image;
+					iTextSharp.text.Image itext_image;
 					
 					if(bLongFileName)
 					{
-						itext_image = Beldevo.DocGen.text.Image.GetInstance4Tiff(sCurrFile);
+						itext_image = iTextSharp.text.Image.GetInstance4Tiff(sCurrFile);
 					}
 					else
 					{
-						itext_image = Beldevo.DocGen.text.Image.GetInstance(sCurrFile);
+						itext_image = iTextSharp.text.Image.GetInstance(sCurrFile);
 					}
 
 					nImageDpiX = (int)itext_image.DpiX;
@@ -243,8 +243,8 @@ namespace Beldevo.DocGenWrapper
 							}
 						}
 
-						if(image.rotate == (int)ImageRotationType.RotationRight90 ||
-							image.rotate == (int)ImageRotationType.RotationLeft90)
+						if(image.rotate == (int)RotateOrient.ANTICLOCKWISE90 ||
+							image.rotate == (int)RotateOrient.ANTICLOCKWISE270)
 						{
 							document.SetPageSize(new Rectangle(fTempHeight +dstFile.margin_left+dstFile.margin_right, fTempWidth +dstFile.margin_top+dstFile.margin_bottom));
 						}
@@ -261,17 +261,17 @@ namespace Beldevo.DocGenWrapper
 
 					if(!dstFile.bFixedPageSize)
 					{
-						if(image.rotate != (int)ImageRotationType.RotationNone)
+						if(image.rotate != (int)RotateOrient.NONE)
 						{
-							if(image.rotate == (int)ImageRotationType.RotationRight90)
+							if(image.rotate == (int)RotateOrient.ANTICLOCKWISE90)
 							{
 								itext_image.RotationDegrees = 90;
 							}
-							else if(image.rotate == (int)ImageRotationType.RotationFlip)
+							else if(image.rotate == (int)RotateOrient.ANTICLOCKWISE180)
 							{
 								itext_image.RotationDegrees = 180;
 							}
-							else if(image.rotate == (int)ImageRotationType.RotationLeft90)
+							else if(image.rotate == (int)RotateOrient.ANTICLOCKWISE270)
 							{
 								itext_image.RotationDegrees = 270;
 							}
@@ -282,9 +282,9 @@ namespace Beldevo.DocGenWrapper
 					}
 					else
 					{
-						if(image.rotate != (int)ImageRotationType.RotationNone)
+						if(image.rotate != (int)RotateOrient.NONE)
 						{
-							if(image.rotate == (int)ImageRotationType.RotationRight90)
+							if(image.rotate == (int)RotateOrient.ANTICLOCKWISE90)
 							{
 								itext_image.RotationDegrees = 90;
 
@@ -292,11 +292,11 @@ namespace Beldevo.DocGenWrapper
 								fImagePointWidth = fImagePointHeight;
 								fImagePointHeight = fTemp;
 							}
-							else if(image.rotate == (int)ImageRotationType.RotationFlip)
+							else if(image.rotate == (int)RotateOrient.ANTICLOCKWISE180)
 							{
 								itext_image.RotationDegrees = 180;
 							}
-							else if(image.rotate == (int)ImageRotationType.RotationLeft90)
+							else if(image.rotate == (int)RotateOrient.ANTICLOCKWISE270)
 							{
 								itext_image.RotationDegrees = 270;
 
@@ -311,50 +311,50 @@ namespace Beldevo.DocGenWrapper
 						float y=0;
 						switch(nAlignType)
 						{
-							case (int)ImageAlignType.MiddleCenter:
+							case (int)Align.CENTER:
 								x = (dstFile.width-dstFile.margin_left-dstFile.margin_right-fImagePointWidth)/2;
 								y = (dstFile.height-dstFile.margin_top-dstFile.margin_bottom-fImagePointHeight)/2;
 								itext_image.SetAbsolutePosition(x+dstFile.margin_left, y+dstFile.margin_bottom);
 								break;
-							case (int)ImageAlignType.TopCenter:
+							case (int)Align.TOP:
 								x = (dstFile.width-dstFile.margin_left-dstFile.margin_right-fImagePointWidth)/2;
 								y = dstFile.height-dstFile.margin_top-dstFile.margin_bottom-fImagePointHeight;
 								itext_image.SetAbsolutePosition(x+dstFile.margin_left, y+dstFile.margin_bottom);
 								break;
-							case (int)ImageAlignType.BottomCenter:
+							case (int)Align.BOTTOM:
 								x = (dstFile.width-dstFile.margin_left-dstFile.margin_right-fImagePointWidth)/2;
 								itext_image.SetAbsolutePosition(x+dstFile.margin_left, dstFile.margin_bottom);
 								break;
-							case (int)ImageAlignType.MiddleLeft:
+							case (int)Align.LEFT:
 								y = (dstFile.height-dstFile.margin_top-dstFile.margin_bottom-fImagePointHeight)/2;
 								itext_image.SetAbsolutePosition(dstFile.margin_left, y+dstFile.margin_bottom);
 								break;
-							case (int)ImageAlignType.MiddleRight:
+							case (int)Align.RIGHT:
 								x = dstFile.width-dstFile.margin_left-dstFile.margin_right-fImagePointWidth;
 								y = (dstFile.height-dstFile.margin_top-dstFile.margin_bottom-fImagePointHeight)/2;
 								itext_image.SetAbsolutePosition(x+dstFile.margin_left, y+dstFile.margin_bottom);
 								break;
-							case (int)ImageAlignType.TopLeft:
+							case (int)Align.TOP_LEFT:
 								y = dstFile.height-dstFile.margin_top-dstFile.margin_bottom-fImagePointHeight;
 								itext_image.SetAbsolutePosition(dstFile.margin_left, y+dstFile.margin_bottom);
 								break;
-							case (int)ImageAlignType.TopRight:
+							case (int)Align.TOP_RIGHT:
 								x = dstFile.width-dstFile.margin_left-dstFile.margin_right-fImagePointWidth;
 								y = dstFile.height-dstFile.margin_top-dstFile.margin_bottom-fImagePointHeight;
 								itext_image.SetAbsolutePosition(x+dstFile.margin_left, y+dstFile.margin_bottom);
 								break;
-							case (int)ImageAlignType.BottomLeft:
+							case (int)Align.BOTTOM_LEFT:
 								itext_image.SetAbsolutePosition(dstFile.margin_left, dstFile.margin_bottom);
 								break;
-							case (int)ImageAlignType.BottomRight:
+							case (int)Align.BOTTOM_RIGHT:
 								x = dstFile.width-dstFile.margin_left-dstFile.margin_right-fImagePointWidth;
 								itext_image.SetAbsolutePosition(x+dstFile.margin_left, dstFile.margin_bottom);
 								break;
-							case (int)ImageAlignType.FitWidth:
+							case (int)Align.FIT_HORIZONTAL:
 								float nNewImageWidth1 = dstFile.width-dstFile.margin_left-dstFile.margin_right;
 								float tempHeight1 = nNewImageWidth1/fImagePointWidth*fImagePointHeight;
-								if(image.rotate == (int)ImageRotationType.RotationLeft90 ||
-									image.rotate == (int)ImageRotationType.RotationRight90)
+								if(image.rotate == (int)RotateOrient.ANTICLOCKWISE270 ||
+									image.rotate == (int)RotateOrient.ANTICLOCKWISE90)
 								{
 									itext_image.ScaleAbsolute(tempHeight1, nNewImageWidth1);
 								}
@@ -366,11 +366,11 @@ namespace Beldevo.DocGenWrapper
 								y = (dstFile.height-dstFile.margin_top-dstFile.margin_bottom-tempHeight1)/2;
 								itext_image.SetAbsolutePosition(dstFile.margin_left, y+dstFile.margin_bottom);
 								break;
-							case (int)ImageAlignType.FitHeight:
+							case (int)Align.FIT_VERTICAL:
 								float nNewImageHeight2 = dstFile.height-dstFile.margin_top-dstFile.margin_bottom;
 								float nNewImageWidth2 = nNewImageHeight2/fImagePointHeight*fImagePointWidth;
-								if(image.rotate == (int)ImageRotationType.RotationLeft90 ||
-									image.rotate == (int)ImageRotationType.RotationRight90)
+								if(image.rotate == (int)RotateOrient.ANTICLOCKWISE270 ||
+									image.rotate == (int)RotateOrient.ANTICLOCKWISE90)
 								{
 									itext_image.ScaleAbsolute(nNewImageHeight2, nNewImageWidth2);
 								}
@@ -382,11 +382,11 @@ namespace Beldevo.DocGenWrapper
 								x = (dstFile.width-dstFile.margin_left-dstFile.margin_right-nNewImageWidth2)/2;
 								itext_image.SetAbsolutePosition(x+dstFile.margin_left, dstFile.margin_bottom);
 								break;
-							case (int)ImageAlignType.FitIn:
+							case (int)Align.FIT:
 								float nNewImageHeight3 = dstFile.height-dstFile.margin_top-dstFile.margin_bottom;
 								float nNewImageWidth3 = dstFile.width-dstFile.margin_left-dstFile.margin_right;
-								if(image.rotate == (int)ImageRotationType.RotationLeft90 ||
-									image.rotate == (int)ImageRotationType.RotationRight90)
+								if(image.rotate == (int)RotateOrient.ANTICLOCKWISE270 ||
+									image.rotate == (int)RotateOrient.ANTICLOCKWISE90)
 								{
 									itext_image.ScaleAbsolute(nNewImageHeight3, nNewImageWidth3);
 								}
@@ -397,15 +397,15 @@ namespace Beldevo.DocGenWrapper
 
 								itext_image.SetAbsolutePosition(dstFile.margin_left, dstFile.margin_bottom);
 								break;
-							case (int)ImageAlignType.FitPage:
+							case (int)Align.FIT_AUTO:
 								float nNewImageWidth4 = dstFile.width-dstFile.margin_left-dstFile.margin_right;
 								float nNewImageHeight4 = dstFile.height-dstFile.margin_top-dstFile.margin_bottom;
 								float fRatio = Math.Min(nNewImageWidth4/fImagePointWidth, nNewImageHeight4/fImagePointHeight);
 								nNewImageWidth4 = fRatio*fImagePointWidth;
 								nNewImageHeight4 = fRatio*fImagePointHeight;
 
-								if(image.rotate == (int)ImageRotationType.RotationLeft90 ||
-									image.rotate == (int)ImageRotationType.RotationRight90)
+								if(image.rotate == (int)RotateOrient.ANTICLOCKWISE270 ||
+									image.rotate == (int)RotateOrient.ANTICLOCKWISE90)
 								{
 									itext_image.ScaleAbsolute(nNewImageHeight4, nNewImageWidth4);
 								}

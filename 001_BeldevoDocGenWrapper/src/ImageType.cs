@@ -10,6 +10,11 @@ namespace Beldevo.DocGenWrapper
         public const int TIFF = 3;
         public const int PNG = 4;
         public const int GIF = 5;
+        public const int TGA = 6;
+        public const int EPS = 7;
+        public const int START_TYPE_EMF_IMAGE = 8;
+        public const int START_TYPE_WMF_IMAGE = 9;
+        public const int START_TYPE_JPEGXR_IMAGE = 10;
 
         public static int GetImageType(string strPath)
         {
@@ -46,6 +51,26 @@ namespace Beldevo.DocGenWrapper
                 else if (0 == strTemp.CompareTo(".png"))
                 {
                     nRet = ImageType.PNG;
+                }
+                else if (0 == strTemp.CompareTo(".tga"))
+                {
+                    nRet = ImageType.TGA;
+                }
+                else if (0 == strTemp.CompareTo(".eps"))
+                {
+                    nRet = ImageType.EPS;
+                }
+                else if (0 == strTemp.CompareTo(".emf"))
+                {
+                    nRet = ImageType.START_TYPE_EMF_IMAGE;
+                }
+                else if (0 == strTemp.CompareTo(".wmf"))
+                {
+                    nRet = ImageType.START_TYPE_WMF_IMAGE;
+                }
+                else if (0 == strTemp.CompareTo(".jxr") || 0 == strTemp.CompareTo(".wdp"))
+                {
+                    nRet = ImageType.START_TYPE_JPEGXR_IMAGE;
                 }
                 else
                 {

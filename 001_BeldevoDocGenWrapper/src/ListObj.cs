@@ -60,12 +60,12 @@ namespace Beldevo.DocGenWrapper
             m_FlowObjList = new List<IBaseFlowObj>();
             foreach (IBaseFlowObj iFlowObj in listObj.m_FlowObjList)
             {
-                if (iFlowObj.Type == (int)FlowObjType.LIST_TYPE)
+                if (iFlowObj.Type == (int)BaseFlowType.FLOW_TYPE_LIST)
                 {
                     ListObj list = new ListObj((ListObj)iFlowObj);
                     m_FlowObjList.Add(list);
                 }
-                else if (iFlowObj.Type == (int)FlowObjType.LISTITEM_TYPE)
+                else if (iFlowObj.Type == (int)BaseFlowType.FLOW_TYPE_LISTITEM)
                 {
                     ListItemObj item = new ListItemObj((ListItemObj)iFlowObj);
                     m_FlowObjList.Add(item);
@@ -165,12 +165,12 @@ namespace Beldevo.DocGenWrapper
             }
             foreach (IBaseFlowObj iFlowObj in m_FlowObjList)
             {
-                if (iFlowObj.Type == (int)FlowObjType.LISTITEM_TYPE)
+                if (iFlowObj.Type == (int)BaseFlowType.FLOW_TYPE_LISTITEM)
                 {
                     ListItemObj item = (ListItemObj)iFlowObj;
                     item.ToXml(write);
                 }
-                else if (iFlowObj.Type == (int)FlowObjType.LIST_TYPE)
+                else if (iFlowObj.Type == (int)BaseFlowType.FLOW_TYPE_LIST)
                 {
                     ListObj list = (ListObj)iFlowObj;
                     list.ToXml(write);
@@ -406,7 +406,7 @@ namespace Beldevo.DocGenWrapper
 
         public int Type
         {
-            get { return (int)FlowObjType.LIST_TYPE; }
+            get { return (int)BaseFlowType.FLOW_TYPE_LIST; }
         }
 
     }

@@ -1,10 +1,10 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using Beldevo.DocGen.text;
-using Beldevo.DocGen.text.pdf;
+using iTextSharp.text;
+using iTextSharp.text.pdf;
 using Beldevo.Win32Wrapper;
-using Rectangle=Beldevo.DocGen.text.Rectangle;
+using Rectangle=iTextSharp.text.Rectangle;
 
 namespace Beldevo.DocGenWrapper
 {
@@ -67,7 +67,7 @@ namespace Beldevo.DocGenWrapper
             int nRet = 0;
             int nImageType = ImageType.GetImageType(strImageFile);
 
-            if (ImageType.TIF == nImageType)
+            if (ImageType.TIFF == nImageType)
             {
                 int n = Win32ImageConvertWrapper.IsSupportedTIFFImage(strImageFile);
                 if (n != 0)
@@ -92,7 +92,7 @@ namespace Beldevo.DocGenWrapper
 
                 //---for big tif
                 int nTiffFileSize = 0;
-                if (nImageType == ImageType.TIF)
+                if (nImageType == ImageType.TIFF)
                 {
                     FileInfo fi = new FileInfo(strConveredImageFile);
                     nTiffFileSize = (int) (fi.Length / (1024 * 1024));
@@ -109,7 +109,7 @@ namespace Beldevo.DocGenWrapper
                             strConveredImageFile = tmpfile;
                     }
                 }
-                else if (nImageType == ImageType.TIF ||
+                else if (nImageType == ImageType.TIFF ||
                          nImageType == ImageType.GIF ||
                          nImageType == ImageType.BMP ||
                          nImageType == ImageType.PNG ||
@@ -126,7 +126,7 @@ namespace Beldevo.DocGenWrapper
                 //----get image width, height                        
                 Image image;
 
-                if (bImageIsGenerated == false && nImageType == ImageType.TIF)
+                if (bImageIsGenerated == false && nImageType == ImageType.TIFF)
                 {
                     Win32ImageConvertWrapper.IsBigSizeTIFF(strConveredImageFile);
                     image = Image.GetInstance4Tiff(strConveredImageFile);
@@ -145,7 +145,7 @@ namespace Beldevo.DocGenWrapper
                     imageDpiY = 72;
                 }
 
-                if (ImageType.JPG == nImageType)
+                if (ImageType.JPEG == nImageType)
                 {
                     float XDPI = 0;
                     float YDPI = 0;
@@ -162,7 +162,7 @@ namespace Beldevo.DocGenWrapper
 
                 if (imageDpiX <= 10 || imageDpiY <= 10)
                 {
-                    if (ImageType.JPG == nImageType)
+                    if (ImageType.JPEG == nImageType)
                     {
                         float XDPI = 0;
                         float YDPI = 0;
@@ -180,7 +180,7 @@ namespace Beldevo.DocGenWrapper
                 }
                 else if (imageDpiX > 1200 || imageDpiY > 1200)
                 {
-                    if (ImageType.JPG == nImageType)
+                    if (ImageType.JPEG == nImageType)
                     {
                         float XDPI = 0;
                         float YDPI = 0;
@@ -200,7 +200,7 @@ namespace Beldevo.DocGenWrapper
                 float resX = finalWidth;
                 float resY = finalHeight;
 								
-                if (bImageIsGenerated == false && nImageType == ImageType.TIF && image.InitialRotation != 0)
+                if (bImageIsGenerated == false && nImageType == ImageType.TIFF && image.InitialRotation != 0)
                 {
                     int rotateType = (int) Math.Sin(image.InitialRotation);
                     //rotateType = 0，旋转90度或者270度，0度或者180度

@@ -1,5 +1,5 @@
-using Beldevo.DocGen.text.pdf;
-using Beldevo.DocGen.text;
+using iTextSharp.text.pdf;
+using iTextSharp.text;
 namespace Beldevo.DocGenWrapper
 {
     public class BookletType

@@ -4,8 +4,8 @@ using System.Drawing.Drawing2D;
 using System.IO;
 using System.Xml;
 using System.Text;
-using Beldevo.DocGen.text;
-using Beldevo.DocGen.text.pdf;
+using iTextSharp.text;
+using iTextSharp.text.pdf;
 using Beldevo.Win32Wrapper;
 
 namespace Beldevo.DocGenWrapper
@@ -35,8 +35,8 @@ namespace Beldevo.DocGenWrapper
             passwordout = "";
             width = 595.45f;
             height = 841.69f;
-            bookletsubset = BookletType.Booklet_BOTH;
-            binding = BookletBinding.Booklet_Binding_Left2Right;
+            bookletsubset = BookletType.BothSide;
+            binding = BookletBinding.Left;
             margin_left = 0;
             margin_top = 0;
             margin_right = 0;
@@ -140,7 +140,7 @@ namespace Beldevo.DocGenWrapper
                 reader = new PdfReader(path);
             }
 
-            Beldevo.DocGen.text.Rectangle pagesize = new Beldevo.DocGen.text.Rectangle(width, height);
+            iTextSharp.text.Rectangle pagesize = new iTextSharp.text.Rectangle(width, height);
             Document outdoc = new Document(pagesize);
             PdfWriter outwriter = PdfWriter.GetInstance(outdoc, new FileStream(dstpath, FileMode.Create));
             if (passwordout.Length > 0)
@@ -161,10 +161,10 @@ namespace Beldevo.DocGenWrapper
             int nPageIndex = 0;
             int nSheetCount = sheets.Length;
             Matrix matrix = null;
-            Beldevo.DocGen.text.Rectangle cliprect;
+            iTextSharp.text.Rectangle cliprect;
             for (int sheet = 0; sheet < nSheetCount; sheet++)
             {
-                if ((bookletsubset == BookletType.Booklet_BOTH) || (bookletsubset == BookletType.Booklet_FRONT))
+                if ((bookletsubset == BookletType.BothSide) || (bookletsubset == BookletType.FrontSide))
                 {
                     //Booklet Front
                     outdoc.NewPage();
@@ -209,7 +209,7 @@ namespace Beldevo.DocGenWrapper
                     }
                 }
 
-                if ((bookletsubset == BookletType.Booklet_BOTH) || (bookletsubset == BookletType.Booklet_BACK))
+                if ((bookletsubset == BookletType.BothSide) || (bookletsubset == BookletType.BackSide))
                 {
                     //Booklet Back
                     outdoc.NewPage();
@@ -296,7 +296,7 @@ namespace Beldevo.DocGenWrapper
                 }
             }
 
-            if ((binding == BookletBinding.Booklet_Binding_Right2Left) || (binding == BookletBinding.Booklet_Binding_Bottom2Top))
+            if ((binding == BookletBinding.Right) || (binding == BookletBinding.Right_Tall))
             {
                 int nSwap;
                 for (int nSheet = 0; nSheet < nSheetCount; nSheet++)
@@ -318,7 +318,7 @@ namespace Beldevo.DocGenWrapper
                 if (nPageIndex != 0)
                 {
                     Matrix matrix = new Matrix(1, 0, 0, 1, 0, 0);
-                    Beldevo.DocGen.text.Rectangle cliprect = new Beldevo.DocGen.text.Rectangle(0, 0);
+                    iTextSharp.text.Rectangle cliprect = new iTextSharp.text.Rectangle(0, 0);
                     GetTransformMatrix(matrix, cliprect, nPageIndex, reader, true);
                     sheets[nSheet].front.leftcliprect = cliprect;
                     sheets[nSheet].front.leftmatrix = matrix;
@@ -328,7 +328,7 @@ namespace Beldevo.DocGenWrapper
                 if (nPageIndex != 0)
                 {
                     Matrix matrix = new Matrix(1, 0, 0, 1, 0, 0);
-                    Beldevo.DocGen.text.Rectangle cliprect = new Beldevo.DocGen.text.Rectangle(0, 0);
+                    iTextSharp.text.Rectangle cliprect = new iTextSharp.text.Rectangle(0, 0);
                     GetTransformMatrix(matrix, cliprect, nPageIndex, reader, false);
                     sheets[nSheet].front.rightcliprect = cliprect;
                     sheets[nSheet].front.rightmatrix = matrix;
@@ -338,7 +338,7 @@ namespace Beldevo.DocGenWrapper
                 if (nPageIndex != 0)
                 {
                     Matrix matrix = new Matrix(1, 0, 0, 1, 0, 0);
-                    Beldevo.DocGen.text.Rectangle cliprect = new Beldevo.DocGen.text.Rectangle(0, 0);
+                    iTextSharp.text.Rectangle cliprect = new iTextSharp.text.Rectangle(0, 0);
                     GetTransformMatrix(matrix, cliprect, nPageIndex, reader, true);
                     sheets[nSheet].back.leftcliprect = cliprect;
                     sheets[nSheet].back.leftmatrix = matrix;
@@ -348,7 +348,7 @@ namespace Beldevo.DocGenWrapper
                 if (nPageIndex != 0)
                 {
                     Matrix matrix = new Matrix(1, 0, 0, 1, 0, 0);
-                    Beldevo.DocGen.text.Rectangle cliprect = new Beldevo.DocGen.text.Rectangle(0, 0);
+                    iTextSharp.text.Rectangle cliprect = new iTextSharp.text.Rectangle(0, 0);
                     GetTransformMatrix(matrix, cliprect, nPageIndex, reader, false);
                     sheets[nSheet].back.rightcliprect = cliprect;
                     sheets[nSheet].back.rightmatrix = matrix;
@@ -356,7 +356,7 @@ namespace Beldevo.DocGenWrapper
             }
         }
 
-        private void GetTransformMatrix(Matrix matrix, Beldevo.DocGen.text.Rectangle cliprect, int nPageIndex, PdfReader reader, bool bLeft)
+        private void GetTransformMatrix(Matrix matrix, iTextSharp.text.Rectangle cliprect, int nPageIndex, PdfReader reader, bool bLeft)
         {
             float clipwidth = 0;
             float clipheight = 0;
@@ -369,12 +369,12 @@ namespace Beldevo.DocGenWrapper
             float dy = 0;
 
             bool bLandscape = false;
-            if ((binding == BookletBinding.Booklet_Binding_Left2Right) || (binding == BookletBinding.Booklet_Binding_Right2Left))
+            if ((binding == BookletBinding.Left) || (binding == BookletBinding.Right))
             {
                 bLandscape = true;
             }
 
-            Beldevo.DocGen.text.Rectangle pageRectangle = reader.GetPageSize(nPageIndex);
+            iTextSharp.text.Rectangle pageRectangle = reader.GetPageSize(nPageIndex);
             float leftPage = pageRectangle.Left;
             float bottomPage = pageRectangle.Bottom;
 

@@ -4,8 +4,8 @@ using System.Xml;
 using System.IO;
 using System.Drawing.Drawing2D;
 
-using Beldevo.DocGen.text;
-using Beldevo.DocGen.text.pdf;
+using iTextSharp.text;
+using iTextSharp.text.pdf;
 
 namespace Beldevo.DocGenWrapper
 {

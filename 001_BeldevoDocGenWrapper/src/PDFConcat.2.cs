@@ -6,8 +6,8 @@ using System.Collections.Generic;
 
 using System.Drawing.Drawing2D;
 
-using Beldevo.DocGen.text;
-using Beldevo.DocGen.text.pdf;
+using iTextSharp.text;
+using iTextSharp.text.pdf;
 
 /** 
  * Concatenates several PDF documents into one output PDF.
@@ -176,7 +176,7 @@ namespace Beldevo.DocGenWrapper
                          }
                          else
                          {
-                             PRIndirectReference OrigRef = reader.GetPageOrigRef(page);
+                             PrIndirectReference OrigRef = reader.GetPageOrigRef(page);
                              if (!PDFToolBox.IsInDirectObjExist(OrigRef, PreSeparationPageArray))
                              {
                                  pdfDocument.EndPreSeparatedPage();
@@ -706,19 +706,4 @@ namespace Beldevo.DocGenWrapper
     }
 
 
-    struct PageRangePair
-    {
-
-
-
-        public int nStart;
-        public int nEnd;
-
-
-        public PageRangePair(int nStart, int nEnd)
-        {
-            this.nStart = nStart;
-            this.nEnd = nEnd;
-        }
-    }
 }

@@ -2,8 +2,8 @@ using System;
 using System.Collections;
 using System.Xml;
 using System.IO;
-using Beldevo.DocGen.text;
-using Beldevo.DocGen.text.pdf;
+using iTextSharp.text;
+using iTextSharp.text.pdf;
 
 namespace Beldevo.DocGenWrapper
 {

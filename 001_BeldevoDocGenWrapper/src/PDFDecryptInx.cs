@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Beldevo.DocGen.text.pdf;
-using Beldevo.DocGen.text;
+using iTextSharp.text.pdf;
+using iTextSharp.text;
 
 using System.Xml;
 using System.IO;
@@ -220,7 +220,7 @@ namespace Beldevo.DocGenWrapper
             {
                 if (password.Length > 0)
                 {
-                    reader = new PdfReader(strSrcFile, Encoding.UTF8.GetBytes(password), true);
+                    reader = new PdfReader(strSrcFile, Encoding.UTF8.GetBytes(password));
                 }
                 else
                 {
@@ -474,7 +474,7 @@ namespace Beldevo.DocGenWrapper
         public int startnum;
         public string strNumformat;
 
-        CMYKColor overlayColor = new CMYKColor(0.00f, 0.00f, 0.00f, 0.05f);
+        CmykColor overlayColor = new CmykColor(0.00f, 0.00f, 0.00f, 0.05f);
         float opacityLevel = (float)0.05;
 
         private int m_nFileNum;

@@ -4,8 +4,8 @@ using System.Drawing.Drawing2D;
 using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
-using Beldevo.DocGen.text;
-using Beldevo.DocGen.text.pdf;
+using iTextSharp.text;
+using iTextSharp.text.pdf;
 
 namespace Beldevo.DocGenWrapper
 {
@@ -261,28 +261,28 @@ namespace Beldevo.DocGenWrapper
                         rotation -= 180;
                         if (rotation == 90)
                         {
-                            doc.SetPageSize(new Beldevo.DocGen.text.Rectangle(height, width));
+                            doc.SetPageSize(new iTextSharp.text.Rectangle(height, width));
                             doc.NewPage();
 
                             cb.AddTemplate(page, 0f, 1f, -1f, 0f, height - offx, -offy);
                         }
                         else if (rotation == -90)
                         {
-                            doc.SetPageSize(new Beldevo.DocGen.text.Rectangle(height, width));
+                            doc.SetPageSize(new iTextSharp.text.Rectangle(height, width));
                             doc.NewPage();
 
                             cb.AddTemplate(page, 0f, -1f, 1f, 0f, -offx, width - offy);
                         }
                         else if (rotation == -180)
                         {
-                            doc.SetPageSize(new Beldevo.DocGen.text.Rectangle(width, height));
+                            doc.SetPageSize(new iTextSharp.text.Rectangle(width, height));
                             doc.NewPage();
                             
                             cb.AddTemplate(page, 1f, 0f, 0f, 1f, -offx, -offy);
                         }
                         else
                         {
-                            doc.SetPageSize(new Beldevo.DocGen.text.Rectangle(width, height));
+                            doc.SetPageSize(new iTextSharp.text.Rectangle(width, height));
                             doc.NewPage();
 
                             cb.AddTemplate(page, -1f, 0f, 0f, -1f, width - offx, height - offy);

@@ -3,11 +3,11 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
 using System.IO;
-using Beldevo.DocGen.text.pdf;
-using Beldevo.DocGen.text;
+using iTextSharp.text.pdf;
+using iTextSharp.text;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using Rectangle = Beldevo.DocGen.text.Rectangle;
+using Rectangle = iTextSharp.text.Rectangle;
 namespace Beldevo.DocGenWrapper
 {
   public class PDFDivide

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Beldevo.DocGen.text.pdf;
+using iTextSharp.text.pdf;
 using System.IO;
 using System.Diagnostics;
 
@@ -23,7 +23,7 @@ namespace Beldevo.DocGenWrapper
         private int m_nSrcRipVersion = 0;
         private String m_strSrcRipEmbedTime = "";
 
-        private Beldevo.DocGen.text.pdf.PdfReader m_reader = null;
+        private iTextSharp.text.pdf.PdfReader m_reader = null;
         private String m_strSrcPdfFile = "";
         private String m_strDstPdfFile = "";
 
@@ -78,9 +78,9 @@ namespace Beldevo.DocGenWrapper
             try
             {
                 if (m_strSrcPWD.Length > 0)
-                    m_reader = new Beldevo.DocGen.text.pdf.PdfReader(m_strSrcPdfFile, System.Text.UTF8Encoding.UTF8.GetBytes(m_strSrcPWD));
+                    m_reader = new iTextSharp.text.pdf.PdfReader(m_strSrcPdfFile, System.Text.UTF8Encoding.UTF8.GetBytes(m_strSrcPWD));
                 else
-                    m_reader = new Beldevo.DocGen.text.pdf.PdfReader(m_strSrcPdfFile);
+                    m_reader = new iTextSharp.text.pdf.PdfReader(m_strSrcPdfFile);
                 PdfDictionary catalog = m_reader.Catalog;
                 PdfDictionary ripVersion = catalog.GetAsDict(PdfName.EI);
                 if (ripVersion != null)

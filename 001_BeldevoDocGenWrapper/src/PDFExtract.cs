@@ -4,8 +4,8 @@ using System.Collections;
 using System.Xml;
 using System.Text;
 using System.IO;
-using Beldevo.DocGen.text;
-using Beldevo.DocGen.text.pdf;
+using iTextSharp.text;
+using iTextSharp.text.pdf;
 
 namespace Beldevo.DocGenWrapper
 {
@@ -278,7 +278,7 @@ namespace Beldevo.DocGenWrapper
             Document document = new Document();
 
             PdfWriter writer = PdfWriter.GetInstance(document, new FileStream(dstFile.path, FileMode.Create));
-            writer.SetPdfVersion(PdfWriter.PDF_VERSION_1_7);
+            writer.PdfVersion = PdfWriter.VERSION_1_7;
 
             if (dstFile.preview)
             {

@@ -5,8 +5,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 
-using Beldevo.DocGen.text.pdf.parser;
-using Beldevo.DocGen.text.pdf;
+using iTextSharp.text.pdf.parser;
+using iTextSharp.text.pdf;
 
 namespace Beldevo.DocGenWrapper
 {

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 using System.Text;
 using System.Xml;
 using System.IO;
-using Beldevo.DocGen.text.pdf;
-using Beldevo.DocGen.text;
+using iTextSharp.text.pdf;
+using iTextSharp.text;
 
 namespace Beldevo.DocGenWrapper
 {
@@ -646,7 +646,7 @@ namespace Beldevo.DocGenWrapper
 				pageInfoCollect.dict.Add(nSinglePageIndex, pageinfo);
 
 				// 收集Page的间接引用
-				PRIndirectReference pageInRef = reader.GetPageOrigRef(nSinglePageIndex);
+				PrIndirectReference pageInRef = reader.GetPageOrigRef(nSinglePageIndex);
 				
 				pageInfoCollect.pageInRefDict.Add(pageInRef.ToString(), nSinglePageIndex);
 			}
@@ -696,7 +696,7 @@ namespace Beldevo.DocGenWrapper
 					pageInfoCollect.dict.Add(i, pageinfo);
 
 					// 收集Page的间接引用
-					PRIndirectReference pageInRef = reader.GetPageOrigRef(i);
+					PrIndirectReference pageInRef = reader.GetPageOrigRef(i);
 				
 					pageInfoCollect.pageInRefDict.Add(pageInRef.ToString(), i);
 				}
@@ -951,7 +951,7 @@ namespace Beldevo.DocGenWrapper
 					pageInfoCollect.dict.Add(i, pageinfo);
 
 					// 收集Page的间接引用
-					PRIndirectReference pageInRef = reader.GetPageOrigRef(i);
+					PrIndirectReference pageInRef = reader.GetPageOrigRef(i);
 				
 					pageInfoCollect.pageInRefDict.Add(pageInRef.ToString(), i);
 				}
@@ -1236,10 +1236,10 @@ namespace Beldevo.DocGenWrapper
 			PdfArray pageArrary = reader.GetPagePreSeparationPageArray(nFirstPageIndex);
 			System.Collections.ArrayList pageIndexArray = new System.Collections.ArrayList();
 
-            PRIndirectReference obj;
+            PrIndirectReference obj;
 			foreach(object pdfObject in pageArrary.ArrayList)
 			{
-				obj = (PRIndirectReference)pdfObject;
+				obj = (PrIndirectReference)pdfObject;
 
 				int nPageIndex = pageInfoCollect.pageInRefDict[obj.ToString()];
 				pageIndexArray.Add(nPageIndex);

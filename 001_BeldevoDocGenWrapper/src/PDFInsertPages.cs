@@ -19,7 +19,7 @@ namespace Beldevo.DocGenWrapper
         private ArrayList insertPagesList_Before;
         private ArrayList insertPagesList_Middle;
         private ArrayList insertPagesList_Last;
-        private Dictionary<string, Beldevo.DocGen.text.pdf.PdfReader> insertFileDict;           //all insert pages file dict
+        private Dictionary<string, iTextSharp.text.pdf.PdfReader> insertFileDict;           //all insert pages file dict
         public PDFInsertPages(XmlNode root)
         {
             insertPagesList_Before = new ArrayList();
@@ -127,11 +127,11 @@ namespace Beldevo.DocGenWrapper
         {
             int nRet = 0;
             //src file
-            this.insertFileDict = new Dictionary<string, Beldevo.DocGen.text.pdf.PdfReader>();     //all insert pages file dict
+            this.insertFileDict = new Dictionary<string, iTextSharp.text.pdf.PdfReader>();     //all insert pages file dict
 
-            Beldevo.DocGen.text.Document pdfdoc = new Beldevo.DocGen.text.Document();
-            Beldevo.DocGen.text.pdf.PdfWriter writer =
-                Beldevo.DocGen.text.pdf.PdfWriter.GetInstance(pdfdoc, new FileStream(dstpath, FileMode.Create));
+            iTextSharp.text.Document pdfdoc = new iTextSharp.text.Document();
+            iTextSharp.text.pdf.PdfWriter writer =
+                iTextSharp.text.pdf.PdfWriter.GetInstance(pdfdoc, new FileStream(dstpath, FileMode.Create));
             if (passwordout.Length > 0)
             {
                 writer.SetEncryption(1, passwordout, passwordout, -1);
@@ -139,7 +139,7 @@ namespace Beldevo.DocGenWrapper
             pdfdoc.AddCreator("EpxService");
             pdfdoc.AddAuthor("EpxService PDF Output");
             pdfdoc.Open();
-            Beldevo.DocGen.text.pdf.PdfContentByte cb = writer.DirectContent;
+            iTextSharp.text.pdf.PdfContentByte cb = writer.DirectContent;
 
             if (this.insertPagesList_Before.Count >= 0)
             {
@@ -170,8 +170,8 @@ namespace Beldevo.DocGenWrapper
             pdfdoc.Close();
 
             //release resource
-            Dictionary<string, Beldevo.DocGen.text.pdf.PdfReader>.ValueCollection pdfreaderlist = this.insertFileDict.Values;
-            foreach (Beldevo.DocGen.text.pdf.PdfReader reader in pdfreaderlist)
+            Dictionary<string, iTextSharp.text.pdf.PdfReader>.ValueCollection pdfreaderlist = this.insertFileDict.Values;
+            foreach (iTextSharp.text.pdf.PdfReader reader in pdfreaderlist)
             {
                 if (reader != null)
                 {
@@ -182,13 +182,13 @@ namespace Beldevo.DocGenWrapper
             return nRet;
         }
         //insert page according insertPageobj
-        private void InsertPages(Beldevo.DocGen.text.Document pdfdoc, Beldevo.DocGen.text.pdf.PdfWriter writer, Beldevo.DocGen.text.pdf.PdfContentByte cb,
+        private void InsertPages(iTextSharp.text.Document pdfdoc, iTextSharp.text.pdf.PdfWriter writer, iTextSharp.text.pdf.PdfContentByte cb,
             InsertPagesObj insertPagesObj)
         {
-            Beldevo.DocGen.text.pdf.PdfImportedPage page;
+            iTextSharp.text.pdf.PdfImportedPage page;
             string fromfile = insertPagesObj.path;
             string frompassword = insertPagesObj.password;
-            Beldevo.DocGen.text.pdf.PdfReader reader;
+            iTextSharp.text.pdf.PdfReader reader;
             bool bExist = this.insertFileDict.ContainsKey(fromfile);
             if (bExist)
             {
@@ -201,11 +201,11 @@ namespace Beldevo.DocGenWrapper
                     //insert src file 
                     if (frompassword.Length > 0)
                     {
-                        reader = new Beldevo.DocGen.text.pdf.PdfReader(fromfile, Encoding.UTF8.GetBytes(frompassword));
+                        reader = new iTextSharp.text.pdf.PdfReader(fromfile, Encoding.UTF8.GetBytes(frompassword));
                     }
                     else
                     {
-                        reader = new Beldevo.DocGen.text.pdf.PdfReader(fromfile);
+                        reader = new iTextSharp.text.pdf.PdfReader(fromfile);
                     }
                     this.insertFileDict[fromfile] = reader;
                 }
@@ -239,7 +239,7 @@ namespace Beldevo.DocGenWrapper
                             float pageWidth = page.Width;
                             float pageHeight = page.Height;
 
-                            Beldevo.DocGen.text.Rectangle rect1 = page.BoundingBox;
+                            iTextSharp.text.Rectangle rect1 = page.BoundingBox;
 
                             float nLeft = rect1.Left;
                             float nBottom = rect1.Bottom;
@@ -258,7 +258,7 @@ namespace Beldevo.DocGenWrapper
                                 newWidth = page.Height;
                                 newHeight = page.Width;
 
-                                pdfdoc.SetPageSize(new Beldevo.DocGen.text.Rectangle(newWidth, newHeight));
+                                pdfdoc.SetPageSize(new iTextSharp.text.Rectangle(newWidth, newHeight));
 
                                 pdfdoc.NewPage();
                                 cb.AddTemplate(page, 0, 1, -1, 0, page.Height - nLeft, -nBottom);
@@ -269,7 +269,7 @@ namespace Beldevo.DocGenWrapper
                                 newWidth = page.Height;
                                 newHeight = page.Width;
 
-                                pdfdoc.SetPageSize(new Beldevo.DocGen.text.Rectangle(newWidth, newHeight));
+                                pdfdoc.SetPageSize(new iTextSharp.text.Rectangle(newWidth, newHeight));
 
                                 pdfdoc.NewPage();
                                 cb.AddTemplate(page, 0, -1, 1, 0, -nLeft, page.Width - nBottom);
@@ -280,7 +280,7 @@ namespace Beldevo.DocGenWrapper
                                 newWidth = page.Width;
                                 newHeight = page.Height;
 
-                                pdfdoc.SetPageSize(new Beldevo.DocGen.text.Rectangle(newWidth, newHeight));
+                                pdfdoc.SetPageSize(new iTextSharp.text.Rectangle(newWidth, newHeight));
 
                                 pdfdoc.NewPage();
                                 cb.AddTemplate(page, 1, 0, 0, 1, -nLeft, -nBottom);
@@ -290,7 +290,7 @@ namespace Beldevo.DocGenWrapper
                                 newWidth = page.Width;
                                 newHeight = page.Height;
 
-                                pdfdoc.SetPageSize(new Beldevo.DocGen.text.Rectangle(newWidth, newHeight));
+                                pdfdoc.SetPageSize(new iTextSharp.text.Rectangle(newWidth, newHeight));
 
                                 pdfdoc.NewPage();
                                 cb.AddTemplate(page, -1, 0, 0, -1, page.Width - nLeft, page.Height - nBottom);
@@ -321,7 +321,7 @@ namespace Beldevo.DocGenWrapper
                         float pageWidth = page.Width;
                         float pageHeight = page.Height;
 
-                        Beldevo.DocGen.text.Rectangle rect1 = page.BoundingBox;
+                        iTextSharp.text.Rectangle rect1 = page.BoundingBox;
 
                         float nLeft = rect1.Left;
                         float nBottom = rect1.Bottom;
@@ -340,7 +340,7 @@ namespace Beldevo.DocGenWrapper
                             newWidth = page.Height;
                             newHeight = page.Width;
 
-                            pdfdoc.SetPageSize(new Beldevo.DocGen.text.Rectangle(newWidth, newHeight));
+                            pdfdoc.SetPageSize(new iTextSharp.text.Rectangle(newWidth, newHeight));
 
                             pdfdoc.NewPage();
                             cb.AddTemplate(page, 0, 1, -1, 0, page.Height - nLeft, -nBottom);
@@ -351,7 +351,7 @@ namespace Beldevo.DocGenWrapper
                             newWidth = page.Height;
                             newHeight = page.Width;
 
-                            pdfdoc.SetPageSize(new Beldevo.DocGen.text.Rectangle(newWidth, newHeight));
+                            pdfdoc.SetPageSize(new iTextSharp.text.Rectangle(newWidth, newHeight));
 
                             pdfdoc.NewPage();
                             cb.AddTemplate(page, 0, -1, 1, 0, -nLeft, page.Width - nBottom);
@@ -362,7 +362,7 @@ namespace Beldevo.DocGenWrapper
                             newWidth = page.Width;
                             newHeight = page.Height;
 
-                            pdfdoc.SetPageSize(new Beldevo.DocGen.text.Rectangle(newWidth, newHeight));
+                            pdfdoc.SetPageSize(new iTextSharp.text.Rectangle(newWidth, newHeight));
 
                             pdfdoc.NewPage();
                             cb.AddTemplate(page, 1, 0, 0, 1, -nLeft, -nBottom);
@@ -372,7 +372,7 @@ namespace Beldevo.DocGenWrapper
                             newWidth = page.Width;
                             newHeight = page.Height;
 
-                            pdfdoc.SetPageSize(new Beldevo.DocGen.text.Rectangle(newWidth, newHeight));
+                            pdfdoc.SetPageSize(new iTextSharp.text.Rectangle(newWidth, newHeight));
 
                             pdfdoc.NewPage();
                             cb.AddTemplate(page, -1, 0, 0, -1, page.Width - nLeft, page.Height - nBottom);
@@ -382,10 +382,10 @@ namespace Beldevo.DocGenWrapper
             }
         }
         //insert middle page
-        private void InsertMiddlePages(Beldevo.DocGen.text.Document pdfdoc, Beldevo.DocGen.text.pdf.PdfWriter writer, Beldevo.DocGen.text.pdf.PdfContentByte cb, string srcpath, string srcpassword)
+        private void InsertMiddlePages(iTextSharp.text.Document pdfdoc, iTextSharp.text.pdf.PdfWriter writer, iTextSharp.text.pdf.PdfContentByte cb, string srcpath, string srcpassword)
         {
             //Src file
-            Beldevo.DocGen.text.pdf.PdfReader reader;
+            iTextSharp.text.pdf.PdfReader reader;
             string fromfile = srcpath;
             string frompassword = srcpassword;
             bool bExist = this.insertFileDict.ContainsKey(fromfile);
@@ -400,11 +400,11 @@ namespace Beldevo.DocGenWrapper
                     //insert src file 
                     if (frompassword.Length > 0)
                     {
-                        reader = new Beldevo.DocGen.text.pdf.PdfReader(fromfile, Encoding.UTF8.GetBytes(frompassword));
+                        reader = new iTextSharp.text.pdf.PdfReader(fromfile, Encoding.UTF8.GetBytes(frompassword));
                     }
                     else
                     {
-                        reader = new Beldevo.DocGen.text.pdf.PdfReader(fromfile);
+                        reader = new iTextSharp.text.pdf.PdfReader(fromfile);
                     }
                     this.insertFileDict[fromfile] = reader;
                 }
@@ -415,7 +415,7 @@ namespace Beldevo.DocGenWrapper
             }
             int nTotalPages = reader.NumberOfPages;
 
-            Beldevo.DocGen.text.pdf.PdfImportedPage page;
+            iTextSharp.text.pdf.PdfImportedPage page;
             if (0 == this.insertPagesList_Middle.Count)
             {
                 for (int i = 1; i <= nTotalPages; i++)
@@ -432,7 +432,7 @@ namespace Beldevo.DocGenWrapper
                     float pageWidth = page.Width;
                     float pageHeight = page.Height;
 
-                    Beldevo.DocGen.text.Rectangle rect1 = page.BoundingBox;
+                    iTextSharp.text.Rectangle rect1 = page.BoundingBox;
 
                     float nLeft = rect1.Left;
                     float nBottom = rect1.Bottom;
@@ -451,7 +451,7 @@ namespace Beldevo.DocGenWrapper
                         newWidth = page.Height;
                         newHeight = page.Width;
 
-                        pdfdoc.SetPageSize(new Beldevo.DocGen.text.Rectangle(newWidth, newHeight));
+                        pdfdoc.SetPageSize(new iTextSharp.text.Rectangle(newWidth, newHeight));
 
                         pdfdoc.NewPage();
                         cb.AddTemplate(page, 0, 1, -1, 0, page.Height - nLeft, -nBottom);
@@ -462,7 +462,7 @@ namespace Beldevo.DocGenWrapper
                         newWidth = page.Height;
                         newHeight = page.Width;
 
-                        pdfdoc.SetPageSize(new Beldevo.DocGen.text.Rectangle(newWidth, newHeight));
+                        pdfdoc.SetPageSize(new iTextSharp.text.Rectangle(newWidth, newHeight));
 
                         pdfdoc.NewPage();
                         cb.AddTemplate(page, 0, -1, 1, 0, -nLeft, page.Width - nBottom);
@@ -473,7 +473,7 @@ namespace Beldevo.DocGenWrapper
                         newWidth = page.Width;
                         newHeight = page.Height;
 
-                        pdfdoc.SetPageSize(new Beldevo.DocGen.text.Rectangle(newWidth, newHeight));
+                        pdfdoc.SetPageSize(new iTextSharp.text.Rectangle(newWidth, newHeight));
 
                         pdfdoc.NewPage();
                         cb.AddTemplate(page, 1, 0, 0, 1, -nLeft, -nBottom);
@@ -483,7 +483,7 @@ namespace Beldevo.DocGenWrapper
                         newWidth = page.Width;
                         newHeight = page.Height;
 
-                        pdfdoc.SetPageSize(new Beldevo.DocGen.text.Rectangle(newWidth, newHeight));
+                        pdfdoc.SetPageSize(new iTextSharp.text.Rectangle(newWidth, newHeight));
 
                         pdfdoc.NewPage();
                         cb.AddTemplate(page, -1, 0, 0, -1, page.Width - nLeft, page.Height - nBottom);
@@ -506,7 +506,7 @@ namespace Beldevo.DocGenWrapper
                     float pageWidth = page.Width;
                     float pageHeight = page.Height;
 
-                    Beldevo.DocGen.text.Rectangle rect1 = page.BoundingBox;
+                    iTextSharp.text.Rectangle rect1 = page.BoundingBox;
 
                     float nLeft = rect1.Left;
                     float nBottom = rect1.Bottom;
@@ -525,7 +525,7 @@ namespace Beldevo.DocGenWrapper
                         newWidth = page.Height;
                         newHeight = page.Width;
 
-                        pdfdoc.SetPageSize(new Beldevo.DocGen.text.Rectangle(newWidth, newHeight));
+                        pdfdoc.SetPageSize(new iTextSharp.text.Rectangle(newWidth, newHeight));
 
                         pdfdoc.NewPage();
                         cb.AddTemplate(page, 0, 1, -1, 0, page.Height - nLeft, -nBottom);
@@ -536,7 +536,7 @@ namespace Beldevo.DocGenWrapper
                         newWidth = page.Height;
                         newHeight = page.Width;
 
-                        pdfdoc.SetPageSize(new Beldevo.DocGen.text.Rectangle(newWidth, newHeight));
+                        pdfdoc.SetPageSize(new iTextSharp.text.Rectangle(newWidth, newHeight));
 
                         pdfdoc.NewPage();
                         cb.AddTemplate(page, 0, -1, 1, 0, -nLeft, page.Width - nBottom);
@@ -547,7 +547,7 @@ namespace Beldevo.DocGenWrapper
                         newWidth = page.Width;
                         newHeight = page.Height;
 
-                        pdfdoc.SetPageSize(new Beldevo.DocGen.text.Rectangle(newWidth, newHeight));
+                        pdfdoc.SetPageSize(new iTextSharp.text.Rectangle(newWidth, newHeight));
 
                         pdfdoc.NewPage();
                         cb.AddTemplate(page, 1, 0, 0, 1, -nLeft, -nBottom);
@@ -557,7 +557,7 @@ namespace Beldevo.DocGenWrapper
                         newWidth = page.Width;
                         newHeight = page.Height;
 
-                        pdfdoc.SetPageSize(new Beldevo.DocGen.text.Rectangle(newWidth, newHeight));
+                        pdfdoc.SetPageSize(new iTextSharp.text.Rectangle(newWidth, newHeight));
 
                         pdfdoc.NewPage();
                         cb.AddTemplate(page, -1, 0, 0, -1, page.Width - nLeft, page.Height - nBottom);
@@ -575,7 +575,7 @@ namespace Beldevo.DocGenWrapper
                 }
             }
         }
-        private ArrayList AdjustPageRange(InsertPagesObj insertPagesObj, Beldevo.DocGen.text.pdf.PdfReader reader)
+        private ArrayList AdjustPageRange(InsertPagesObj insertPagesObj, iTextSharp.text.pdf.PdfReader reader)
         {
             ArrayList AdjustList = null;
             //custom page range

@@ -5,16 +5,16 @@ using System.Diagnostics;
 using System.IO;
 using System.Collections;
 
-using Beldevo.DocGen.text.pdf;
-using Font = Beldevo.DocGen.text.Font;
-using PdfDocument = Beldevo.DocGen.text.pdf.PdfDocument;
-using Rectangle = Beldevo.DocGen.text.Rectangle;
-using Beldevo.DocGen.text.xml.xmp;
+using iTextSharp.text.pdf;
+using Font = iTextSharp.text.Font;
+using PdfDocument = iTextSharp.text.pdf.PdfDocument;
+using Rectangle = iTextSharp.text.Rectangle;
+using iTextSharp.text.xml.xmp;
 using System.Drawing.Drawing2D;
-using Paragraph = Beldevo.DocGen.text.Paragraph;
-using Document = Beldevo.DocGen.text.Document;
-using Image = Beldevo.DocGen.text.Image;
-using Beldevo.DocGen.text;
+using Paragraph = iTextSharp.text.Paragraph;
+using Document = iTextSharp.text.Document;
+using Image = iTextSharp.text.Image;
+using iTextSharp.text;
 
 namespace Beldevo.DocGenWrapper
 {
@@ -39,15 +39,15 @@ namespace Beldevo.DocGenWrapper
         private PdfWriter writer;
         private PdfContentByte cb;
 
-        private Dictionary<string, Beldevo.DocGen.text.pdf.PdfReader> internalPdfMap;
+        private Dictionary<string, iTextSharp.text.pdf.PdfReader> internalPdfMap;
 
         private Dictionary<string,string> xmlMetaDataMap;
 
-        private Dictionary<string, Beldevo.DocGen.text.pdf.PdfTemplate> overLayMap;
+        private Dictionary<string, iTextSharp.text.pdf.PdfTemplate> overLayMap;
         private PdfTemplate overLayCb;
         private bool bInOverLay;
 
-        private Dictionary<string, Beldevo.DocGen.text.pdf.PdfPatternPainter> patternMap;
+        private Dictionary<string, iTextSharp.text.pdf.PdfPatternPainter> patternMap;
 
         public PDFMerge()
         {
@@ -60,15 +60,15 @@ namespace Beldevo.DocGenWrapper
             writer = null;
             cb = null;
 
-            internalPdfMap = new Dictionary<string, Beldevo.DocGen.text.pdf.PdfReader>();
+            internalPdfMap = new Dictionary<string, iTextSharp.text.pdf.PdfReader>();
 
             xmlMetaDataMap = new Dictionary<string, string>();
 
-            overLayMap = new Dictionary<string, Beldevo.DocGen.text.pdf.PdfTemplate>();
+            overLayMap = new Dictionary<string, iTextSharp.text.pdf.PdfTemplate>();
             overLayCb = null;
             bInOverLay = false;
 
-            patternMap = new Dictionary<string, Beldevo.DocGen.text.pdf.PdfPatternPainter>();
+            patternMap = new Dictionary<string, iTextSharp.text.pdf.PdfPatternPainter>();
         }
         ~PDFMerge()
         {
@@ -96,9 +96,9 @@ namespace Beldevo.DocGenWrapper
                     writer.SetEncryption(PdfWriter.STANDARD_ENCRYPTION_128, strUserPassword, strOwnerPassword, permission);
                 }
 
-                Beldevo.DocGen.text.pdf.PdfDocument.PdfInfo info = (Beldevo.DocGen.text.pdf.PdfDocument.PdfInfo)writer.Info;
-                info.AddCreator("EpxService");
-                info.AddAuthor("EpxService PDF Output");
+                iTextSharp.text.pdf.PdfDocument.PdfInfo info = (iTextSharp.text.pdf.PdfDocument.PdfInfo)writer.Info;
+                info.Put(PdfName.Creator, new PdfString("EpxService"));
+                info.Put(PdfName.Author, new PdfString("EpxService PDF Output"));
 
                 pdfdoc.Open();
 
@@ -132,9 +132,9 @@ namespace Beldevo.DocGenWrapper
                     writer.SetEncryption((byte[])null, (byte[])null, -1, 4);
                 }
 
-                Beldevo.DocGen.text.pdf.PdfDocument.PdfInfo info = (Beldevo.DocGen.text.pdf.PdfDocument.PdfInfo)writer.Info;
-                info.AddCreator("EpxService");
-                info.AddAuthor("EpxService PDF Output");
+                iTextSharp.text.pdf.PdfDocument.PdfInfo info = (iTextSharp.text.pdf.PdfDocument.PdfInfo)writer.Info;
+                info.Put(PdfName.Creator, new PdfString("EpxService"));
+                info.Put(PdfName.Author, new PdfString("EpxService PDF Output"));
 
                 pdfdoc.Open();
 
@@ -166,7 +166,7 @@ namespace Beldevo.DocGenWrapper
 
             if (internalPdfMap.ContainsKey(strFileName))
             {
-                Beldevo.DocGen.text.pdf.PdfReader pdfreader = (Beldevo.DocGen.text.pdf.PdfReader)(internalPdfMap[strFileName]);
+                iTextSharp.text.pdf.PdfReader pdfreader = (iTextSharp.text.pdf.PdfReader)(internalPdfMap[strFileName]);
                 if (pdfreader == null)
                 {
                     Trace.WriteLine("The PDF File: {0} must specifed in DefineInternalPdfList before the Place action!\n", strFileName);
@@ -196,16 +196,16 @@ namespace Beldevo.DocGenWrapper
                 return 0;
             }
 
-            Beldevo.DocGen.text.pdf.PdfReader pdfreader ;
+            iTextSharp.text.pdf.PdfReader pdfreader ;
             try
             {
                 if (strPassword.Length > 0)
                 {
-                    pdfreader = new Beldevo.DocGen.text.pdf.PdfReader(strFileName, System.Text.Encoding.UTF8.GetBytes(strPassword));
+                    pdfreader = new iTextSharp.text.pdf.PdfReader(strFileName, System.Text.Encoding.UTF8.GetBytes(strPassword));
                 }
                 else
                 {
-                    pdfreader = new Beldevo.DocGen.text.pdf.PdfReader(strFileName);
+                    pdfreader = new iTextSharp.text.pdf.PdfReader(strFileName);
                 }
             }
             catch (Exception de)
@@ -252,16 +252,16 @@ namespace Beldevo.DocGenWrapper
             foreach (object o in fileList)
             {
                 string strFileName =(string) o;
-                Beldevo.DocGen.text.pdf.PdfReader pdfreader;
+                iTextSharp.text.pdf.PdfReader pdfreader;
                 try
                 {
                     if (strPassword.Length > 0)
                     {
-                        pdfreader = new Beldevo.DocGen.text.pdf.PdfReader(strFileName, System.Text.Encoding.UTF8.GetBytes(strPassword));
+                        pdfreader = new iTextSharp.text.pdf.PdfReader(strFileName, System.Text.Encoding.UTF8.GetBytes(strPassword));
                     }
                     else
                     {
-                        pdfreader = new Beldevo.DocGen.text.pdf.PdfReader(strFileName);
+                        pdfreader = new iTextSharp.text.pdf.PdfReader(strFileName);
                     }
                 }
                 catch (Exception de)
@@ -324,7 +324,7 @@ namespace Beldevo.DocGenWrapper
         public int Graphics_ConcatCTM(float a,float b,float c,float d,float e,float f)
         {
             int retval = 0;
-            cb.ConcatCTM(a, b, c, d, e, f);
+            cb.ConcatCtm(a, b, c, d, e, f);
             return retval;
         }
         public int Graphics_SetFillColor(float cyan,float magenta,float yellow,float black)
@@ -332,18 +332,18 @@ namespace Beldevo.DocGenWrapper
             int retval = 0;
             if (bInOverLay)
             {
-                overLayCb.SetCMYKColorFillF(cyan, magenta, yellow, black);
+                overLayCb.SetCmykColorFillF(cyan, magenta, yellow, black);
             }
             else
             {
-                cb.SetCMYKColorFillF(cyan, magenta, yellow, black);
+                cb.SetCmykColorFillF(cyan, magenta, yellow, black);
             }
             return retval;
         }
         public int Graphics_SetStrokeColor(float cyan,float magenta,float yellow,float black)
         {
             int retval = 0;
-            cb.SetCMYKColorStrokeF(cyan, magenta, yellow, black);
+            cb.SetCmykColorStrokeF(cyan, magenta, yellow, black);
             return retval;
         }
         public int Graphics_SetColor(float [] color,int len,int type,bool bFill)
@@ -368,12 +368,12 @@ namespace Beldevo.DocGenWrapper
                 }
                 else if(type == 1)
                 {
-                    pdfCb.SetRGBColorFillF(color[0], color[1], color[2]);
+                    pdfCb.SetRgbColorFillF(color[0], color[1], color[2]);
 
                 }
                 else if(type == 2)
                 {
-                    pdfCb.SetCMYKColorFillF(color[0], color[1], color[2], color[3]);
+                    pdfCb.SetCmykColorFillF(color[0], color[1], color[2], color[3]);
                 }
             }
             else
@@ -385,12 +385,12 @@ namespace Beldevo.DocGenWrapper
                 }
                 else if(type == 1)
                 {
-                    pdfCb.SetRGBColorStrokeF(color[0], color[1], color[2]);
+                    pdfCb.SetRgbColorStrokeF(color[0], color[1], color[2]);
 
                 }
                 else if(type == 2)
                 {
-                    pdfCb.SetCMYKColorStrokeF(color[0], color[1], color[2], color[3]);
+                    pdfCb.SetCmykColorStrokeF(color[0], color[1], color[2], color[3]);
                 }
             }
 
@@ -693,7 +693,7 @@ namespace Beldevo.DocGenWrapper
                 {
                     bEmptyDoc = false;
                 }
-                Beldevo.DocGen.text.pdf.PdfReader pdfreader = (Beldevo.DocGen.text.pdf.PdfReader)(internalPdfMap[strPdfName]);
+                iTextSharp.text.pdf.PdfReader pdfreader = (iTextSharp.text.pdf.PdfReader)(internalPdfMap[strPdfName]);
                 if (pdfreader == null)
                 {
                     Trace.WriteLine("The PDF File: {0} must specifed in DefineInternalPdfList before the Place action!\n", strPdfName);
@@ -718,7 +718,7 @@ namespace Beldevo.DocGenWrapper
 
                     cb.Rectangle(fClipRectx, fClipRecty, fClipRectW, fClipRectH);
 
-                    cb.SetCMYKColorFill(0, 0, 0, 0);
+                    cb.SetCmykColorFill(0, 0, 0, 0);
                     cb.Fill();
 
                     cb.RestoreState();
@@ -855,7 +855,7 @@ namespace Beldevo.DocGenWrapper
                 {
                     bEmptyDoc = false;
                 }
-                Beldevo.DocGen.text.pdf.PdfReader pdfreader = (Beldevo.DocGen.text.pdf.PdfReader)(internalPdfMap[strPdfName]);
+                iTextSharp.text.pdf.PdfReader pdfreader = (iTextSharp.text.pdf.PdfReader)(internalPdfMap[strPdfName]);
                 if (pdfreader == null)
                 {
                     Trace.WriteLine("The PDF File: {0} must specifed in DefineInternalPdfList before the Place action!\n", strPdfName);
@@ -1004,11 +1004,11 @@ namespace Beldevo.DocGenWrapper
             matrix.Translate(-fW / 2, -fH / 2);
            
             float[] elements = matrix.Elements;
-            cb.ConcatCTM(elements[0], elements[1], elements[2], elements[3], elements[4], elements[5]);
+            cb.ConcatCtm(elements[0], elements[1], elements[2], elements[3], elements[4], elements[5]);
 
             cb.Rectangle(0, 0, fW, fH);
             
-            cb.SetCMYKColorFill(0, 0, 0, 0);
+            cb.SetCmykColorFill(0, 0, 0, 0);
             cb.Fill();
             cb.RestoreState();
             if (bEmptyDoc)
@@ -1246,7 +1246,7 @@ namespace Beldevo.DocGenWrapper
                 {
                     bEmptyDoc = false;
                 }
-                Beldevo.DocGen.text.pdf.PdfReader pdfreader = (Beldevo.DocGen.text.pdf.PdfReader)(internalPdfMap[strPdfName]);
+                iTextSharp.text.pdf.PdfReader pdfreader = (iTextSharp.text.pdf.PdfReader)(internalPdfMap[strPdfName]);
                 if (pdfreader == null)
                 {
                     Trace.WriteLine("The PDF File: {0} must specifed in DefineInternalPdfList before the Place action!\n", strPdfName);
@@ -1268,7 +1268,7 @@ namespace Beldevo.DocGenWrapper
                 {
                     cb.SaveState();
                     cb.Rectangle(fClipRectx, fClipRecty, fClipRectW, fClipRectH);
-                    cb.SetCMYKColorFill(0, 0, 0, 0);
+                    cb.SetCmykColorFill(0, 0, 0, 0);
                     cb.Fill();
                     cb.RestoreState();
                 }
@@ -1529,7 +1529,7 @@ namespace Beldevo.DocGenWrapper
                         }
                     }
                     
-                    cb.SetCMYKColorFillF(0f, 0f, 0f, 1f);
+                    cb.SetCmykColorFillF(0f, 0f, 0f, 1f);
                     cb.BeginText();
                     
                     float fOffY = fPosY;
@@ -1631,7 +1631,7 @@ namespace Beldevo.DocGenWrapper
                     MemoryStream baos = new MemoryStream();
                     try
                     {
-                        XmpWriterOld xmp = new XmpWriterOld(baos);
+                        XmpWriter xmp = new XmpWriter(baos);
 
                         foreach (KeyValuePair<string, string> kv in xmlMetaDataMap)
                         {
@@ -1675,9 +1675,9 @@ namespace Beldevo.DocGenWrapper
                 ArrayList li = new ArrayList();
                 if (internalPdfMap.Count > 0)
                 {
-                    foreach (KeyValuePair<string, Beldevo.DocGen.text.pdf.PdfReader> kv in internalPdfMap)
+                    foreach (KeyValuePair<string, iTextSharp.text.pdf.PdfReader> kv in internalPdfMap)
                     {
-                        Beldevo.DocGen.text.pdf.PdfReader pdf =  kv.Value;
+                        iTextSharp.text.pdf.PdfReader pdf =  kv.Value;
                         if (pdf != null)
                         {
                             int pagenum = pdf.NumberOfPages;
@@ -1694,7 +1694,7 @@ namespace Beldevo.DocGenWrapper
                         foreach (object o in li)
                         {
                             string key = (string)o;
-                            var objclass = (Beldevo.DocGen.text.pdf.PdfReader)internalPdfMap[key];
+                            var objclass = (iTextSharp.text.pdf.PdfReader)internalPdfMap[key];
                             if (objclass != null)
                             {
                                 objclass.Close();
@@ -1716,8 +1716,8 @@ namespace Beldevo.DocGenWrapper
         {
             if (internalPdfMap.Count > 0)
             {
-                ICollection<Beldevo.DocGen.text.pdf.PdfReader> reader_col = internalPdfMap.Values;
-                foreach (Beldevo.DocGen.text.pdf.PdfReader r in reader_col)
+                ICollection<iTextSharp.text.pdf.PdfReader> reader_col = internalPdfMap.Values;
+                foreach (iTextSharp.text.pdf.PdfReader r in reader_col)
                 {
 
                     if (r != null)
@@ -1808,7 +1808,7 @@ namespace Beldevo.DocGenWrapper
                 return retval;
             }
             BaseColor color = null;
-            color = new CMYKColor(0, 0, 0, 1);
+            color = new CmykColor(0, 0, 0, 1);
             pPatternTemp = cb.CreatePattern(fWidth, fHeight, fWidth, fHeight, color);
             if (pPatternTemp != null)
             {
@@ -1904,7 +1904,7 @@ namespace Beldevo.DocGenWrapper
             }
             else if (type == 2)
             {
-                c = new CMYKColor(color[0], color[1], color[2], color[3]);
+                c = new CmykColor(color[0], color[1], color[2], color[3]);
             }
 
             PdfPatternPainter pPatternTemp = null;

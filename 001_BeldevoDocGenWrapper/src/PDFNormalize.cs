@@ -5,8 +5,8 @@ using System.Drawing.Drawing2D;
 using System.Collections;
 using System.Xml;
 
-using Beldevo.DocGen.text;
-using Beldevo.DocGen.text.pdf;
+using iTextSharp.text;
+using iTextSharp.text.pdf;
 namespace Beldevo.DocGenWrapper
 {
 	/// <summary>
@@ -248,7 +248,7 @@ namespace Beldevo.DocGenWrapper
 
                 int userunit = reader.GetPageUserUnit(pageNumber);
 
-                // Beldevo.DocGen.text Rectangle
+                // iTextSharp.text Rectangle
                 Rectangle orignCrop = null;
                 Rectangle orignTemplateCrop = null;
 
@@ -419,7 +419,7 @@ namespace Beldevo.DocGenWrapper
                     newPageHeight = tmpHeight;
                 }
 
-                pdfDoc.SetPageSize(new Beldevo.DocGen.text.Rectangle(newPageWidth, newPageHeight));
+                pdfDoc.SetPageSize(new iTextSharp.text.Rectangle(newPageWidth, newPageHeight));
                 pdfDoc.NewPage();
  
 
@@ -435,7 +435,7 @@ namespace Beldevo.DocGenWrapper
 					}
 					else
 					{
-						PRIndirectReference refPage = reader.GetPageOrigRef(pageNumber);
+						PrIndirectReference refPage = reader.GetPageOrigRef(pageNumber);
 						if(false == PDFToolBox.IsInDirectObjExist(refPage,parray2))
 						{
 							pdfDocument.EndPreSeparatedPage();

@@ -4,8 +4,10 @@ using System.Drawing;
 using System.Collections.Generic;
 using System.Diagnostics;
 
-using Beldevo.DocGen.text;
-using Beldevo.DocGen.text.pdf;
+using iTextSharp.text;
+using iTextSharp.text.pdf;
+using Image = iTextSharp.text.Image;
+using Rectangle = iTextSharp.text.Rectangle;
 using Beldevo.Win32Wrapper;
 
 namespace Beldevo.DocGenWrapper
@@ -73,7 +75,7 @@ namespace Beldevo.DocGenWrapper
 
                 pdfdoc.Open();
 
-                writer.SetPdfVersion(PdfWriter.PDF_VERSION_1_7);
+                writer.PdfVersion = PdfWriter.VERSION_1_7;
                 cb = writer.DirectContent;
                 pageLabels = new PdfPageLabels();
 
@@ -329,8 +331,8 @@ namespace Beldevo.DocGenWrapper
                     SeparationImage curImage = pair.Value;
                     if (null != curImage)
                     {
-                        CMYKColor altColor = new CMYKColor(curImage.AltColors[0], curImage.AltColors[1], curImage.AltColors[2], curImage.AltColors[3]);
-                        PdfSpotColor cs = new PdfSpotColor(curImage.SeparationName, altColor);
+                        CmykColor altColor = new CmykColor(curImage.AltColors[0], curImage.AltColors[1], curImage.AltColors[2], curImage.AltColors[3]);
+                        PdfSpotColor cs = new PdfSpotColor(curImage.SeparationName, 1f, altColor);
 
                         PdfIndirectReference irFill = cb.SetColorFillWithRef(cs, 1.0f);
 

@@ -4,8 +4,8 @@ using System.Collections;
 using System.IO;
 using System.Diagnostics;
 
-using Beldevo.DocGen.text;
-using Beldevo.DocGen.text.pdf;
+using iTextSharp.text;
+using iTextSharp.text.pdf;
 
 
 namespace Beldevo.DocGenWrapper
@@ -190,19 +190,19 @@ namespace Beldevo.DocGenWrapper
 			int nResult = 0;
 
 			// open the template pdf file, and get the total page number.
-			Beldevo.DocGen.text.pdf.PdfReader reader = null;
+			iTextSharp.text.pdf.PdfReader reader = null;
 
 			try
 			{
 				if(password.Length > 0)
 				{
-					reader = new Beldevo.DocGen.text.pdf.PdfReader(
+					reader = new iTextSharp.text.pdf.PdfReader(
 						strSrcPath, 
 						System.Text.Encoding.UTF8.GetBytes(password));
 				}
 				else
 				{
-					reader = new Beldevo.DocGen.text.pdf.PdfReader(strSrcPath);
+					reader = new iTextSharp.text.pdf.PdfReader(strSrcPath);
 				}
 			}
 			catch(Exception e)
@@ -255,7 +255,7 @@ namespace Beldevo.DocGenWrapper
 
 		// create the pdf file with specified page
 		public int CreateSubPDFWithPageNumber(string strFileName, 
-										 Beldevo.DocGen.text.pdf.PdfReader reader, 
+										 iTextSharp.text.pdf.PdfReader reader, 
 										 int nStart, int nEnd)
 		{
 			int nResult = 0;
@@ -338,7 +338,7 @@ namespace Beldevo.DocGenWrapper
 
 		// create the pdf file not bigger than 'splitsize' KB
 		public int CreateSubPDFWithFileSize(string strBaseDstFileName, 
-										   Beldevo.DocGen.text.pdf.PdfReader reader, 
+										   iTextSharp.text.pdf.PdfReader reader, 
 										   int nTotalPages)
 		{
 			int nResult = 0;

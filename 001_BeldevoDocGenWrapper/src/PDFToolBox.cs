@@ -1,7 +1,7 @@
 using System;
 using System.util;
 using System.Text;
-using Beldevo.DocGen.text.pdf;
+using iTextSharp.text.pdf;
 using System.Drawing.Printing;
 using System.Xml;
 using System.Diagnostics;
@@ -16,7 +16,7 @@ namespace Beldevo.DocGenWrapper
         {
         }
 
-        public static bool IsInDirectObjExist(PRIndirectReference inDirectRef, PdfArray arrays)
+        public static bool IsInDirectObjExist(PrIndirectReference inDirectRef, PdfArray arrays)
         {
             bool ret = false;
             ListIterator<PdfObject> i = arrays.GetListIterator();

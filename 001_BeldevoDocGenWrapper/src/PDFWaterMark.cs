@@ -4,8 +4,8 @@ using System.Collections;
 using System.Text;
 using System.IO;
 using System.Xml;
-using Beldevo.DocGen.text.pdf;
-using Beldevo.DocGen.text;
+using iTextSharp.text.pdf;
+using iTextSharp.text;
 using Beldevo.Win32Wrapper;
 
 namespace Beldevo.DocGenWrapper
@@ -85,7 +85,7 @@ namespace Beldevo.DocGenWrapper
             foreach (XmlNode node in strlist)
             {
                 XmlElement ele = (XmlElement)node;
-                BaseColor strokepaint = BaseColor.BLACK;
+                BaseColor strokepaint = BaseColor.Black;
                 int strokecolortype = 0;
                 bool transparency = false;
                 float objectopacity = 1.0f;
@@ -158,7 +158,7 @@ namespace Beldevo.DocGenWrapper
                             float m = float.Parse(tmparr[1]);
                             float y = float.Parse(tmparr[2]);
                             float k = float.Parse(tmparr[3]);
-                            strokepaint = new CMYKColor(c, m, y, k);
+                            strokepaint = new CmykColor(c, m, y, k);
                         }
                     }
                 }
@@ -210,7 +210,7 @@ namespace Beldevo.DocGenWrapper
                 XmlElement ele = (XmlElement)node;
                 float roate = 0.0f;
                 bool bmask = false;
-                CMYKColor maskcolor = new CMYKColor(0, 0, 0, 1);
+                CmykColor maskcolor = new CmykColor(0, 0, 0, 1);
                 bool transparency = false;
                 float objectopacity = 1.0f;
                 int blendmode = 0;
@@ -262,7 +262,7 @@ namespace Beldevo.DocGenWrapper
                         float m = float.Parse(tmparr[1]);
                         float y = float.Parse(tmparr[2]);
                         float k = float.Parse(tmparr[3]);
-                        maskcolor = new CMYKColor(c, m, y, k);
+                        maskcolor = new CmykColor(c, m, y, k);
                     }
                 }
                 if (ele.HasAttribute("transparency"))
@@ -564,7 +564,7 @@ namespace Beldevo.DocGenWrapper
                                 }
                             }
                         }
-                        else if (picType == ImageType.START_TYPE_WMF_IMAGE || picType == ImageType.START_TYPE_GIF_IMAGE || 
+                        else if (picType == ImageType.START_TYPE_WMF_IMAGE || picType == ImageType.GIF || 
                             picType == ImageType.START_TYPE_JPEGXR_IMAGE)
                         {
                             string tmpimagepath;
@@ -602,7 +602,7 @@ namespace Beldevo.DocGenWrapper
                     }
                     else if (nXres <= 10 || nYres <= 10)
                     {
-                        if (picType == ImageType.START_TYPE_JPEG_IMAGE)
+                        if (picType == ImageType.JPEG)
                         {
                             float jpgDpiX = 72;
                             float jpgDpiY = 72;
@@ -690,7 +690,7 @@ namespace Beldevo.DocGenWrapper
                             cb.SetOverPrint(true, true);
                         }
 
-                        cb.SetCMYKColorFillF(waterimage.maskcolor.Cyan, waterimage.maskcolor.Magenta,
+                        cb.SetCmykColorFillF(waterimage.maskcolor.Cyan, waterimage.maskcolor.Magenta,
                             waterimage.maskcolor.Yellow, waterimage.maskcolor.Black);
                         cb.AddImage(image, true);
                         cb.RestoreState();
@@ -700,7 +700,7 @@ namespace Beldevo.DocGenWrapper
                         image.RotationDegrees = waterimage.roate;
                         image.SetAbsolutePosition(0, 0);
                         pt = cb.CreateTemplate(newwidth, newheight);
-                        pt.SetCMYKColorFillF(1, 0, 0, 0);
+                        pt.SetCmykColorFillF(1, 0, 0, 0);
                         pt.AddImage(image);
                         imageMap.Add(waterimage.path, pt);
                         cb.AddTemplate(pt, waterimage.offsetx + pageleft, waterimage.offsety + pagebottom);

@@ -55,12 +55,12 @@ namespace Beldevo.DocGenWrapper
             PhraseObj phraseObj;
             foreach (IBaseFlowObj baseFlowObj in paragraphObj.FlowObjList)
             {
-                if (baseFlowObj.Type == (int)EBaseObjType.BOT_Chunk)
+                if (baseFlowObj.Type == (int)BaseFlowType.FLOW_TYPE_CHUNK)
                 {
                     chunkObj = new ChunkObj((ChunkObj)baseFlowObj);
                     this.m_FlowObjList.Add(chunkObj);
                 }
-                else if (baseFlowObj.Type == (int)EBaseObjType.BOT_Phrase)
+                else if (baseFlowObj.Type == (int)BaseFlowType.FLOW_TYPE_PHRASE)
                 {
                     phraseObj = new PhraseObj((PhraseObj)baseFlowObj);
                     this.m_FlowObjList.Add(phraseObj);
@@ -136,12 +136,12 @@ namespace Beldevo.DocGenWrapper
             PhraseObj phraseObj;
             foreach (IBaseFlowObj baseFlowObj in m_FlowObjList)
             {
-                if (baseFlowObj.Type == (int)EBaseObjType.BOT_Chunk)
+                if (baseFlowObj.Type == (int)BaseFlowType.FLOW_TYPE_CHUNK)
                 {
                     chunkObj = (ChunkObj)baseFlowObj;
                     chunkObj.ToXml(write);
                 }
-                else if (baseFlowObj.Type == (int)EBaseObjType.BOT_Phrase)
+                else if (baseFlowObj.Type == (int)BaseFlowType.FLOW_TYPE_PHRASE)
                 {
                     phraseObj = (PhraseObj)baseFlowObj;
                     phraseObj.ToXml(write);
@@ -335,7 +335,7 @@ namespace Beldevo.DocGenWrapper
 
         public virtual int Type
         {
-            get { return (int)EBaseObjType.BOT_Paragraph; }
+            get { return (int)BaseFlowType.FLOW_TYPE_PARAGRAPH; }
         }
 
         #endregion

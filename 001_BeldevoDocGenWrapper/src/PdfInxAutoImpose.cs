@@ -6,9 +6,9 @@ using System.Diagnostics;
 using System.Threading;
 using System.Collections.Generic;
 using System.Drawing.Drawing2D;
-using Beldevo.DocGen;
-using Beldevo.DocGen.text;
-using Beldevo.DocGen.text.pdf;
+using iTextSharp;
+using iTextSharp.text;
+using iTextSharp.text.pdf;
 
 namespace Beldevo.DocGenWrapper
 {
@@ -601,7 +601,7 @@ namespace Beldevo.DocGenWrapper
                     return 0;
 
                 cb.SetLineWidth(fMarkLineWidth);
-                cb.SetCMYKColorStrokeF(0.0f, 0.0f, 0.0f, 1.0f);
+                cb.SetCmykColorStrokeF(0.0f, 0.0f, 0.0f, 1.0f);
 
 				for (int nVertIndex = 0; nVertIndex < m_nNumY; nVertIndex++)
                 {
@@ -613,7 +613,7 @@ namespace Beldevo.DocGenWrapper
 
 						Matrix mat = subPageObj.ContentMatrix;
 						float[] fElements = mat.Elements;
-						cb.ConcatCTM(fElements[0],fElements[1],fElements[2],fElements[3],fElements[4],fElements[5]);
+						cb.ConcatCtm(fElements[0],fElements[1],fElements[2],fElements[3],fElements[4],fElements[5]);
 
 						float fLeftX = 0.0f;
 						float fBottomY = 0.0f;

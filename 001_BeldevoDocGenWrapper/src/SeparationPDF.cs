@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Collections;
-using Beldevo.DocGen.text.pdf;
+using iTextSharp.text.pdf;
 using System.Drawing.Drawing2D;
 
 namespace Beldevo.DocGenWrapper

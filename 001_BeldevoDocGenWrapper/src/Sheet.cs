@@ -1,6 +1,6 @@
 using System.Drawing.Drawing2D;
 
-using Beldevo.DocGen.text;
+using iTextSharp.text;
 
 namespace Beldevo.DocGenWrapper
 {

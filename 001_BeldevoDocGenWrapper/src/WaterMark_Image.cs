@@ -1,6 +1,6 @@
 using System;
-using Beldevo.DocGen.text;
-using Beldevo.DocGen.text.pdf;
+using iTextSharp.text;
+using iTextSharp.text.pdf;
 using Beldevo.Win32Wrapper;
 
 namespace Beldevo.DocGenWrapper
@@ -10,7 +10,7 @@ namespace Beldevo.DocGenWrapper
         public float roate;
 
         public bool bmask;
-        public CMYKColor maskcolor;
+        public CmykColor maskcolor;
 
         public bool transparency;
         public float objectopacity;
@@ -26,7 +26,7 @@ namespace Beldevo.DocGenWrapper
         public String path;
 
         public WaterMark_Image(float roate,
-            bool bmask, CMYKColor maskcolor,
+            bool bmask, CmykColor maskcolor,
             bool transparency, float objectopacity, int blendmode, bool overprint,
             float offsetx, float offsety,
             bool ontoppage,
@@ -58,13 +58,13 @@ namespace Beldevo.DocGenWrapper
             this.path = path;
 
             int imagetype = ImageType.GetImageType(path);
-            if (imagetype == ImageType.BITMAP_TIFF)
+            if (imagetype == ImageType.TIFF)
             {
                 int Compression = 0;
                 int ncmprssRatioIndex = 0;
                 float cmprssRatio = 0;
                 float clsCmprssRatio = 0;
-                int nRetCode = Win32ImageConvertWrapper.Check1BitTIFF(path, out Compression, out ncmprssRatioIndex, out cmprssRatio, out clsCmprssRatio);
+                int nRetCode = Win32ImageConvertWrapper.Check1BitTIFF(path, ref Compression, ref ncmprssRatioIndex, ref cmprssRatio, ref clsCmprssRatio);
                 if (nRetCode != 0)
                 {
                     this.bmask = false;

@@ -1,6 +1,6 @@
 using System;
-using Beldevo.DocGen.text;
-using Beldevo.DocGen.text.pdf;
+using iTextSharp.text;
+using iTextSharp.text.pdf;
 using Beldevo.Win32Wrapper;
 
 namespace Beldevo.DocGenWrapper

@@ -1,3 +1,6 @@
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
 using System.Runtime.InteropServices;
 
 namespace Beldevo.Win32Wrapper
@@ -30,5 +33,41 @@ namespace Beldevo.Win32Wrapper
 
         [DllImport("ImageConvert.dll", EntryPoint="GetJpegInfo")]
         public static extern int GetJpegInfo(string strSrcFile, ref int nImageWidth, ref int nImageHeight, ref float fResX, ref float fResY);
+
+        // converts the image to a temporary JPEG; returns its path, or null
+        public static string ConvertImage2Jpg(string strConvertName, int nJpgQuality)
+        {
+            string strJpgName = Path.GetTempFileName();
+            if (ConvertImage2Jpg(strConvertName, strJpgName, nJpgQuality))
+            {
+                return strJpgName;
+            }
+            File.Delete(strJpgName);
+            return null;
+        }
+
+        // converts a WMF to a temporary JPEG through GDI+; returns its path, or null
+        public static string ConvertWmf2JpgByGdiPlus(string strWmfName)
+        {
+            try
+            {
+                using (Image image = Image.FromFile(strWmfName))
+                using (Bitmap bitmap = new Bitmap(image.Width, image.Height))
+                {
+                    using (Graphics graphics = Graphics.FromImage(bitmap))
+                    {
+                        graphics.Clear(Color.White);
+                        graphics.DrawImage(image, 0, 0, image.Width, image.Height);
+                    }
+                    string strJpgName = Path.GetTempFileName();
+                    bitmap.Save(strJpgName, ImageFormat.Jpeg);
+                    return strJpgName;
+                }
+            }
+            catch (System.Exception)
+            {
+                return null;
+            }
+        }
     }
 }

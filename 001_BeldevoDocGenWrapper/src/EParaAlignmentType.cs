@@ -1,0 +1,7 @@
+namespace Beldevo.DocGenWrapper
+{
+    public enum EParaAlignmentType
+    {
+        PAT_Left = 0
+    }
+}
