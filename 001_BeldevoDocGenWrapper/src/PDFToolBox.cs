@@ -51,7 +51,7 @@ namespace Beldevo.DocGenWrapper
 
         public static string GetCurrentDLLPathWithName()
         {
-            string strPath = Assembly.GetExecutingAssembly().CodeBase.Substring(8);
+            string strPath = new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath;
             return strPath;
         }
 
