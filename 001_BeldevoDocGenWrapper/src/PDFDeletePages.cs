@@ -392,14 +392,14 @@ namespace Beldevo.DocGenWrapper
             {
                 if (this.bEvenPage)
                 {
-                    if (nPageIndex % 2 != 0)
+                    if (nPageIndex % 2 == 0)
                     {
                         return true;
                     }
                 }
                 else
                 {
-                    if (nPageIndex % 2 == 0)
+                    if (nPageIndex % 2 != 0)
                     {
                         return true;
                     }
@@ -407,7 +407,7 @@ namespace Beldevo.DocGenWrapper
             }
             else if (this.bMultipleTimesPageRange)
             {
-                if ((nPageIndex % this.nMultipleNumber) != 0)
+                if ((nPageIndex % this.nMultipleNumber) == 0)
                 {
                     return true;
                 }

@@ -146,9 +146,9 @@ namespace Beldevo.DocGenWrapper
                     throw new Exception("PDFReplacePages: replace pdf file is not exist\n");
                 }
 
-                if (pathelement.HasAttribute("password"))
+                if (element.HasAttribute("password"))
                 {
-                    subpassword = pathelement.GetAttribute("password");
+                    subpassword = element.GetAttribute("password");
                 }
                 PdfReader reader;
                 try

@@ -8,14 +8,32 @@ namespace iTextSharp.text.pdf
 {
     public static class PreSeparationExtensions
     {
-        private class SeparationGroup
+        // the open group of a document, and the /SeparationInfo of each page set so far, by page number
+        private class SeparationState : PdfPageEventHelper
         {
             public PdfWriter Writer;
             public PdfArray Pages;
             public PdfIndirectReference PagesRef;
+            public readonly System.Collections.Generic.Dictionary<int, PdfDictionary> PageInfos = new System.Collections.Generic.Dictionary<int, PdfDictionary>();
+
+            // the page dictionary is built after this: it gets the page's own /SeparationInfo, or none
+            public override void OnEndPage(PdfWriter writer, Document document)
+            {
+                PdfDictionary info;
+                if (PageInfos.TryGetValue(writer.CurrentPageNumber, out info))
+                {
+                    writer.PageDictionary.Put(SeparationInfo, info);
+                }
+                else
+                {
+                    writer.PageDictionary.Remove(SeparationInfo);
+                }
+            }
         }
 
-        private static readonly ConditionalWeakTable<PdfDocument, SeparationGroup> s_groups = new ConditionalWeakTable<PdfDocument, SeparationGroup>();
+        private static readonly PdfName SeparationInfo = new PdfName("SeparationInfo");
+        private static readonly PdfName DeviceColorant = new PdfName("DeviceColorant");
+        private static readonly ConditionalWeakTable<PdfDocument, SeparationState> s_states = new ConditionalWeakTable<PdfDocument, SeparationState>();
 
         extension(PdfWriter writer)
         {
@@ -24,7 +42,12 @@ namespace iTextSharp.text.pdf
                 get
                 {
                     PdfDocument document = (PdfDocument)typeof(PdfWriter).GetField("Pdf", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(writer);
-                    s_groups.GetValue(document, d => new SeparationGroup()).Writer = writer;
+                    SeparationState state = s_states.GetValue(document, d => new SeparationState());
+                    if (state.Writer == null)
+                    {
+                        state.Writer = writer;
+                        writer.PageEvent = state;
+                    }
                     return document;
                 }
             }
@@ -35,36 +58,36 @@ namespace iTextSharp.text.pdf
             public void BeginPreSeparatedPage()
             {
                 document.EndPreSeparatedPage();
-                SeparationGroup group = s_groups.GetValue(document, d => new SeparationGroup());
-                group.Pages = new PdfArray();
-                group.PagesRef = group.Writer.PdfIndirectReference;
+                SeparationState state = s_states.GetValue(document, d => new SeparationState());
+                state.Pages = new PdfArray();
+                state.PagesRef = state.Writer.PdfIndirectReference;
             }
 
             // the current page belongs to the open group, with this colorant
             public void SetSeparationInfo(PdfString colorant)
             {
-                SeparationGroup group;
-                if (!s_groups.TryGetValue(document, out group) || group.Pages == null)
+                SeparationState state;
+                if (!s_states.TryGetValue(document, out state) || state.Pages == null)
                 {
                     return;
                 }
-                PdfWriter writer = group.Writer;
-                group.Pages.Add(writer.GetPageReference(writer.CurrentPageNumber));
+                PdfWriter writer = state.Writer;
+                state.Pages.Add(writer.GetPageReference(writer.CurrentPageNumber));
                 PdfDictionary info = new PdfDictionary();
-                info.Put(PdfName.Pages, group.PagesRef);
-                info.Put(new PdfName("DeviceColorant"), colorant);
-                writer.PageDictionary.Put(new PdfName("SeparationInfo"), info);
+                info.Put(PdfName.Pages, state.PagesRef);
+                info.Put(DeviceColorant, colorant);
+                state.PageInfos[writer.CurrentPageNumber] = info;
             }
 
             public void EndPreSeparatedPage()
             {
-                SeparationGroup group;
-                if (!s_groups.TryGetValue(document, out group) || group.Pages == null)
+                SeparationState state;
+                if (!s_states.TryGetValue(document, out state) || state.Pages == null)
                 {
                     return;
                 }
-                group.Writer.AddToBody(group.Pages, group.PagesRef);
-                group.Pages = null;
+                state.Writer.AddToBody(state.Pages, state.PagesRef);
+                state.Pages = null;
             }
         }
 
@@ -72,14 +95,14 @@ namespace iTextSharp.text.pdf
         {
             public bool GetPagePreSeparation(int page)
             {
-                return reader.GetPageN(page).GetAsDict(new PdfName("SeparationInfo")) != null;
+                return reader.GetPageN(page).GetAsDict(SeparationInfo) != null;
             }
 
             // the page's /DeviceColorant, or "" where it has none
             public string GetPagePreSeparationName(int page)
             {
-                PdfDictionary info = reader.GetPageN(page).GetAsDict(new PdfName("SeparationInfo"));
-                PdfObject colorant = info == null ? null : PdfReader.GetPdfObject(info.Get(new PdfName("DeviceColorant")));
+                PdfDictionary info = reader.GetPageN(page).GetAsDict(SeparationInfo);
+                PdfObject colorant = info == null ? null : PdfReader.GetPdfObject(info.Get(DeviceColorant));
                 if (colorant is PdfName)
                 {
                     return PdfName.DecodeName(colorant.ToString());
@@ -90,7 +113,7 @@ namespace iTextSharp.text.pdf
             // the references of all pages of the page's group
             public PdfArray GetPagePreSeparationPageArray(int page)
             {
-                PdfDictionary info = reader.GetPageN(page).GetAsDict(new PdfName("SeparationInfo"));
+                PdfDictionary info = reader.GetPageN(page).GetAsDict(SeparationInfo);
                 return info == null ? null : info.GetAsArray(PdfName.Pages);
             }
 
