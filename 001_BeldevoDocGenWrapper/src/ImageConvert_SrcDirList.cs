@@ -71,7 +71,7 @@ namespace Beldevo.DocGenWrapper
 							{
 								if(filterTmp.CompareTo("*.*") == 0)
 								{
-									filterArr = new string[]{"*.BMP", "*.TIFF", "*.TIF", "*.JPEG", "*.JPG", "*.PNG", "*.GIF"};
+									filterArr = new string[]{"*.bmp", "*.tiff", "*.tif", "*.jpeg", "*.jpg", "*.png", "*.gif"};
 									break;
 								}
 							}

@@ -244,19 +244,19 @@ namespace Beldevo.DocGenWrapper
 			{
 				if(bEvenPage)
 				{
-					if(nPageIndex %2 != 0)
+					if(nPageIndex %2 == 0)
 					{
 						return true;
 					}
 				}else{
-					if(nPageIndex % 2 == 0)
+					if(nPageIndex % 2 != 0)
 					{
 						return true;
 					}
 				}	
 			}else if(bMultipleTimesPageRange)
 			{
-				if(nPageIndex % nMultipleNumber != 0)
+				if(nPageIndex % nMultipleNumber == 0)
 				{
 					return true;
 				}

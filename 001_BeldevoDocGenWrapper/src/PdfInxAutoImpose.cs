@@ -500,7 +500,7 @@ namespace Beldevo.DocGenWrapper
             string strInxSrcBasePath = strInxSrcPath.Substring(0, nSlashPos);
             string strInxPassword = inxFile.InxPassword;
             bool bForceDst = inxFile.OverrideSource;
-            string strDstInxPath = inxFile.DstInxpath;
+            string strDstInxPath = bForceDst ? strInxSrcBasePath : inxFile.DstInxpath;
 
             InxImp inxImp = GeAutoImposeInxImp(inxFile);
 

@@ -4,12 +4,33 @@
 #include <string.h>
 #include <wand/MagickWand.h>
 
+/* the callers hand on Windows paths ('\\' separators): this machine's form of the path */
+static const char *LocalPath(const char *path, char *local, size_t size)
+{
+    char *c;
+    snprintf(local, size, "%s", path);
+    for (c = local; *c != '\0'; c++)
+    {
+        if (*c == '\\')
+        {
+            *c = '/';
+        }
+    }
+    return local;
+}
+
+/* once, when the library is loaded: MagickWand's start is not safe from several threads at a time */
+__attribute__((constructor)) static void StartMagickWand(void)
+{
+    MagickWandGenesis();
+}
+
 static MagickWand *ReadWand(const char *path)
 {
     MagickWand *wand;
-    MagickWandGenesis();
+    char local[4096];
     wand = NewMagickWand();
-    if (MagickReadImage(wand, path) == MagickFalse)
+    if (MagickReadImage(wand, LocalPath(path, local, sizeof(local))) == MagickFalse)
     {
         DestroyMagickWand(wand);
         return NULL;
@@ -35,6 +56,7 @@ static void GetResolution(MagickWand *wand, float *fResX, float *fResY)
 int ConvertImage2Jpg(const char *strConvertName, const char *strJpgName, int nJpgQuality)
 {
     MagickWand *wand = ReadWand(strConvertName);
+    char local[4096];
     int ok;
     if (wand == NULL)
     {
@@ -49,7 +71,7 @@ int ConvertImage2Jpg(const char *strConvertName, const char *strJpgName, int nJp
     MagickSetImageAlphaChannel(wand, RemoveAlphaChannel);
     MagickSetImageFormat(wand, "JPEG");
     MagickSetImageCompressionQuality(wand, (size_t)nJpgQuality);
-    ok = MagickWriteImage(wand, strJpgName) == MagickTrue;
+    ok = MagickWriteImage(wand, LocalPath(strJpgName, local, sizeof(local))) == MagickTrue;
     DestroyMagickWand(wand);
     return ok;
 }
@@ -69,7 +91,8 @@ void GetJpgResolution(const char *strConvertName, float *fResX, float *fResY)
 int IsBigSizeTIFF(const char *strSrcFile)
 {
     unsigned char header[4] = {0};
-    FILE *file = fopen(strSrcFile, "rb");
+    char local[4096];
+    FILE *file = fopen(LocalPath(strSrcFile, local, sizeof(local)), "rb");
     if (file == NULL)
     {
         return 0;

@@ -63,6 +63,49 @@ namespace Beldevo.DocGenWrapper.Tests
             return path;
         }
 
+        // a 200x100 image at 100 dpi, white with a red block, in the format its extension names (PNG, GIF, BMP, JPEG)
+        public static string MakeImage(string path)
+        {
+            using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(200, 100, System.Drawing.Imaging.PixelFormat.Format24bppRgb))
+            {
+                bitmap.SetResolution(100, 100);
+                using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(bitmap))
+                {
+                    g.Clear(System.Drawing.Color.White);
+                    g.FillRectangle(System.Drawing.Brushes.Red, 10, 10, 80, 40);
+                }
+                string ext = Path.GetExtension(path).ToLower();
+                bitmap.Save(path, ext == ".png" ? System.Drawing.Imaging.ImageFormat.Png : ext == ".gif" ? System.Drawing.Imaging.ImageFormat.Gif
+                    : ext == ".bmp" ? System.Drawing.Imaging.ImageFormat.Bmp : System.Drawing.Imaging.ImageFormat.Jpeg);
+            }
+            return path;
+        }
+
+        // an uncompressed TIFF of width x height at dpi, black in its top-left quarter: 1-bit (WhiteIsZero), or 8-bit grey
+        // (System.Drawing's TIFF writer clashes with ImageMagick's in one process)
+        public static string MakeTiff(string path, int bits = 1, int width = 200, int height = 100, int dpi = 100)
+        {
+            int stride = (width * bits + 7) / 8;
+            int[,] tags = { { 256, 3, width }, { 257, 3, height }, { 258, 3, bits }, { 259, 3, 1 }, { 262, 3, bits == 1 ? 0 : 1 }, { 273, 4, 8 + 2 + 12 * 12 + 4 + 16 },
+                { 277, 3, 1 }, { 278, 3, height }, { 279, 4, stride * height }, { 282, 5, 8 + 2 + 12 * 12 + 4 }, { 283, 5, 8 + 2 + 12 * 12 + 4 + 8 }, { 296, 3, 2 } };
+            using (BinaryWriter w = new BinaryWriter(File.Create(path)))
+            {
+                w.Write(new byte[] { (byte)'I', (byte)'I', 42, 0 });
+                w.Write(8);
+                w.Write((short)12);
+                for (int i = 0; i < 12; i++)
+                {
+                    w.Write((short)tags[i, 0]); w.Write((short)tags[i, 1]); w.Write(1); w.Write(tags[i, 2]);
+                }
+                w.Write(0);
+                w.Write(dpi); w.Write(1); w.Write(dpi); w.Write(1);
+                for (int y = 0; y < height; y++)
+                    for (int x = 0; x < stride; x++)
+                        w.Write((byte)((y < height / 2 && x < stride / 2) == (bits == 1) ? 0xFF : 0x00));
+            }
+            return path;
+        }
+
         private static void WriteText(PdfWriter writer, string text)
         {
             PdfContentByte cb = writer.DirectContent;
