@@ -117,6 +117,7 @@ namespace Beldevo.DocGenWrapper
 
             foreach (PageObj page in m_PageList)
             {
+                doc.NewPage();
                 List<FlowAreaContainer> listFlowArea = new List<FlowAreaContainer>();
 
                 bool bTraceFlowArea = page.IsTraceFlowArea;
@@ -395,7 +396,7 @@ namespace Beldevo.DocGenWrapper
         {
             int nRet = 0;
 
-            PageObj pageObj = new PageObj(fWidth, fHeight, 0, 0, 0, 0);
+            PageObj pageObj = new PageObj(fWidth, fHeight, 0, 0, 0, 0, m_DeafultFontObj, false);
             m_PageList.Add(pageObj);
             m_CurrentPageObj = pageObj;
 

@@ -8,7 +8,7 @@ using static Beldevo.DocGenWrapper.Tests.TestPdf;
 namespace Beldevo.DocGenWrapper.Tests
 {
     // The info, text, watermark, image and inx jobs of PDFToolBox, each through its PDF_* call.
-    public class InfoImageInxJobsTests
+    public class InfoImageInxJobsTests : System.IDisposable
     {
         private readonly string dir = NewDir();
 
@@ -18,6 +18,8 @@ namespace Beldevo.DocGenWrapper.Tests
         }
 
         private string P(string name) { return Win(Path.Combine(dir, name)); }
+
+        public void Dispose() { Directory.Delete(dir, true); }
 
         [Fact]
         public void PDFInfoReader_ReportsTheSelectedPage_OrAllPagesIntoAFile()
@@ -66,15 +68,9 @@ namespace Beldevo.DocGenWrapper.Tests
             string text = System.Text.Encoding.ASCII.GetString(page1);
             Assert.Contains("0 1 0 0 k", text);                                   // the mask in its colour
             Assert.Contains("/IM true", text);                                    // drawn as a stencil mask
-            Assert.Contains("DejaVuSans", string.Join(" ", Fonts(reader, 1)));     // the font of font2file.ini
+            Assert.Contains("DejaVuSans", Fonts(wm));                             // the font of font2file.ini
             Assert.Equal(2, Forms(reader, 1));                                   // the PNG and the GIF
             Assert.Equal(0, Forms(reader, 3));
-        }
-
-        private static string[] Fonts(PdfReader reader, int page)
-        {
-            PdfDictionary fonts = reader.GetPageN(page).GetAsDict(PdfName.Resources).GetAsDict(PdfName.Font);
-            return fonts == null ? new string[0] : fonts.Keys.Select(k => fonts.GetAsDict(k).GetAsName(PdfName.Basefont).ToString()).ToArray();
         }
 
         private static int Forms(PdfReader reader, int page)

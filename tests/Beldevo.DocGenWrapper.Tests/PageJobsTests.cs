@@ -7,7 +7,7 @@ using static Beldevo.DocGenWrapper.Tests.TestPdf;
 namespace Beldevo.DocGenWrapper.Tests
 {
     // The page jobs of PDFToolBox, each through its PDF_* call, reading the result files.
-    public class PageJobsTests
+    public class PageJobsTests : System.IDisposable
     {
         private readonly string dir = NewDir();
         private readonly string a;   // 4 pages: 300x400, 400x300, 300x400 rotated, 200x200
@@ -18,6 +18,8 @@ namespace Beldevo.DocGenWrapper.Tests
         }
 
         private string P(string name) { return Win(Path.Combine(dir, name)); }
+
+        public void Dispose() { Directory.Delete(dir, true); }
 
         [Fact]
         public void Nup_PutsFourPagesOnASheet()

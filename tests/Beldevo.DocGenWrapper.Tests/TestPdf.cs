@@ -135,6 +135,16 @@ namespace Beldevo.DocGenWrapper.Tests
             return sizes;
         }
 
+        // the base font names of all fonts in the file
+        public static string Fonts(string path)
+        {
+            PdfReader reader = new PdfReader(path);
+            string fonts = string.Join(" ", Enumerable.Range(1, reader.XrefSize - 1).Select(i => reader.GetPdfObject(i) as PdfDictionary)
+                .Where(d => d != null && PdfName.Font.Equals(d.Get(PdfName.TYPE))).Select(d => d.GetAsName(PdfName.Basefont).ToString()));
+            reader.Close();
+            return fonts;
+        }
+
         // the text that each page shows (inside its crop box)
         public static string[] Texts(string path)
         {

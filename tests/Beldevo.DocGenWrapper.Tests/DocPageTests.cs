@@ -1,0 +1,127 @@
+using System.IO;
+using System.Linq;
+using Xunit;
+using static Beldevo.DocGenWrapper.Tests.TestPdf;
+
+namespace Beldevo.DocGenWrapper.Tests
+{
+    // Doc pages: PDF_DocPage on a DocPage file, and DocPageHelper's composition calls.
+    public class DocPageTests : System.IDisposable
+    {
+        private readonly string dir = NewDir();
+
+        private string P(string name) { return Win(Path.Combine(dir, name)); }
+
+        public void Dispose() { Directory.Delete(dir, true); }
+
+        private const string Area = "<FlowArea Width=\"300\" Height=\"200\" PosX=\"50\" PosY=\"50\">";
+
+        private static string Page(string content)
+        {
+            return "<Page Width=\"400\" Height=\"300\">" + Area + content + "</FlowArea></Page>";
+        }
+
+        private static string Para(string text, string font = "")
+        {
+            return "<Paragraph>" + font + "<Chunk><S>" + text + "</S></Chunk></Paragraph>";
+        }
+
+        private static string Lists()
+        {
+            return string.Concat(Enumerable.Range(0, 5).Select(t => $"<List Type=\"{t}\"" + (t == 3 ? " NumberType=\"0\"" : t == 4 ? " CharNumber=\"52\"" : "")
+                + $"><ListItem><Chunk><S>Type{t}</S></Chunk></ListItem></List>"));
+        }
+
+        // the DocPage file, then PDF_DocPage on it; its return code
+        private int DocPage(params string[] pages)
+        {
+            File.WriteAllText(Path.Combine(dir, "page.xml"), "<DocPage><Font Name=\"DejaVu Sans\" Size=\"12\"/>" + string.Concat(pages) + "</DocPage>");
+            return PDFToolBox.PDF_DocPage($"<DocPage><FileName docpagexml=\"{P("page.xml")}\" docpagepdf=\"{P("page.pdf")}\"/></DocPage>");
+        }
+
+        [Fact]
+        public void DocPage_WritesTheTextTableAndListsInTheFontsNamed()
+        {
+            Assert.Equal(0, DocPage(Page(Para("Hello") + "<Table WidthPercentage=\"80\" WidthArray=\"1 1\"><Cell Phrase=\"1\"><Phrase><Chunk><S>CellA</S></Chunk></Phrase></Cell>"
+                + "<Cell Phrase=\"1\"><Phrase><Font Name=\"DejaVu Serif\" Size=\"10\"/><Chunk><S>CellB</S></Chunk></Phrase></Cell></Table>" + Lists())));
+            string pdf = Path.Combine(dir, "page.pdf");
+            Assert.Equal("1 CellA CellB Hello I Type0 Type1 Type2 Type3 Type4 Α ① ✔", string.Join(" ", Texts(pdf).Single().Split(' ').OrderBy(w => w, System.StringComparer.Ordinal)));
+            string fonts = Fonts(pdf);
+            Assert.Contains("DejaVuSans", fonts);
+            Assert.Contains("DejaVuSerif", fonts);
+        }
+
+        [Fact]
+        public void DocPageHelper_ComposesInCode_AndWithItsXmlWriter()
+        {
+            DocPageHelper helper = new DocPageHelper();
+            helper.SetDefaultFont("DejaVu Sans", 12);
+            Assert.Equal(0, helper.BeginPage(400, 300));
+            helper.BeginFlowArea(300, 200, 50, 50);
+            FontObj font = new FontObj("DejaVu Serif", 14);
+            ParagraphObj paragraph = new ParagraphObj();
+            paragraph.FontObject = font;
+            paragraph.FlowObjList.Add(new ChunkObj("Hello", font));
+            Assert.Equal(0, helper.AddParagraph(paragraph));
+            Assert.Equal(0, helper.AddPhrase(new PhraseObj("DejaVu Sans", 12, "Phrase")));
+            Assert.Equal(0, helper.AddTableFromXml("<Table WidthArray=\"1\"><DefaultCellProperty/><Cell Phrase=\"1\"><Phrase><Chunk><S>Cell</S></Chunk></Phrase></Cell></Table>"));
+            Assert.Equal(0, helper.AddListFromXml("<List Type=\"1\"><ListItem><Chunk><S>Item</S></Chunk></ListItem></List>"));
+            helper.EndFlowArea();
+            helper.EndPage();
+            Assert.Equal(0, helper.OutputFile(Path.Combine(dir, "code.pdf"), false));
+            Assert.Equal(new[] { "Hello Phrase Cell I Item" }, Texts(Path.Combine(dir, "code.pdf")));
+
+            // what Save writes, Load reads back to the same PDF
+            Assert.Equal(0, helper.Save(Path.Combine(dir, "code.xml")));
+            DocPageHelper loaded = new DocPageHelper();
+            Assert.Equal(0, loaded.Load(Path.Combine(dir, "code.xml")));
+            Assert.Equal(0, loaded.OutputFile(Path.Combine(dir, "loaded.pdf"), false));
+            Assert.Equal(Texts(Path.Combine(dir, "code.pdf")), Texts(Path.Combine(dir, "loaded.pdf")));
+
+            DocPageHelper writer = new DocPageHelper();
+            Assert.Equal(0, writer.InitXml("DejaVu Sans", 12));
+            writer.BeginPageXml(400, 300);
+            writer.BeginFlowAreaXml(300, 200, 50, 50);
+            writer.AddParagraphXml(Para("Written"));
+            writer.AddChunkXml("<Chunk><S>Chunk</S></Chunk>");
+            writer.EndFlowAreaXml();
+            writer.EndPageXml();
+            Assert.Equal(0, writer.FinishXml());
+            Assert.Equal(0, writer.SaveXml(Path.Combine(dir, "writer.xml")));
+            Assert.Equal(0, PDFToolBox.PDF_DocPage($"<DocPage><FileName docpagexml=\"{P("writer.xml")}\" docpagepdf=\"{P("writer.pdf")}\"/></DocPage>"));
+            Assert.Equal(new[] { "Written Chunk" }, Texts(Path.Combine(dir, "writer.pdf")));
+        }
+
+        [Fact]
+        public void Pages_EachPageStartsAPage_AndOverflowContinuesOnTheNext()
+        {
+            string text = string.Join(" ", Enumerable.Range(1, 300).Select(i => "Word" + i));
+            Assert.Equal(0, DocPage(Page(Para("One")), Page(Para(text))));
+            string[] pages = Texts(Path.Combine(dir, "page.pdf"));
+            Assert.Equal("One", pages[0]);
+            Assert.True(pages.Length > 2);
+            Assert.StartsWith("Word1 ", pages[1]);
+            Assert.EndsWith("Word300", pages.Last());
+        }
+
+        [Fact]
+        public void Lists_WrittenByToXml_ReadBackAsTheSameType()
+        {
+            Assert.Equal(0, DocPage(Page(Lists())));
+            DocPageHelper helper = new DocPageHelper();
+            helper.Load(Path.Combine(dir, "page.xml"));
+            helper.Save(Path.Combine(dir, "saved.xml"));
+            helper = new DocPageHelper();
+            Assert.Equal(0, helper.Load(Path.Combine(dir, "saved.xml")));
+            Assert.Equal(0, helper.OutputFile(Path.Combine(dir, "saved.pdf"), false));
+            Assert.Equal(Texts(Path.Combine(dir, "page.pdf")), Texts(Path.Combine(dir, "saved.pdf")));
+        }
+
+        [Fact]
+        public void CheckedMistakes_ReturnMinusOne()
+        {
+            Assert.Equal(-1, DocPage(Page(Para("Text", "<Font Name=\"No Such Font\" Size=\"12\"/>"))));
+            Assert.Equal(-1, PDFToolBox.PDF_DocPage($"<DocPage><FileName docpagepdf=\"{P("x.pdf")}\"/></DocPage>"));
+        }
+    }
+}
