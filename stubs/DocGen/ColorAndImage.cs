@@ -1,5 +1,5 @@
 // Stand-in for the maker's DocGen additions (Beldevo.DocGen): overprint, spot colour fills by reference, TIFF images
-// and images painted in a separation colour space, and the two flags PDFMerge sets on its forms.
+// and 1-bit images painted in a separation colour, and the two flags PDFMerge sets on its forms.
 using System.Reflection;
 using System.Runtime.CompilerServices;
 
@@ -68,15 +68,15 @@ namespace iTextSharp.text
 
         extension(Image image)
         {
-            // the image's samples become tints of that /Separation colour space (black: full ink)
+            // The package writes an image's colour space itself, from its samples. The 1-bit image is painted as a
+            // stencil mask instead (as PDFWaterMark paints its masks), in the current fill: the separation that
+            // SetColorFillWithRef set and referenced.
             public iTextSharp.text.pdf.PdfIndirectReference InDirectRefSeparation
             {
                 set
                 {
-                    iTextSharp.text.pdf.PdfDictionary additional = image.Additional ?? new iTextSharp.text.pdf.PdfDictionary();
-                    additional.Put(iTextSharp.text.pdf.PdfName.Colorspace, value);
-                    additional.Put(iTextSharp.text.pdf.PdfName.Decode, new iTextSharp.text.pdf.PdfArray(new float[] { 1, 0 }));
-                    image.Additional = additional;
+                    image.MakeMask();
+                    image.Inverted = false;
                 }
             }
         }

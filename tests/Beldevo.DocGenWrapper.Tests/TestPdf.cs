@@ -42,6 +42,11 @@ namespace Beldevo.DocGenWrapper.Tests
         // groups of pre-separated pages (one page a colorant, text "G<group> <colorant>"), then a plain page
         public static string MakePreSeparated(string path, params string[][] groups)
         {
+            return MakePreSeparated(path, true, groups);
+        }
+
+        public static string MakePreSeparated(string path, bool plainPage, params string[][] groups)
+        {
             Document document = new Document(new Rectangle(300, 400));
             PdfWriter writer = PdfWriter.GetInstance(document, new FileStream(path, FileMode.Create));
             document.Open();
@@ -57,8 +62,11 @@ namespace Beldevo.DocGenWrapper.Tests
                 }
                 pdfDocument.EndPreSeparatedPage();
             }
-            document.NewPage();
-            WriteText(writer, "Plain");
+            if (plainPage)
+            {
+                document.NewPage();
+                WriteText(writer, "Plain");
+            }
             document.Close();
             return path;
         }
