@@ -61,7 +61,7 @@ namespace Beldevo.DocGenWrapper.Tests
                 + $"<Image path=\"{P("img.png")}\" offsetx=\"10\" offsety=\"200\"/><Image path=\"{P("img.gif")}\" offsetx=\"100\" offsety=\"200\"/>"
                 + $"<Image path=\"{P("mask.tif")}\" offsetx=\"150\" offsety=\"50\" mask=\"1\" maskcolor=\"0,1,0,0\" overprint=\"1\"/></WaterMark>"));
             string wm = Path.Combine(dir, "wm.pdf");
-            Assert.Equal(new[] { "DRAFT Page 1", "DRAFT Page 2", "Page 3", "Page 4" }, Texts(wm).Select(t => t.Replace("D R A F T", "DRAFT")));
+            Assert.Equal(new[] { "DRAFT Page 1", "DRAFT Page 2", "Page 3", "Page 4" }, Texts(wm));
 
             PdfReader reader = new PdfReader(wm);
             byte[] page1 = reader.GetPageContent(1);
