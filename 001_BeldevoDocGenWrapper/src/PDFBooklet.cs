@@ -375,8 +375,8 @@ namespace Beldevo.DocGenWrapper
             }
 
             iTextSharp.text.Rectangle pageRectangle = reader.GetPageSize(nPageIndex);
-            float leftPage = pageRectangle.Left;
-            float bottomPage = pageRectangle.Bottom;
+            float leftPage = 0;
+            float bottomPage = 0;
 
             int rotate = reader.GetPageRotation(nPageIndex);
             rotate = 360 - rotate;

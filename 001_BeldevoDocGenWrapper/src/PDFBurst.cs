@@ -202,8 +202,8 @@ namespace Beldevo.DocGenWrapper
 				}
 
 				Rectangle rectpage = page.BoundingBox;
-				float templateleft = rectpage.Left;
-				float templatebottom = rectpage.Bottom;
+				float templateleft = 0;
+				float templatebottom = 0;
 				int nRotation = reader.GetPageRotation( i );
 
 				nRotation = nRotation - RotateOrient.ANTICLOCKWISE180 * 90;

@@ -204,8 +204,8 @@ namespace Beldevo.DocGenWrapper
                          float height = ph;
                          Matrix Mat = new Matrix(1, 0, 0, 1, 0, 0);
                          Rectangle BBox = Page.BoundingBox;
-                         float offsetx = BBox.Left;
-                         float offsety = BBox.Bottom;
+                         float offsetx = 0;
+                         float offsety = 0;
                          deltaX = pw / 2 + dstFile.margin_left;
                          deltaY = ph / 2 + dstFile.margin_bottom;
                          if(pr==90)
@@ -275,8 +275,8 @@ namespace Beldevo.DocGenWrapper
 
                          Matrix Mat = new Matrix(1, 0, 0, 1, 0, 0);
                          Rectangle BBox = Page.BoundingBox;
-                         float offsetx = BBox.Left;
-                         float offsety = BBox.Bottom;
+                         float offsetx = 0;
+                         float offsety = 0;
                          Width = pw;
                          Height = ph;
                          if (pr == 270 || pr == 90)

@@ -321,8 +321,8 @@ namespace Beldevo.DocGenWrapper
                 }
 
                 Rectangle boundbox = page.BoundingBox;
-                float fLeft = boundbox.Left;
-                float fBottom = boundbox.Bottom;
+                float fLeft = 0;
+                float fBottom = 0;
 
                 float pageWidth = 0.0f, pageHeight = 0.0f;
 

@@ -254,8 +254,8 @@ namespace Beldevo.DocGenWrapper
                         
                         Rectangle crop = page.BoundingBox;
 
-                        float offx = crop.Left;
-                        float offy = crop.Bottom;
+                        float offx = 0;
+                        float offy = 0;
 
                         int rotation = reader.GetPageRotation(i);
                         rotation -= 180;

@@ -241,8 +241,8 @@ namespace Beldevo.DocGenWrapper
 
                             iTextSharp.text.Rectangle rect1 = page.BoundingBox;
 
-                            float nLeft = rect1.Left;
-                            float nBottom = rect1.Bottom;
+                            float nLeft = 0;
+                            float nBottom = 0;
 
 
                             //pdf insert page rotation angle
@@ -323,8 +323,8 @@ namespace Beldevo.DocGenWrapper
 
                         iTextSharp.text.Rectangle rect1 = page.BoundingBox;
 
-                        float nLeft = rect1.Left;
-                        float nBottom = rect1.Bottom;
+                        float nLeft = 0;
+                        float nBottom = 0;
 
 
                         //pdf insert page rotation angle
@@ -434,8 +434,8 @@ namespace Beldevo.DocGenWrapper
 
                     iTextSharp.text.Rectangle rect1 = page.BoundingBox;
 
-                    float nLeft = rect1.Left;
-                    float nBottom = rect1.Bottom;
+                    float nLeft = 0;
+                    float nBottom = 0;
 
 
                     //pdf insert page rotation angle
@@ -508,8 +508,8 @@ namespace Beldevo.DocGenWrapper
 
                     iTextSharp.text.Rectangle rect1 = page.BoundingBox;
 
-                    float nLeft = rect1.Left;
-                    float nBottom = rect1.Bottom;
+                    float nLeft = 0;
+                    float nBottom = 0;
 
 
                     //pdf insert page rotation angle

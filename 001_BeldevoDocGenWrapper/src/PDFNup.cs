@@ -233,8 +233,8 @@ namespace Beldevo.DocGenWrapper
 				}
 
 				Rectangle rectpage =page.BoundingBox;
-				float templateleft = rectpage.Left;
-				float templatebottom = rectpage.Bottom;
+				float templateleft = 0;
+				float templatebottom = 0;
 
 
 				Matrix martixT1, martixS2, martixT3, martixR;

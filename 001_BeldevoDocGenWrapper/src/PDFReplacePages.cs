@@ -253,8 +253,8 @@ namespace Beldevo.DocGenWrapper
                     float width = page.Width;//获取页面尺寸
                     float height = page.Height;//获取页面尺寸
                     Rectangle rect = page.BoundingBox;
-                    float fx = rect.Left;
-                    float fy = rect.Bottom;
+                    float fx = 0;
+                    float fy = 0;
 
                     int nrotate = match_someReader2.GetPageRotation(nDstPageIndex);
 
@@ -305,8 +305,8 @@ namespace Beldevo.DocGenWrapper
                     float width = page.Width;//获取页面尺寸
                     float height = page.Height;//获取页面尺寸
                     Rectangle rect = page.BoundingBox;
-                    float fx = rect.Left;
-                    float fy = rect.Bottom;
+                    float fx = 0;
+                    float fy = 0;
 
                     int nrotate = someReader.GetPageRotation(i);
                     //错开90度，因为DocGen上面有个BUG

@@ -285,8 +285,8 @@ namespace Beldevo.DocGenWrapper
 				}
 
 				Rectangle pageRect = page.BoundingBox;				
-				float nXOffset = pageRect.Left;
-				float nYOffset = pageRect.Bottom;
+				float nXOffset = 0;
+				float nYOffset = 0;
 
 				int nRotateFlag = reader.GetPageRotation(i);
 				nRotateFlag = nRotateFlag - 180;

@@ -139,6 +139,18 @@ namespace Beldevo.DocGenWrapper.Tests
             Assert.Equal(new[] { "Page 1", "Page 4" }, Texts(x));
         }
 
+        // a page whose MediaBox does not start at 0,0 keeps its text where a viewer shows it
+        [Fact]
+        public void PagesOffTheOrigin_KeepTheirTextInPlace()
+        {
+            MakeOffset(Path.Combine(dir, "t.pdf"));
+            Assert.Equal(0, PDFToolBox.PDF_Nup($"<Nup><FileName path=\"{P("t.pdf")}\" dstpath=\"{P("nup.pdf")}\" width=\"495\" height=\"722\" nupx=\"1\" nupy=\"1\" nuptype=\"0\"/></Nup>"));
+            Assert.Equal(0, PDFToolBox.PDF_DeletePages($"<DeletePages><FileName path=\"{P("t.pdf")}\" dstpath=\"{P("d.pdf")}\" rangetype=\"0\" pagerange=\"1\"/></DeletePages>"));
+            Assert.Equal(0, PDFToolBox.PDF_Booklet($"<Booklet><FileName path=\"{P("t.pdf")}\" dstpath=\"{P("bk.pdf")}\" width=\"990\" height=\"722\" bookletsubset=\"0\" binding=\"2\"/></Booklet>"));
+            Assert.Equal(new[] { "30,31", "30,31", "525,31" },
+                new[] { TrimAt(Path.Combine(dir, "nup.pdf"), 1), TrimAt(Path.Combine(dir, "d.pdf"), 1), TrimAt(Path.Combine(dir, "bk.pdf"), 1) });
+        }
+
         // the page-range forms, through what PDF_Extract keeps and PDF_DeletePages removes
         [Theory]
         [InlineData(0, "2--1", "Page 2 Page 3 Page 4 Page 5", "Page 1")]   // -1: the last page

@@ -39,6 +39,32 @@ namespace Beldevo.DocGenWrapper.Tests
             return path;
         }
 
+        // two pages whose MediaBox is [50 60 545 782], the second also rotated 90; "trim page N" near each page's top left
+        public static string MakeOffset(string path)
+        {
+            Rectangle box = new Rectangle(50, 60, 545, 782);
+            Document document = new Document(box);
+            PdfWriter writer = PdfWriter.GetInstance(document, new FileStream(path, FileMode.Create));
+            document.Open();
+            WriteText(writer, "trim page 1", 50 + 30, 782 - 31 - 17);
+            document.SetPageSize(box.Rotate());
+            document.NewPage();
+            WriteText(writer, "trim page 2", 60 + 30, 495 - 31 - 17);
+            document.Close();
+            return path;
+        }
+
+        // where the word "trim" of a page begins, from the top left of the page as shown: "x,y"
+        public static string TrimAt(string path, int page)
+        {
+            using (UglyToad.PdfPig.PdfDocument document = UglyToad.PdfPig.PdfDocument.Open(path))
+            {
+                UglyToad.PdfPig.Content.Page p = document.GetPage(page);
+                UglyToad.PdfPig.Content.Word trim = p.GetWords().FirstOrDefault(w => w.Text == "trim");
+                return trim == null ? "none" : Math.Round(trim.BoundingBox.Left) + "," + Math.Round(p.Height - trim.BoundingBox.Top);
+            }
+        }
+
         // groups of pre-separated pages (one page a colorant, text "G<group> <colorant>"), then a plain page
         public static string MakePreSeparated(string path, params string[][] groups)
         {
@@ -114,12 +140,12 @@ namespace Beldevo.DocGenWrapper.Tests
             return path;
         }
 
-        private static void WriteText(PdfWriter writer, string text)
+        private static void WriteText(PdfWriter writer, string text, float x = 20, float y = 20)
         {
             PdfContentByte cb = writer.DirectContent;
             cb.BeginText();
             cb.SetFontAndSize(BaseFont.CreateFont(), 24);
-            cb.SetTextMatrix(20, 20);
+            cb.SetTextMatrix(x, y);
             cb.ShowText(text);
             cb.EndText();
         }
