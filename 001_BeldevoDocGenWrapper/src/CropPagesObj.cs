@@ -240,7 +240,7 @@ namespace Beldevo.DocGenWrapper
                 }
                 else
                 {
-                    pageIndexArr.Add(pageindex);
+                    pageIndexArr.Add(aLogicPage.ComPageInfo.nPageIndex);
                 }
 
                 //---for spot color

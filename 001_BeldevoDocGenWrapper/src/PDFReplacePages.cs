@@ -227,7 +227,7 @@ namespace Beldevo.DocGenWrapper
             for (int i = 1; i <= nPageCount; i++)
             {
                 int nSrcPageIndex = i;//初始化待替换的PDF文档的页码
-                if (nSrcPageIndex == nPageCount)
+                if (nSrcPageIndex == nPageCount && !replacePageDict.ContainsKey(nSrcPageIndex))
                     nSrcPageIndex = -1;
                 if (replacePageDict.ContainsKey(nSrcPageIndex))
                 {

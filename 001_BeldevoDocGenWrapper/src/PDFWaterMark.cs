@@ -699,7 +699,7 @@ namespace Beldevo.DocGenWrapper
                     {
                         image.RotationDegrees = waterimage.roate;
                         image.SetAbsolutePosition(0, 0);
-                        pt = cb.CreateTemplate(newwidth, newheight);
+                        pt = cb.CreateTemplate(image.ScaledWidth, image.ScaledHeight);
                         pt.SetCmykColorFillF(1, 0, 0, 0);
                         pt.AddImage(image);
                         imageMap.Add(waterimage.path, pt);

@@ -468,7 +468,7 @@ namespace Beldevo.DocGenWrapper
                 {
                     splitFileInfo.m_nPageNum = nPdfPageNumPerFile;
                     splitFileInfo.m_nFromPage = index * nPdfPageNumPerFile + 1;
-                    splitFileInfo.m_nToPage = splitFileInfo.m_nFromPage + splitFileInfo.m_nPageNum;
+                    splitFileInfo.m_nToPage = splitFileInfo.m_nFromPage + splitFileInfo.m_nPageNum - 1;
 
                     StringBuilder strBuilder = new StringBuilder();
                     strBuilder.Append(strInxSrcFilename.Substring(0, strInxSrcFilename.Length - 4)).Append("_");

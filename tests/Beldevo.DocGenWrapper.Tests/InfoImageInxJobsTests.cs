@@ -71,6 +71,13 @@ namespace Beldevo.DocGenWrapper.Tests
             Assert.Contains("DejaVuSans", Fonts(wm));                             // the font of font2file.ini
             Assert.Equal(2, Forms(reader, 1));                                   // the PNG and the GIF
             Assert.Equal(0, Forms(reader, 3));
+
+            // a rotated image (200x100 pt): its form is as large as the image turned
+            Assert.Equal(0, PDFToolBox.PDF_WaterMark($"<WaterMark><FileName path=\"{P("a.pdf")}\" dstpath=\"{P("wr.pdf")}\"/><Image path=\"{P("img.png")}\" rotate=\"90\"/></WaterMark>"));
+            PdfReader rotated = new PdfReader(Path.Combine(dir, "wr.pdf"));
+            PdfDictionary xobjects = rotated.GetPageN(1).GetAsDict(PdfName.Resources).GetAsDict(PdfName.Xobject);
+            PdfArray bbox = ((PdfDictionary)PdfReader.GetPdfObject(xobjects.Get(xobjects.Keys.Cast<PdfName>().First()))).GetAsArray(PdfName.Bbox);
+            Assert.Equal("100x200", bbox.GetAsNumber(2).FloatValue + "x" + bbox.GetAsNumber(3).FloatValue);
         }
 
         private static int Forms(PdfReader reader, int page)
@@ -162,6 +169,15 @@ namespace Beldevo.DocGenWrapper.Tests
             Assert.Equal(0, PDFToolBox.PDF_InxAutoImpose(Impose("Simple", $"<FileName inxpath=\"{inx}\" dstInxpath=\"{P("simplex")}\"/>")));
             Assert.Equal(new[] { "Page 1 Page 2 Page 3 Page 4", "Page 1 Page 2 Page 3 Page 4" }, Sheets("simplex", "job.inx"));
             Assert.Contains("Num=\"1\" TotalPages=\"2\"", File.ReadAllText(Path.Combine(dir, "simplex", "job.inx")));
+
+            // 501 sheets (a page a sheet) split into files of 500: each file's range ends at its own last sheet
+            Directory.CreateDirectory(Path.Combine(dir, "big"));
+            Make(Path.Combine(dir, "big", "big_1$src$0000.pdf"), Enumerable.Repeat("600x800", 501).ToArray());
+            File.WriteAllText(Path.Combine(dir, "big", "big.inx"), "<SplitFile><FileAttribute Num=\"1\" TotalPages=\"501\" TimeStamp=\"1\" PageSize=\"600 800\">"
+                + "<Num1><Name>big_1$src$0000.pdf</Name><PageNum>501</PageNum><PageRange>1 501</PageRange></Num1></FileAttribute></SplitFile>");
+            Directory.CreateDirectory(Path.Combine(dir, "split"));
+            Assert.Equal(0, PDFToolBox.PDF_InxAutoImpose(Impose("Simple", $"<FileName inxpath=\"{P("big/big.inx")}\" dstInxpath=\"{P("split")}\" splitpagenum=\"500\"/>")));
+            Assert.Equal(new[] { "1 500", "501 501" }, Regex.Matches(File.ReadAllText(Path.Combine(dir, "split", "big.inx")), "<PageRange>([^<]*)</PageRange>").Cast<Match>().Select(m => m.Groups[1].Value));
 
             Directory.CreateDirectory(Path.Combine(dir, "duplex"));
             Assert.Equal(0, PDFToolBox.PDF_InxAutoImpose(Impose("Duplex_X", $"<FileName inxpath=\"{inx}\" dstInxpath=\"{P("duplex")}\"/>")));

@@ -116,6 +116,9 @@ namespace Beldevo.DocGenWrapper.Tests
             Make(Path.Combine(dir, "b.pdf"), "500x500", "600x600");
             Assert.Equal(0, PDFToolBox.PDF_ReplacePages($"<ReplacePages><FileName path=\"{P("a.pdf")}\" dstpath=\"{P("e.pdf")}\"/><SrcFile path=\"{P("b.pdf")}\" pagepair=\"2,1\"/></ReplacePages>"));
             Assert.Equal(new[] { "300x400", "500x500", "400x300", "200x200" }, Sizes(Path.Combine(dir, "e.pdf")));
+            // the last page named by its number
+            Assert.Equal(0, PDFToolBox.PDF_ReplacePages($"<ReplacePages><FileName path=\"{P("a.pdf")}\" dstpath=\"{P("e1.pdf")}\"/><SrcFile path=\"{P("b.pdf")}\" pagepair=\"4,2\"/></ReplacePages>"));
+            Assert.Equal("600x600", Sizes(Path.Combine(dir, "e1.pdf"))[3]);
 
             // the source's password is read from its own element
             PDFToolBox.PDF_ReversePage($"<ReversePage><FileName path=\"{P("b.pdf")}\" dstpath=\"{P("locked.pdf")}\" passwordout=\"pw\"/></ReversePage>");
@@ -137,6 +140,11 @@ namespace Beldevo.DocGenWrapper.Tests
             string x = Path.Combine(dir, "x.pdf");
             Assert.Equal(new[] { "200x100", "120x80" }, Sizes(x));
             Assert.Equal(new[] { "Page 1", "Page 4" }, Texts(x));
+
+            // after a pre-separated page, a plain page is found by its logical number
+            MakePreSeparated(Path.Combine(dir, "sep.pdf"), new[] { "Cyan", "Magenta" });
+            Assert.Equal(0, PDFToolBox.PDF_CropPages($"<CropPages><FileName path=\"{P("sep.pdf")}\" dstpath=\"{P("y.pdf")}\"><Crop pageindex=\"2\" width=\"200\" height=\"100\"/></FileName></CropPages>"));
+            Assert.Equal(new[] { "Plain" }, Texts(Path.Combine(dir, "y.pdf")));
         }
 
         // a page whose MediaBox does not start at 0,0 keeps its text where a viewer shows it
