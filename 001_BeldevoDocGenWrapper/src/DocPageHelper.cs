@@ -117,6 +117,8 @@ namespace Beldevo.DocGenWrapper
 
             foreach (PageObj page in m_PageList)
             {
+                doc.SetPageSize(new RectangleReadOnly(page.PageWidth, page.PageHeight));
+                doc.SetMargins(page.MarginLeft, page.MarginRight, page.MarginTop, page.MarginBottom);
                 doc.NewPage();
                 List<FlowAreaContainer> listFlowArea = new List<FlowAreaContainer>();
 

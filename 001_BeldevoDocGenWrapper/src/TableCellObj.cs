@@ -89,6 +89,7 @@ namespace Beldevo.DocGenWrapper
         public void ToXml(XmlWriter write, String strElementName, TableCellPropertyObj defaultCellPropertyObj)
         {
             write.WriteStartElement(strElementName);
+            BorderObj borderElement = null;   // a child element: written after the attributes
 
             #region CellPropertyAttr
             if (defaultCellPropertyObj != null)
@@ -277,7 +278,7 @@ namespace Beldevo.DocGenWrapper
                     BorderObj defaultBorder = (BorderObj)attrDefault["Border"];
                     if (!myBorder.Equals(defaultBorder))
                     {
-                        myBorder.ToXml(write);
+                        borderElement = myBorder;
                     }
                 }
 
@@ -459,7 +460,7 @@ namespace Beldevo.DocGenWrapper
                 if (useBorder && attrObj.ContainsKey("Border"))
                 {
                     BorderObj myBorder = (BorderObj)attrObj["Border"];
-                    myBorder.ToXml(write);
+                    borderElement = myBorder;
                 }
 
             }
@@ -490,6 +491,10 @@ namespace Beldevo.DocGenWrapper
             else if (m_IBaseFlowObj.Type == TYPE_TABLE)
             {
                 write.WriteAttributeString("Table", "1");
+            }
+            if (borderElement != null)
+            {
+                borderElement.ToXml(write);
             }
 
             if (m_IBaseFlowObj.Type == TYPE_PHRASE)

@@ -375,7 +375,7 @@ namespace Beldevo.DocGenWrapper
                 bool bUseBorder = int.Parse(value) == 0 ? false : true;
                 cellAttribute["UseBorder"] = bUseBorder;
 
-                if (bUseBorder)
+                if (bUseBorder && root.SelectSingleNode("Border") != null)
                 {
                     XmlNode border = root.SelectSingleNode("Border");
                     BorderObj bo = BorderObj.CreateBorderObjFromXML(border);

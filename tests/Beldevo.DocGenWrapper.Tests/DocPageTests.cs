@@ -105,6 +105,37 @@ namespace Beldevo.DocGenWrapper.Tests
         }
 
         [Fact]
+        public void Pages_EachTakeTheirOwnSize()
+        {
+            Assert.Equal(0, DocPage("<Page Width=\"595\" Height=\"842\"><FlowArea Width=\"500\" Height=\"700\" PosX=\"50\" PosY=\"50\">" + Para("Tall") + "</FlowArea></Page>",
+                "<Page Width=\"842\" Height=\"595\"><FlowArea Width=\"700\" Height=\"400\" PosX=\"50\" PosY=\"50\"><Table WidthPercentage=\"100\" WidthArray=\"1 1\">"
+                + "<Cell Phrase=\"1\"><Phrase><Chunk><S>Left</S></Chunk></Phrase></Cell><Cell Phrase=\"1\"><Phrase><Chunk><S>Right</S></Chunk></Phrase></Cell></Table></FlowArea></Page>"));
+            Assert.Equal(new[] { "595x842", "842x595" }, Sizes(Path.Combine(dir, "page.pdf")));
+            Assert.Equal(new[] { "Tall", "Left Right" }, Texts(Path.Combine(dir, "page.pdf")));
+        }
+
+        // a cell of its own border, and cells of the default border: saved, loaded and output
+        [Theory]
+        [InlineData("<Border Width=\"2\"/>")]
+        [InlineData("")]
+        public void Tables_SavedAndLoaded_AreOutput(string border)
+        {
+            DocPageHelper helper = new DocPageHelper();
+            helper.SetDefaultFont("DejaVu Sans", 12);
+            helper.BeginPage(400, 300);
+            helper.BeginFlowArea(300, 200, 50, 50);
+            Assert.Equal(0, helper.AddTableFromXml($"<Table WidthArray=\"1 1\"><DefaultCellProperty/><Cell Phrase=\"1\" UseBorder=\"1\">{border}<Phrase><Chunk><S>CellA</S></Chunk></Phrase></Cell>"
+                + "<Cell Phrase=\"1\" UseBorder=\"1\"><Phrase><Chunk><S>CellB</S></Chunk></Phrase></Cell></Table>"));
+            helper.EndFlowArea();
+            helper.EndPage();
+            Assert.Equal(0, helper.Save(Path.Combine(dir, "table.xml")));
+            DocPageHelper loaded = new DocPageHelper();
+            Assert.Equal(0, loaded.Load(Path.Combine(dir, "table.xml")));
+            Assert.Equal(0, loaded.OutputFile(Path.Combine(dir, "table.pdf"), false));
+            Assert.Equal(new[] { "CellA CellB" }, Texts(Path.Combine(dir, "table.pdf")));
+        }
+
+        [Fact]
         public void Lists_WrittenByToXml_ReadBackAsTheSameType()
         {
             Assert.Equal(0, DocPage(Page(Lists())));
