@@ -39,7 +39,8 @@ namespace Beldevo.DocGenWrapper.Tests
             return path;
         }
 
-        // two pages whose MediaBox is [50 60 545 782], the second also rotated 90; "trim page N" near each page's top left
+        // two pages whose MediaBox is [50 60 545 782], the second also rotated 90; "trim page N" 30 pt from the left and
+        // 31 pt from the top of each page as shown (the 24 pt word's top stands 17 pt above its baseline)
         public static string MakeOffset(string path)
         {
             Rectangle box = new Rectangle(50, 60, 545, 782);
