@@ -76,6 +76,8 @@ namespace Beldevo.DocGenWrapper
             write.WriteAttributeString("Width", this.m_fWidth.ToString());
             write.WriteAttributeString("Type", this.m_nType.ToString());
 
+            if (m_bFillColor && m_FillColor != null)
+                write.WriteAttributeString("FillColor", Convert.ToInt16(this.m_bFillColor).ToString());
             if (m_bStrokeColor && m_StrokeColor != null)
             {
                 write.WriteAttributeString("StrokeColor", Convert.ToInt16(this.m_bStrokeColor).ToString());
@@ -84,7 +86,6 @@ namespace Beldevo.DocGenWrapper
 
             if (m_bFillColor && m_FillColor != null)
             {
-                write.WriteAttributeString("FillColor", Convert.ToInt16(this.m_bFillColor).ToString());
                 this.m_FillColor.ToXml(write, "FillColor");
             }
 

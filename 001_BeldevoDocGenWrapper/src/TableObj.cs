@@ -115,6 +115,7 @@ namespace  Beldevo.DocGenWrapper
 			{
 				write.WriteAttributeString("WidthPercentage", m_fWidthPercentage.ToString());
 			}
+			write.WriteAttributeString("HAlignment", m_nHAlignment.ToString());
 			if( m_fWidthArray != null )
 			{
 				String strWidth = "";

@@ -114,9 +114,9 @@ namespace Beldevo.DocGenWrapper.Tests
             Assert.Equal(new[] { "Tall", "Left Right" }, Texts(Path.Combine(dir, "page.pdf")));
         }
 
-        // a cell of its own border, and cells of the default border: saved, loaded and output
+        // a cell of its own border of both colours, and cells of the default border: saved, loaded and output, the table still on the left
         [Theory]
-        [InlineData("<Border Width=\"2\"/>")]
+        [InlineData("<Border Width=\"2\" Type=\"15\" StrokeColor=\"1\" FillColor=\"1\"><StrokeColor Type=\"0\" RGB=\"0 0 0\"/><FillColor Type=\"0\" RGB=\"200 200 200\"/></Border>")]
         [InlineData("")]
         public void Tables_SavedAndLoaded_AreOutput(string border)
         {
@@ -124,7 +124,7 @@ namespace Beldevo.DocGenWrapper.Tests
             helper.SetDefaultFont("DejaVu Sans", 12);
             helper.BeginPage(400, 300);
             helper.BeginFlowArea(300, 200, 50, 50);
-            Assert.Equal(0, helper.AddTableFromXml($"<Table WidthArray=\"1 1\"><DefaultCellProperty/><Cell Phrase=\"1\" UseBorder=\"1\">{border}<Phrase><Chunk><S>CellA</S></Chunk></Phrase></Cell>"
+            Assert.Equal(0, helper.AddTableFromXml($"<Table WidthArray=\"1 1\" WidthPercentage=\"60\" HAlignment=\"0\"><DefaultCellProperty/><Cell Phrase=\"1\" UseBorder=\"1\">{border}<Phrase><Chunk><S>CellA</S></Chunk></Phrase></Cell>"
                 + "<Cell Phrase=\"1\" UseBorder=\"1\"><Phrase><Chunk><S>CellB</S></Chunk></Phrase></Cell></Table>"));
             helper.EndFlowArea();
             helper.EndPage();
@@ -133,6 +133,8 @@ namespace Beldevo.DocGenWrapper.Tests
             Assert.Equal(0, loaded.Load(Path.Combine(dir, "table.xml")));
             Assert.Equal(0, loaded.OutputFile(Path.Combine(dir, "table.pdf"), false));
             Assert.Equal(new[] { "CellA CellB" }, Texts(Path.Combine(dir, "table.pdf")));
+            using (UglyToad.PdfPig.PdfDocument document = UglyToad.PdfPig.PdfDocument.Open(Path.Combine(dir, "table.pdf")))
+                Assert.InRange(document.GetPage(1).GetWords().First().BoundingBox.Left, 50, 60);
         }
 
         [Fact]
