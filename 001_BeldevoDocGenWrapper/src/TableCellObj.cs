@@ -279,6 +279,10 @@ namespace Beldevo.DocGenWrapper
                     if (!myBorder.Equals(defaultBorder))
                     {
                         borderElement = myBorder;
+                        if ((bool)(attrDefault["UseBorder"]))
+                        {
+                            write.WriteAttributeString("UseBorder", "1");   // a cell's Border is read only under its own UseBorder
+                        }
                     }
                 }
 

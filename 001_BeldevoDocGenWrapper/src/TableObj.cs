@@ -171,7 +171,10 @@ namespace  Beldevo.DocGenWrapper
 			}
 
 			// Write the Default Cell Property node
-			m_DefaultCellPropertyObj.ToXml(write);
+			if( m_DefaultCellPropertyObj != null )
+			{
+				m_DefaultCellPropertyObj.ToXml(write);
+			}
 
             foreach (TableCellObj cellObj in m_TableCellList)
 			{

@@ -114,17 +114,22 @@ namespace Beldevo.DocGenWrapper.Tests
             Assert.Equal(new[] { "Tall", "Left Right" }, Texts(Path.Combine(dir, "page.pdf")));
         }
 
-        // a cell of its own border of both colours, and cells of the default border: saved, loaded and output, the table still on the left
+        private const string OwnBorder = "<Border Width=\"2\" Type=\"15\" StrokeColor=\"1\" FillColor=\"1\"><StrokeColor Type=\"0\" RGB=\"0 0 0\"/><FillColor Type=\"0\" RGB=\"200 200 200\"/></Border>";
+
+        // a cell of its own border of both colours, and cells of the default border, under a default cell property without a border,
+        // with one, or with none at all: saved, loaded and output, the table still on the left and the own border's fill still grey
         [Theory]
-        [InlineData("<Border Width=\"2\" Type=\"15\" StrokeColor=\"1\" FillColor=\"1\"><StrokeColor Type=\"0\" RGB=\"0 0 0\"/><FillColor Type=\"0\" RGB=\"200 200 200\"/></Border>")]
-        [InlineData("")]
-        public void Tables_SavedAndLoaded_AreOutput(string border)
+        [InlineData("<DefaultCellProperty/>", OwnBorder)]
+        [InlineData("<DefaultCellProperty/>", "")]
+        [InlineData("<DefaultCellProperty UseBorder=\"1\"><Border Width=\"0.5\" Type=\"15\" StrokeColor=\"1\"><StrokeColor Type=\"0\" RGB=\"0 0 0\"/></Border></DefaultCellProperty>", OwnBorder)]
+        [InlineData("", OwnBorder)]
+        public void Tables_SavedAndLoaded_AreOutput(string defaultCell, string border)
         {
             DocPageHelper helper = new DocPageHelper();
             helper.SetDefaultFont("DejaVu Sans", 12);
             helper.BeginPage(400, 300);
             helper.BeginFlowArea(300, 200, 50, 50);
-            Assert.Equal(0, helper.AddTableFromXml($"<Table WidthArray=\"1 1\" WidthPercentage=\"60\" HAlignment=\"0\"><DefaultCellProperty/><Cell Phrase=\"1\" UseBorder=\"1\">{border}<Phrase><Chunk><S>CellA</S></Chunk></Phrase></Cell>"
+            Assert.Equal(0, helper.AddTableFromXml($"<Table WidthArray=\"1 1\" WidthPercentage=\"60\" HAlignment=\"0\">{defaultCell}<Cell Phrase=\"1\" UseBorder=\"1\">{border}<Phrase><Chunk><S>CellA</S></Chunk></Phrase></Cell>"
                 + "<Cell Phrase=\"1\" UseBorder=\"1\"><Phrase><Chunk><S>CellB</S></Chunk></Phrase></Cell></Table>"));
             helper.EndFlowArea();
             helper.EndPage();
@@ -134,7 +139,11 @@ namespace Beldevo.DocGenWrapper.Tests
             Assert.Equal(0, loaded.OutputFile(Path.Combine(dir, "table.pdf"), false));
             Assert.Equal(new[] { "CellA CellB" }, Texts(Path.Combine(dir, "table.pdf")));
             using (UglyToad.PdfPig.PdfDocument document = UglyToad.PdfPig.PdfDocument.Open(Path.Combine(dir, "table.pdf")))
-                Assert.InRange(document.GetPage(1).GetWords().First().BoundingBox.Left, 50, 60);
+            {
+                UglyToad.PdfPig.Content.Page page = document.GetPage(1);
+                Assert.InRange(page.GetWords().First().BoundingBox.Left, 50, 60);
+                Assert.Equal(border != "", page.ExperimentalAccess.Paths.Any(path => path.IsFilled && System.Math.Round(path.FillColor.ToRGBValues().r * 255) == 200));
+            }
         }
 
         [Fact]
