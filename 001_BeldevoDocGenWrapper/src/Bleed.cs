@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections;
 using System.Xml;
 namespace Beldevo.DocGenWrapper
@@ -58,10 +59,10 @@ namespace Beldevo.DocGenWrapper
                     string[] str_bleedarray = str_bleed.Split(';');
                     if(str_bleedarray.Length == 4)
                     {
-                        bleed1_left = float.Parse(str_bleedarray[0]);
-                        bleed1_top = float.Parse(str_bleedarray[1]);
-                        bleed1_right = float.Parse(str_bleedarray[2]);
-                        bleed1_bottom = float.Parse(str_bleedarray[3]);
+                        bleed1_left = float.Parse(str_bleedarray[0], CultureInfo.InvariantCulture);
+                        bleed1_top = float.Parse(str_bleedarray[1], CultureInfo.InvariantCulture);
+                        bleed1_right = float.Parse(str_bleedarray[2], CultureInfo.InvariantCulture);
+                        bleed1_bottom = float.Parse(str_bleedarray[3], CultureInfo.InvariantCulture);
                     }
                 }
                 if(elem.HasAttribute("bleed2"))
@@ -70,10 +71,10 @@ namespace Beldevo.DocGenWrapper
                     string[] str_bleedarray = str_bleed.Split(';');
                     if(str_bleedarray.Length == 4)
                     {
-                        bleed2_left = float.Parse(str_bleedarray[0]);
-                        bleed2_top = float.Parse(str_bleedarray[1]);
-                        bleed2_right = float.Parse(str_bleedarray[2]);
-                        bleed2_bottom = float.Parse(str_bleedarray[3]);
+                        bleed2_left = float.Parse(str_bleedarray[0], CultureInfo.InvariantCulture);
+                        bleed2_top = float.Parse(str_bleedarray[1], CultureInfo.InvariantCulture);
+                        bleed2_right = float.Parse(str_bleedarray[2], CultureInfo.InvariantCulture);
+                        bleed2_bottom = float.Parse(str_bleedarray[3], CultureInfo.InvariantCulture);
                     }
                 }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 
 namespace Beldevo.DocGenWrapper
@@ -73,7 +74,7 @@ namespace Beldevo.DocGenWrapper
             write.WriteStartElement(strElementName);
 
             //no <Name></Name>, its attribute
-            write.WriteAttributeString("Width", this.m_fWidth.ToString());
+            write.WriteAttributeString("Width", this.m_fWidth.ToString(CultureInfo.InvariantCulture));
             write.WriteAttributeString("Type", this.m_nType.ToString());
 
             if (m_bFillColor && m_FillColor != null)
@@ -111,7 +112,7 @@ namespace Beldevo.DocGenWrapper
             if (bordetElement.HasAttribute("Width"))
             {
                 strText = bordetElement.GetAttribute("Width");
-                width = float.Parse(strText);
+                width = float.Parse(strText, CultureInfo.InvariantCulture);
             }
 
             int type = 0;

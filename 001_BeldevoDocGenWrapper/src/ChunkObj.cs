@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 
 namespace Beldevo.DocGenWrapper
@@ -187,7 +188,7 @@ namespace Beldevo.DocGenWrapper
             m_fUnderLineThick = 0.0f;
             m_fUnderLineThickMul = 70.0f/1000;
             m_fUnderLineYPosition = 0.0f;
-            m_fUnderLineYPositionMul = 100.0f/1000;
+            m_fUnderLineYPositionMul = -100.0f/1000;
             m_UnderLineColor = null;
 
             m_bStrikeThrough = false;
@@ -236,19 +237,19 @@ namespace Beldevo.DocGenWrapper
             }
             if (m_fHScale!=1.0f)
             {
-                write.WriteAttributeString("HScale",m_fHScale.ToString());
+                write.WriteAttributeString("HScale",m_fHScale.ToString(CultureInfo.InvariantCulture));
             }
             if (m_fSubSupScript!=0.0f)
             {
-                write.WriteAttributeString("SubSupScript",m_fSubSupScript.ToString());
+                write.WriteAttributeString("SubSupScript",m_fSubSupScript.ToString(CultureInfo.InvariantCulture));
             }
             if (m_fCharSpacing!=0.0f)
             {
-                write.WriteAttributeString("CharSpacing",m_fCharSpacing.ToString());
+                write.WriteAttributeString("CharSpacing",m_fCharSpacing.ToString(CultureInfo.InvariantCulture));
             }
             if (m_fWordSpacing!=0.0f)
             {
-                write.WriteAttributeString("WordSpacing",m_fWordSpacing.ToString());
+                write.WriteAttributeString("WordSpacing",m_fWordSpacing.ToString(CultureInfo.InvariantCulture));
             }
             if (m_bUnderLine)
             {
@@ -331,7 +332,7 @@ namespace Beldevo.DocGenWrapper
 
             if (m_fLineSeparatorWidth!=1)
             {
-                write.WriteAttributeString("LineWidth",m_fLineSeparatorWidth.ToString());
+                write.WriteAttributeString("LineWidth",m_fLineSeparatorWidth.ToString(CultureInfo.InvariantCulture));
             }
             if (m_nLineSeparatorPercentage!=100)
             {
@@ -339,7 +340,7 @@ namespace Beldevo.DocGenWrapper
             }
             if (m_fLineSeparatorOffset!=0.0f)
             {
-                write.WriteAttributeString("Offset",m_fLineSeparatorOffset.ToString());
+                write.WriteAttributeString("Offset",m_fLineSeparatorOffset.ToString(CultureInfo.InvariantCulture));
             }
             if (m_nLineSeparatorAlignment!=0)
             {
@@ -357,19 +358,19 @@ namespace Beldevo.DocGenWrapper
             write.WriteStartElement("UnderLine");
             if (m_fUnderLineThick!=0.0f)
             {
-                write.WriteAttributeString("Thick",m_fUnderLineThick.ToString());
+                write.WriteAttributeString("Thick",m_fUnderLineThick.ToString(CultureInfo.InvariantCulture));
             }
             if (m_fUnderLineThickMul!=0.070f)
             {
-                write.WriteAttributeString("ThickMul",m_fUnderLineThickMul.ToString());
+                write.WriteAttributeString("ThickMul",m_fUnderLineThickMul.ToString(CultureInfo.InvariantCulture));
             }
             if (m_fUnderLineYPosition!=0)
             {
-                write.WriteAttributeString("YPosition",m_fUnderLineYPosition.ToString());
+                write.WriteAttributeString("YPosition",m_fUnderLineYPosition.ToString(CultureInfo.InvariantCulture));
             }
             if (m_fUnderLineYPositionMul!=-0.100f)
             {
-                write.WriteAttributeString("YPositionMul",m_fUnderLineYPositionMul.ToString());
+                write.WriteAttributeString("YPositionMul",m_fUnderLineYPositionMul.ToString(CultureInfo.InvariantCulture));
             }
             if (m_UnderLineColor!=null)
             {
@@ -382,19 +383,19 @@ namespace Beldevo.DocGenWrapper
             write.WriteStartElement("StrikeThrough");
             if (m_fStrikeThroughThick!=0.0f)
             {
-                write.WriteAttributeString("Thick",m_fStrikeThroughThick.ToString());
+                write.WriteAttributeString("Thick",m_fStrikeThroughThick.ToString(CultureInfo.InvariantCulture));
             }
             if (m_fStrikeThroughThickMul!=0.07f)
             {
-                write.WriteAttributeString("ThickMul",m_fStrikeThroughThickMul.ToString());
+                write.WriteAttributeString("ThickMul",m_fStrikeThroughThickMul.ToString(CultureInfo.InvariantCulture));
             }
             if (m_fStrikeThroughYPosition!=0)
             {
-                write.WriteAttributeString("YPosition",m_fStrikeThroughYPosition.ToString());
+                write.WriteAttributeString("YPosition",m_fStrikeThroughYPosition.ToString(CultureInfo.InvariantCulture));
             }
             if (m_fStrikeThroughYPositionMul!=0.250f)
             {
-                write.WriteAttributeString("YPositionMul",m_fStrikeThroughYPositionMul.ToString());
+                write.WriteAttributeString("YPositionMul",m_fStrikeThroughYPositionMul.ToString(CultureInfo.InvariantCulture));
             }
             if (m_StrikeThroughColor!=null)
             {
@@ -407,11 +408,11 @@ namespace Beldevo.DocGenWrapper
             write.WriteStartElement("Skew");
             if (m_fSkewAlpha!=0)
             {
-                write.WriteAttributeString("a",m_fSkewAlpha.ToString());
+                write.WriteAttributeString("a",m_fSkewAlpha.ToString(CultureInfo.InvariantCulture));
             }
             if (m_fSkewBeta!=0)
             {
-                write.WriteAttributeString("b",m_fSkewBeta.ToString());
+                write.WriteAttributeString("b",m_fSkewBeta.ToString(CultureInfo.InvariantCulture));
             }
             write.WriteEndElement();
         }
@@ -420,19 +421,19 @@ namespace Beldevo.DocGenWrapper
             write.WriteStartElement("BackGround");
             if (m_fExtraLeft!=0)
             {
-                write.WriteAttributeString("ExtraLeft",m_fExtraLeft.ToString());
+                write.WriteAttributeString("ExtraLeft",m_fExtraLeft.ToString(CultureInfo.InvariantCulture));
             }
             if (m_fExtraRight!=0)
             {
-                write.WriteAttributeString("ExtraRight",m_fExtraRight.ToString());
+                write.WriteAttributeString("ExtraRight",m_fExtraRight.ToString(CultureInfo.InvariantCulture));
             }
             if (m_fExtraTop!=0)
             {
-                write.WriteAttributeString("ExtraTop",m_fExtraTop.ToString());
+                write.WriteAttributeString("ExtraTop",m_fExtraTop.ToString(CultureInfo.InvariantCulture));
             }
             if (m_fExtraBottom!=0)
             {
-                write.WriteAttributeString("ExtraBottom",m_fExtraBottom.ToString());
+                write.WriteAttributeString("ExtraBottom",m_fExtraBottom.ToString(CultureInfo.InvariantCulture));
             }
             if (m_BackGroundColor!=null)
             {
@@ -449,7 +450,7 @@ namespace Beldevo.DocGenWrapper
             }
             if (m_fRenderStrokeWidth != 0)
             {
-                write.WriteAttributeString("StrokeWidth",m_fRenderStrokeWidth.ToString());
+                write.WriteAttributeString("StrokeWidth",m_fRenderStrokeWidth.ToString(CultureInfo.InvariantCulture));
             }
             if (m_RenderColor != null)
             {
@@ -491,22 +492,22 @@ namespace Beldevo.DocGenWrapper
             if (eleTemp.HasAttribute("HScale"))
             {
                 strTemp = eleTemp.GetAttribute("HScale");
-                chunkObj.HScale = float.Parse(strTemp);
+                chunkObj.HScale = float.Parse(strTemp, CultureInfo.InvariantCulture);
             }
             if (eleTemp.HasAttribute("SubSupScript"))
             {
                 strTemp = eleTemp.GetAttribute("SubSupScript");
-                chunkObj.SubSupScript = float.Parse(strTemp);
+                chunkObj.SubSupScript = float.Parse(strTemp, CultureInfo.InvariantCulture);
             }
             if (eleTemp.HasAttribute("CharSpacing"))
             {
                 strTemp = eleTemp.GetAttribute("CharSpacing");
-                chunkObj.CharSpacing = float.Parse(strTemp);
+                chunkObj.CharSpacing = float.Parse(strTemp, CultureInfo.InvariantCulture);
             }
             if (eleTemp.HasAttribute("WordSpacing"))
             {
                 strTemp = eleTemp.GetAttribute("WordSpacing");
-                chunkObj.WordSpacing = float.Parse(strTemp);
+                chunkObj.WordSpacing = float.Parse(strTemp, CultureInfo.InvariantCulture);
             }
             if (eleTemp.HasAttribute("LineSeparator"))
             {
@@ -522,19 +523,19 @@ namespace Beldevo.DocGenWrapper
                         if (lineSeparatorEle.HasAttribute("LineWidth"))
                         {
                             strTemp = lineSeparatorEle.GetAttribute("LineWidth");
-                            fLineSeparatorWidth = float.Parse(strTemp);
+                            fLineSeparatorWidth = float.Parse(strTemp, CultureInfo.InvariantCulture);
                         }
                         float fLineSeparatorPercentage = 100;
                         if (lineSeparatorEle.HasAttribute("Percentage"))
                         {
                             strTemp = lineSeparatorEle.GetAttribute("Percentage");
-                            fLineSeparatorPercentage = float.Parse(strTemp);
+                            fLineSeparatorPercentage = float.Parse(strTemp, CultureInfo.InvariantCulture);
                         }
                         float fLineSeparatorOffset = 0;
                         if (lineSeparatorEle.HasAttribute("Offset"))
                         {
                             strTemp = lineSeparatorEle.GetAttribute("Offset");
-                            fLineSeparatorOffset = float.Parse(strTemp);
+                            fLineSeparatorOffset = float.Parse(strTemp, CultureInfo.InvariantCulture);
                         }
                         int nLineSeparatorAlignment = 0;
                         if (lineSeparatorEle.HasAttribute("Alignment"))
@@ -571,25 +572,25 @@ namespace Beldevo.DocGenWrapper
                         if (underLineEle.HasAttribute("Thick"))
                         {
                             strTemp = underLineEle.GetAttribute("Thick");
-                            fUnderLineThick = float.Parse(strTemp);
+                            fUnderLineThick = float.Parse(strTemp, CultureInfo.InvariantCulture);
                         }
                         float fUnderLineThickMul = 70.0f/1000;
                         if (underLineEle.HasAttribute("ThickMul"))
                         {
                             strTemp = underLineEle.GetAttribute("ThickMul");
-                            fUnderLineThickMul = float.Parse(strTemp);
+                            fUnderLineThickMul = float.Parse(strTemp, CultureInfo.InvariantCulture);
                         }
                         float fUnderLineYPosition = 0.0f;
                         if (underLineEle.HasAttribute("YPosition"))
                         {
                             strTemp = underLineEle.GetAttribute("YPosition");
-                            fUnderLineYPosition = float.Parse(strTemp);
+                            fUnderLineYPosition = float.Parse(strTemp, CultureInfo.InvariantCulture);
                         }
                         float fUnderLineYPositionMul = -100.0f/1000;
                         if (underLineEle.HasAttribute("YPositionMul"))
                         {
                             strTemp = underLineEle.GetAttribute("YPositionMul");
-                            fUnderLineYPositionMul = float.Parse(strTemp);
+                            fUnderLineYPositionMul = float.Parse(strTemp, CultureInfo.InvariantCulture);
                         }
                         XmlNode underLineColorNode = underLineNode.SelectSingleNode("Color");
                         ColorObj underLineColor = ColorObj.CreateColorObjFromXML(underLineColorNode);
@@ -620,25 +621,25 @@ namespace Beldevo.DocGenWrapper
                         if (strikeThroughEle.HasAttribute("Thick"))
                         {
                             strTemp = strikeThroughEle.GetAttribute("Thick");
-                            fStrikeThroughThick = float.Parse(strTemp);
+                            fStrikeThroughThick = float.Parse(strTemp, CultureInfo.InvariantCulture);
                         }
                         float fStrikeThroughThickMul = 70.0f/1000;
                         if (strikeThroughEle.HasAttribute("ThickMul"))
                         {
                             strTemp = strikeThroughEle.GetAttribute("ThickMul");
-                            fStrikeThroughThickMul = float.Parse(strTemp);
+                            fStrikeThroughThickMul = float.Parse(strTemp, CultureInfo.InvariantCulture);
                         }
                         float fStrikeThroughYPosition = 0.0f;
                         if (strikeThroughEle.HasAttribute("YPosition"))
                         {
                             strTemp = strikeThroughEle.GetAttribute("YPosition");
-                            fStrikeThroughYPosition = float.Parse(strTemp);
+                            fStrikeThroughYPosition = float.Parse(strTemp, CultureInfo.InvariantCulture);
                         }
                         float fStrikeThroughYPositionMul = 250.0f/1000;
                         if (strikeThroughEle.HasAttribute("YPositionMul"))
                         {
                             strTemp = strikeThroughEle.GetAttribute("YPositionMul");
-                            fStrikeThroughYPositionMul = float.Parse(strTemp);
+                            fStrikeThroughYPositionMul = float.Parse(strTemp, CultureInfo.InvariantCulture);
                         }
                         XmlNode strikeThroughColorNode = strikeThroughNode.SelectSingleNode("Color");
                         ColorObj strikeThroughColor = ColorObj.CreateColorObjFromXML(strikeThroughColorNode);
@@ -669,13 +670,13 @@ namespace Beldevo.DocGenWrapper
                         if (skewEle.HasAttribute("a"))
                         {
                             strTemp = skewEle.GetAttribute("a");
-                            fSkewAlpha = float.Parse(strTemp);
+                            fSkewAlpha = float.Parse(strTemp, CultureInfo.InvariantCulture);
                         }
                         float fSkewBeta = 0.0f;
                         if (skewEle.HasAttribute("b"))
                         {
                             strTemp = skewEle.GetAttribute("b");
-                            fSkewBeta = float.Parse(strTemp);
+                            fSkewBeta = float.Parse(strTemp, CultureInfo.InvariantCulture);
                         }
 
                         chunkObj.SkewAlpha = fSkewAlpha;
@@ -701,25 +702,25 @@ namespace Beldevo.DocGenWrapper
                         if (backGroundEle.HasAttribute("ExtraLeft"))
                         {
                             strTemp = backGroundEle.GetAttribute("ExtraLeft");
-                            fExtraLeft = float.Parse(strTemp);
+                            fExtraLeft = float.Parse(strTemp, CultureInfo.InvariantCulture);
                         }
                         float fExtraRight = 0.0f;
                         if (backGroundEle.HasAttribute("ExtraRight"))
                         {
                             strTemp = backGroundEle.GetAttribute("ExtraRight");
-                            fExtraRight = float.Parse(strTemp);
+                            fExtraRight = float.Parse(strTemp, CultureInfo.InvariantCulture);
                         }
                         float fExtraTop = 0.0f;
                         if (backGroundEle.HasAttribute("ExtraTop"))
                         {
                             strTemp = backGroundEle.GetAttribute("ExtraTop");
-                            fExtraTop = float.Parse(strTemp);
+                            fExtraTop = float.Parse(strTemp, CultureInfo.InvariantCulture);
                         }
                         float fExtraBottom = 0.0f;
                         if (backGroundEle.HasAttribute("ExtraBottom"))
                         {
                             strTemp = backGroundEle.GetAttribute("ExtraBottom");
-                            fExtraBottom = float.Parse(strTemp);
+                            fExtraBottom = float.Parse(strTemp, CultureInfo.InvariantCulture);
                         }
                         XmlNode backGroundColorNode = backGroundNode.SelectSingleNode("Color");
                         ColorObj backGroundColor = ColorObj.CreateColorObjFromXML(backGroundColorNode);
@@ -751,7 +752,7 @@ namespace Beldevo.DocGenWrapper
                         if (renderEle.HasAttribute("StrokeWidth"))
                         {
                             strTemp = renderEle.GetAttribute("StrokeWidth");
-                            fRenderStrokeWidth = float.Parse(strTemp);
+                            fRenderStrokeWidth = float.Parse(strTemp, CultureInfo.InvariantCulture);
                         }
                         int nRenderMode = 0;
                         if (renderEle.HasAttribute("Mode"))

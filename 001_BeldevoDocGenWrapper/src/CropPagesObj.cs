@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections;
 using System.Xml;
 using iTextSharp.text;
@@ -113,25 +114,25 @@ namespace Beldevo.DocGenWrapper
                 if (cropElement.HasAttribute("width"))
                 {
                     strText = cropElement.GetAttribute("width");
-                    width = float.Parse(strText);
+                    width = float.Parse(strText, CultureInfo.InvariantCulture);
                 }
 
                 if (cropElement.HasAttribute("height"))
                 {
                     strText = cropElement.GetAttribute("height");
-                    height = float.Parse(strText);
+                    height = float.Parse(strText, CultureInfo.InvariantCulture);
                 }
 
                 if (cropElement.HasAttribute("offsetx"))
                 {
                     strText = cropElement.GetAttribute("offsetx");
-                    offsetx = float.Parse(strText);
+                    offsetx = float.Parse(strText, CultureInfo.InvariantCulture);
                 }
 
                 if (cropElement.HasAttribute("offsety"))
                 {
                     strText = cropElement.GetAttribute("offsety");
-                    offsety = float.Parse(strText);
+                    offsety = float.Parse(strText, CultureInfo.InvariantCulture);
                 }
                 if (cropElement.HasAttribute("margin"))
                 {
@@ -139,10 +140,10 @@ namespace Beldevo.DocGenWrapper
                     string[] sarr = strText.Split(';');
                     if (sarr.Length == 4)
                     {
-                        margin_left = float.Parse(sarr[0]);
-                        margin_top = float.Parse(sarr[1]);
-                        margin_right = float.Parse(sarr[2]);
-                        margin_bottom = float.Parse(sarr[3]);
+                        margin_left = float.Parse(sarr[0], CultureInfo.InvariantCulture);
+                        margin_top = float.Parse(sarr[1], CultureInfo.InvariantCulture);
+                        margin_right = float.Parse(sarr[2], CultureInfo.InvariantCulture);
+                        margin_bottom = float.Parse(sarr[3], CultureInfo.InvariantCulture);
                     }
                 }
 

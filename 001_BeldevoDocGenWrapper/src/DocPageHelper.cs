@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Text;
 using System.Xml;
@@ -389,7 +390,7 @@ namespace Beldevo.DocGenWrapper
             doc.XmlResolver = null;
             doc.PreserveWhitespace = true;
             doc.LoadXml(strFontXml);
-            XmlNode fontNode = doc.FirstChild;
+            XmlNode fontNode = doc.DocumentElement;
             SetDefaultFont(fontNode);
         }
 
@@ -437,7 +438,7 @@ namespace Beldevo.DocGenWrapper
                 doc.XmlResolver = null;
                 doc.PreserveWhitespace = true;
                 doc.LoadXml(strChunkXml);
-                chunkNode = doc.FirstChild;
+                chunkNode = doc.DocumentElement;
             }
             catch(Exception e)
             {
@@ -476,7 +477,7 @@ namespace Beldevo.DocGenWrapper
                 doc.XmlResolver = null;
                 doc.PreserveWhitespace = true;
                 doc.LoadXml(strPhraseXml);                
-                phraseNode = doc.FirstChild;
+                phraseNode = doc.DocumentElement;
             }
             catch (Exception e)
             {
@@ -518,7 +519,7 @@ namespace Beldevo.DocGenWrapper
                 doc.XmlResolver = null;
                 doc.PreserveWhitespace = true;
                 doc.LoadXml(strParagraphXml);
-                paragraphNode = doc.FirstChild;
+                paragraphNode = doc.DocumentElement;
             }
             catch (Exception e)
             {
@@ -560,7 +561,7 @@ namespace Beldevo.DocGenWrapper
                 doc.XmlResolver = null;
                 doc.PreserveWhitespace = true;
                 doc.LoadXml(strTableXml);
-                tableNode = doc.FirstChild;
+                tableNode = doc.DocumentElement;
             }
             catch (Exception e)
             {
@@ -600,7 +601,7 @@ namespace Beldevo.DocGenWrapper
                 doc.XmlResolver = null;
                 doc.PreserveWhitespace = true;
                 doc.LoadXml(strListXml);
-                listNode = doc.FirstChild;
+                listNode = doc.DocumentElement;
             }
             catch (Exception e)
             {
@@ -685,11 +686,11 @@ namespace Beldevo.DocGenWrapper
             m_Xmlwriter.WriteStartElement("Page");
             if (fWidth != 595f)
             {
-                m_Xmlwriter.WriteAttributeString("Width", fWidth.ToString());
+                m_Xmlwriter.WriteAttributeString("Width", fWidth.ToString(CultureInfo.InvariantCulture));
             }
             if (fHeight != 842f)
             {
-                m_Xmlwriter.WriteAttributeString("Height", fHeight.ToString());
+                m_Xmlwriter.WriteAttributeString("Height", fHeight.ToString(CultureInfo.InvariantCulture));
             }
 
             return nRet;
@@ -700,10 +701,10 @@ namespace Beldevo.DocGenWrapper
             int nRet = 0;
 
             m_Xmlwriter.WriteStartElement("FlowArea");
-            m_Xmlwriter.WriteAttributeString("Width", fWidth.ToString());
-            m_Xmlwriter.WriteAttributeString("Height", fHeight.ToString());
-            m_Xmlwriter.WriteAttributeString("PosX", fPosX.ToString());
-            m_Xmlwriter.WriteAttributeString("PosY", fPosY.ToString());
+            m_Xmlwriter.WriteAttributeString("Width", fWidth.ToString(CultureInfo.InvariantCulture));
+            m_Xmlwriter.WriteAttributeString("Height", fHeight.ToString(CultureInfo.InvariantCulture));
+            m_Xmlwriter.WriteAttributeString("PosX", fPosX.ToString(CultureInfo.InvariantCulture));
+            m_Xmlwriter.WriteAttributeString("PosY", fPosY.ToString(CultureInfo.InvariantCulture));
 
             return nRet;
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing.Drawing2D;
@@ -65,19 +66,19 @@ namespace Beldevo.DocGenWrapper
 				XmlElement elem = (XmlElement)root;
 				if (elem.HasAttribute ("Width")) {
 					strAttrValue = elem.GetAttribute ("Width");
-					fWidth = Single.Parse (strAttrValue);
+					fWidth = Single.Parse (strAttrValue, CultureInfo.InvariantCulture);
 				}
 				if (elem.HasAttribute ("Height")) {
 					strAttrValue = elem.GetAttribute ("Height");
-					fHeight = Single.Parse (strAttrValue);
+					fHeight = Single.Parse (strAttrValue, CultureInfo.InvariantCulture);
 				}
 				if (elem.HasAttribute ("CenterX")) {
 					strAttrValue = elem.GetAttribute ("CenterX");
-					fCenterX = Single.Parse (strAttrValue);
+					fCenterX = Single.Parse (strAttrValue, CultureInfo.InvariantCulture);
 				}
 				if (elem.HasAttribute ("CenterY")) {
 					strAttrValue = elem.GetAttribute ("CenterY");
-					fCenterY = Single.Parse (strAttrValue);
+					fCenterY = Single.Parse (strAttrValue, CultureInfo.InvariantCulture);
 				}
 				float fSrcWidth = tpl.Width;
 				float fSrcHeight = tpl.Height;
@@ -162,7 +163,7 @@ namespace Beldevo.DocGenWrapper
 				xmldoc.PreserveWhitespace = true;
 				xmldoc.XmlResolver = null;
 				xmldoc.LoadXml (strPdfImageXml);
-				root = xmldoc.FirstChild;
+				root = xmldoc.DocumentElement;
 			}
 			catch (Exception e) {
 				Trace.AutoFlush = true;
@@ -216,7 +217,7 @@ namespace Beldevo.DocGenWrapper
 				xmldoc.PreserveWhitespace = true;
 				xmldoc.XmlResolver = null;
 				xmldoc.LoadXml (strChunkXml);
-				XmlNode root = xmldoc.FirstChild;
+				XmlNode root = xmldoc.DocumentElement;
 				Chunk chunk = FlowAreaHelper.GetChunk (root, m_ImageMapDict);
 				if (chunk != null) {
 					columnText.AddElement (chunk);
@@ -242,7 +243,7 @@ namespace Beldevo.DocGenWrapper
 				xmldoc.PreserveWhitespace = true;
 				xmldoc.XmlResolver = null;
 				xmldoc.LoadXml (strChunkXml);
-				XmlNode root = xmldoc.FirstChild;
+				XmlNode root = xmldoc.DocumentElement;
 				Chunk chunk = FlowAreaHelper.GetChunk (root, m_ImageMapDict);
 				if (chunk != null) {
 					columnText.AddElement (chunk);
@@ -312,7 +313,7 @@ namespace Beldevo.DocGenWrapper
 				xmldoc.PreserveWhitespace = true;
 				xmldoc.XmlResolver = null;
 				xmldoc.LoadXml (strPhraseXml);
-				XmlNode root = xmldoc.FirstChild;
+				XmlNode root = xmldoc.DocumentElement;
 				Phrase phrase = FlowAreaHelper.GetPhrase (root, m_ImageMapDict);
 				if (phrase != null) {
 					columnText.AddElement (phrase);
@@ -338,7 +339,7 @@ namespace Beldevo.DocGenWrapper
 				xmldoc.PreserveWhitespace = true;
 				xmldoc.XmlResolver = null;
 				xmldoc.LoadXml (strPhraseXml);
-				XmlNode root = xmldoc.FirstChild;
+				XmlNode root = xmldoc.DocumentElement;
 				Phrase phrase = FlowAreaHelper.GetPhrase (root, m_ImageMapDict);
 				if (phrase != null) {
 					columnText.AddElement (phrase);
@@ -408,7 +409,7 @@ namespace Beldevo.DocGenWrapper
 				xmldoc.PreserveWhitespace = true;
 				xmldoc.XmlResolver = null;
 				xmldoc.LoadXml (strParagraphXml);
-				XmlNode root = xmldoc.FirstChild;
+				XmlNode root = xmldoc.DocumentElement;
 				Paragraph paragraph = FlowAreaHelper.GetParagraph (root, m_ImageMapDict);
 				if (paragraph != null) {
 					columnText.AddElement (paragraph);
@@ -434,7 +435,7 @@ namespace Beldevo.DocGenWrapper
 				xmldoc.PreserveWhitespace = true;
 				xmldoc.XmlResolver = null;
 				xmldoc.LoadXml (strParagraphXml);
-				XmlNode root = xmldoc.FirstChild;
+				XmlNode root = xmldoc.DocumentElement;
 				Paragraph paragraph = FlowAreaHelper.GetParagraph (root, m_ImageMapDict);
 				if (paragraph != null) {
 					columnText.AddElement (paragraph);
@@ -504,7 +505,7 @@ namespace Beldevo.DocGenWrapper
 				xmldoc.PreserveWhitespace = true;
 				xmldoc.XmlResolver = null;
 				xmldoc.LoadXml (strListXml);
-				XmlNode root = xmldoc.FirstChild;
+				XmlNode root = xmldoc.DocumentElement;
 				List list = FlowAreaHelper.GetList (root, m_ImageMapDict);
 				if (list != null) {
 					columnText.AddElement (list);
@@ -530,7 +531,7 @@ namespace Beldevo.DocGenWrapper
 				xmldoc.PreserveWhitespace = true;
 				xmldoc.XmlResolver = null;
 				xmldoc.LoadXml (strListXml);
-				XmlNode root = xmldoc.FirstChild;
+				XmlNode root = xmldoc.DocumentElement;
 				List list = FlowAreaHelper.GetList (root, m_ImageMapDict);
 				if (list != null) {
 					columnText.AddElement (list);
@@ -603,7 +604,7 @@ namespace Beldevo.DocGenWrapper
 				xmldoc.PreserveWhitespace = true;
 				xmldoc.XmlResolver = null;
 				xmldoc.LoadXml (strTableXml);
-				XmlNode root = xmldoc.FirstChild;
+				XmlNode root = xmldoc.DocumentElement;
 				PdfPTable table = FlowAreaHelper.GetTable (root, m_ImageMapDict);
 				if (table != null) {
 					columnText.AddElement (table);
@@ -629,7 +630,7 @@ namespace Beldevo.DocGenWrapper
 				xmldoc.PreserveWhitespace = true;
 				xmldoc.XmlResolver = null;
 				xmldoc.LoadXml (strTableXml);
-				XmlNode root = xmldoc.FirstChild;
+				XmlNode root = xmldoc.DocumentElement;
 				PdfPTable table = FlowAreaHelper.GetTable (root, m_ImageMapDict);
 				if (table != null) {
 					columnText.AddElement (table);

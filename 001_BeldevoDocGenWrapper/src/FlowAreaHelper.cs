@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
@@ -108,7 +109,7 @@ namespace Beldevo.DocGenWrapper
             if (rootEle.HasAttribute("Width"))
             {
                 string attributeValue = rootEle.GetAttribute("Width");
-                float width = float.Parse(attributeValue);
+                float width = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                 rect.BorderWidth = width;
             }
 
@@ -206,7 +207,7 @@ namespace Beldevo.DocGenWrapper
             if (rootEle.HasAttribute("Size"))
             {
                 string attributeValue = rootEle.GetAttribute("Size");
-                size = float.Parse(attributeValue);
+                size = float.Parse(attributeValue, CultureInfo.InvariantCulture);
             }
 
             //Bold
@@ -401,7 +402,7 @@ namespace Beldevo.DocGenWrapper
                 if (rootEle.HasAttribute("ScaleFitWidth"))
                 {
                     attributeValue = rootEle.GetAttribute("ScaleFitWidth");
-                    scaleFitWidth = float.Parse(attributeValue);
+                    scaleFitWidth = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                 }
 
                 //scaleFitHeight
@@ -409,7 +410,7 @@ namespace Beldevo.DocGenWrapper
                 if (rootEle.HasAttribute("ScaleFitHeight"))
                 {
                     attributeValue = rootEle.GetAttribute("ScaleFitHeight");
-                    scaleFitHeight = float.Parse(attributeValue);
+                    scaleFitHeight = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                 }
 
                 //SpaceBefore
@@ -417,7 +418,7 @@ namespace Beldevo.DocGenWrapper
                 if (rootEle.HasAttribute("SpaceBefore"))
                 {
                     attributeValue = rootEle.GetAttribute("SpaceBefore");
-                    spaceBefore = float.Parse(attributeValue);
+                    spaceBefore = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                 }
 
                 //SpaceAfter
@@ -425,7 +426,7 @@ namespace Beldevo.DocGenWrapper
                 if (rootEle.HasAttribute("SpaceAfter"))
                 {
                     attributeValue = rootEle.GetAttribute("SpaceAfter");
-                    spaceAfter = float.Parse(attributeValue);
+                    spaceAfter = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                 }
 
                 try
@@ -642,28 +643,28 @@ namespace Beldevo.DocGenWrapper
             if (rootEle.HasAttribute("HScale"))
             {
                 attributeValue = rootEle.GetAttribute("HScale");
-                chunk = chunk.SetHorizontalScaling(float.Parse(attributeValue));
+                chunk = chunk.SetHorizontalScaling(float.Parse(attributeValue, CultureInfo.InvariantCulture));
             }
 
             //SubSupScript
             if (rootEle.HasAttribute("SubSupScript"))
             {
                 attributeValue = rootEle.GetAttribute("SubSupScript");
-                chunk = chunk.SetTextRise(float.Parse(attributeValue));
+                chunk = chunk.SetTextRise(float.Parse(attributeValue, CultureInfo.InvariantCulture));
             }
 
             //CharSpacing
             if (rootEle.HasAttribute("CharSpacing"))
             {
                 attributeValue = rootEle.GetAttribute("CharSpacing");
-                chunk = chunk.SetCharacterSpacing(float.Parse(attributeValue));
+                chunk = chunk.SetCharacterSpacing(float.Parse(attributeValue, CultureInfo.InvariantCulture));
             }
 
             //WordSpacing
             if (rootEle.HasAttribute("WordSpacing"))
             {
                 attributeValue = rootEle.GetAttribute("WordSpacing");
-                chunk = chunk.SetWordSpacing(float.Parse(attributeValue));
+                chunk = chunk.SetWordSpacing(float.Parse(attributeValue, CultureInfo.InvariantCulture));
             }
 
             //LineSeparator
@@ -682,7 +683,7 @@ namespace Beldevo.DocGenWrapper
                         if (lineSepEle.HasAttribute("LineWidth"))
                         {
                             attributeValue = lineSepEle.GetAttribute("LineWidth");
-                            lineWidth = float.Parse(attributeValue);
+                            lineWidth = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                         }
 
                         // Percentage
@@ -690,7 +691,7 @@ namespace Beldevo.DocGenWrapper
                         if (lineSepEle.HasAttribute("Percentage"))
                         {
                             attributeValue = lineSepEle.GetAttribute("Percentage");
-                            percentage = float.Parse(attributeValue);
+                            percentage = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                         }
 
                         //Offset
@@ -698,7 +699,7 @@ namespace Beldevo.DocGenWrapper
                         if (lineSepEle.HasAttribute("Offset"))
                         {
                             attributeValue = lineSepEle.GetAttribute("Offset");
-                            offset = float.Parse(attributeValue);
+                            offset = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                         }
 
                         //Alignment
@@ -736,7 +737,7 @@ namespace Beldevo.DocGenWrapper
                         if (underLineEle.HasAttribute("Thick"))
                         {
                             attributeValue = underLineEle.GetAttribute("Thick");
-                            thick = float.Parse(attributeValue);
+                            thick = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                         }
 
                         //ThickMul
@@ -744,7 +745,7 @@ namespace Beldevo.DocGenWrapper
                         if (underLineEle.HasAttribute("ThickMul"))
                         {
                             attributeValue = underLineEle.GetAttribute("ThickMul");
-                            thickMul = float.Parse(attributeValue);
+                            thickMul = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                         }
 
                         //YPosition
@@ -752,7 +753,7 @@ namespace Beldevo.DocGenWrapper
                         if (underLineEle.HasAttribute("YPosition"))
                         {
                             attributeValue = underLineEle.GetAttribute("YPosition");
-                            yPosition = float.Parse(attributeValue);
+                            yPosition = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                         }
 
                         // YPositionMul
@@ -760,7 +761,7 @@ namespace Beldevo.DocGenWrapper
                         if (underLineEle.HasAttribute("YPositionMul"))
                         {
                             attributeValue = underLineEle.GetAttribute("YPositionMul");
-                            yPositionMul = float.Parse(attributeValue);
+                            yPositionMul = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                         }
 
                         XmlNode colorNode = underLineNode.SelectSingleNode("Color");
@@ -788,7 +789,7 @@ namespace Beldevo.DocGenWrapper
                         if (strikeThroughEle.HasAttribute("Thick"))
                         {
                             attributeValue = strikeThroughEle.GetAttribute("Thick");
-                            thick = float.Parse(attributeValue);
+                            thick = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                         }
 
                         //ThickMul
@@ -796,7 +797,7 @@ namespace Beldevo.DocGenWrapper
                         if (strikeThroughEle.HasAttribute("ThickMul"))
                         {
                             attributeValue = strikeThroughEle.GetAttribute("ThickMul");
-                            thickMul = float.Parse(attributeValue);
+                            thickMul = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                         }
 
                         //YPosition
@@ -804,7 +805,7 @@ namespace Beldevo.DocGenWrapper
                         if (strikeThroughEle.HasAttribute("YPosition"))
                         {
                             attributeValue = strikeThroughEle.GetAttribute("YPosition");
-                            yPosition = float.Parse(attributeValue);
+                            yPosition = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                         }
 
                         //YPositionMul
@@ -812,7 +813,7 @@ namespace Beldevo.DocGenWrapper
                         if (strikeThroughEle.HasAttribute("YPositionMul"))
                         {
                             attributeValue = strikeThroughEle.GetAttribute("YPositionMul");
-                            yPositionMul = float.Parse(attributeValue);
+                            yPositionMul = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                         }
 
                       
@@ -840,7 +841,7 @@ namespace Beldevo.DocGenWrapper
                         if (skewEle.HasAttribute("a"))
                         {
                             attributeValue = skewEle.GetAttribute("a");
-                            alpha = float.Parse(attributeValue);
+                            alpha = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                         }
 
                         //Beta
@@ -848,7 +849,7 @@ namespace Beldevo.DocGenWrapper
                         if (skewEle.HasAttribute("b"))
                         {
                             attributeValue = skewEle.GetAttribute("b");
-                            beta = float.Parse(attributeValue);
+                            beta = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                         }
 
                         chunk = chunk.SetSkew(alpha, beta);
@@ -872,7 +873,7 @@ namespace Beldevo.DocGenWrapper
                         if (backgroundEle.HasAttribute("ExtraLeft"))
                         {
                             attributeValue = backgroundEle.GetAttribute("ExtraLeft");
-                            extraLeft = float.Parse(attributeValue);
+                            extraLeft = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                         }
 
                         //ExtraBottom
@@ -880,7 +881,7 @@ namespace Beldevo.DocGenWrapper
                         if (backgroundEle.HasAttribute("ExtraBottom"))
                         {
                             attributeValue = backgroundEle.GetAttribute("ExtraBottom");
-                            extraBottom = float.Parse(attributeValue);
+                            extraBottom = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                         }
 
                         //ExtraRight
@@ -888,7 +889,7 @@ namespace Beldevo.DocGenWrapper
                         if (backgroundEle.HasAttribute("ExtraRight"))
                         {
                             attributeValue = backgroundEle.GetAttribute("ExtraRight");
-                            extraRight = float.Parse(attributeValue);
+                            extraRight = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                         }
 
                         //ExtraTop
@@ -896,7 +897,7 @@ namespace Beldevo.DocGenWrapper
                         if (backgroundEle.HasAttribute("ExtraTop"))
                         {
                             attributeValue = backgroundEle.GetAttribute("ExtraTop");
-                            extraTop = float.Parse(attributeValue);
+                            extraTop = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                         }
 
                         XmlNode colorNode = backgroundNode.SelectSingleNode("Color");
@@ -923,7 +924,7 @@ namespace Beldevo.DocGenWrapper
                         if (textRenderModeEle.HasAttribute("StrokeWidth"))
                         {
                             attributeValue = textRenderModeEle.GetAttribute("StrokeWidth");
-                            strokeWidth = float.Parse(attributeValue);
+                            strokeWidth = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                         }
 
                         //Mode
@@ -1154,7 +1155,7 @@ namespace Beldevo.DocGenWrapper
             if (rootEle.HasAttribute("Leading"))
             {
                 attributeValue = rootEle.GetAttribute("Leading");
-                leading = float.Parse(attributeValue);
+                leading = float.Parse(attributeValue, CultureInfo.InvariantCulture);
             }
 
             
@@ -1241,7 +1242,7 @@ namespace Beldevo.DocGenWrapper
             if (rootEle.HasAttribute("Leading"))
             {
                 attributeValue = rootEle.GetAttribute("Leading");
-                leading = float.Parse(attributeValue);
+                leading = float.Parse(attributeValue, CultureInfo.InvariantCulture);
             }
 
             //Font
@@ -1287,7 +1288,7 @@ namespace Beldevo.DocGenWrapper
             {
                 float indentLeft = 0;
                 attributeValue = rootEle.GetAttribute("IndentLeft");
-                indentLeft = float.Parse(attributeValue);
+                indentLeft = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                 paragraph.IndentationLeft = indentLeft;
             }
 
@@ -1296,7 +1297,7 @@ namespace Beldevo.DocGenWrapper
             {
                 float indentRight = 0;
                 attributeValue = rootEle.GetAttribute("IndentRight");
-                indentRight = float.Parse(attributeValue);
+                indentRight = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                 paragraph.IndentationRight = indentRight;
             }
 
@@ -1305,7 +1306,7 @@ namespace Beldevo.DocGenWrapper
             {
                 float firstLineIndent = 0;
                 attributeValue = rootEle.GetAttribute("FirstLineIndent");
-                firstLineIndent = float.Parse(attributeValue);
+                firstLineIndent = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                 paragraph.FirstLineIndent = firstLineIndent;
             }
 
@@ -1314,7 +1315,7 @@ namespace Beldevo.DocGenWrapper
             {
                 float spaceBefore = 0;
                 attributeValue = rootEle.GetAttribute("SpaceBefore");
-                spaceBefore = float.Parse(attributeValue);
+                spaceBefore = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                 paragraph.SpacingBefore = spaceBefore;
             }
             // SpaceAfter
@@ -1322,7 +1323,7 @@ namespace Beldevo.DocGenWrapper
             {
                 float spaceAfter = 0;
                 attributeValue = rootEle.GetAttribute("SpaceAfter");
-                spaceAfter = float.Parse(attributeValue);
+                spaceAfter = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                 paragraph.SpacingAfter = spaceAfter;
             }
 
@@ -1331,7 +1332,7 @@ namespace Beldevo.DocGenWrapper
             {
                 float extraParaSpace = 0;
                 attributeValue = rootEle.GetAttribute("ExtraParaSpace");
-                extraParaSpace = float.Parse(attributeValue);
+                extraParaSpace = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                 paragraph.ExtraParagraphSpace = extraParaSpace;
             }
 
@@ -1475,7 +1476,7 @@ namespace Beldevo.DocGenWrapper
             if (rootEle.HasAttribute("Leading"))
             {
                 attributeValue = rootEle.GetAttribute("Leading");
-                leading = float.Parse(attributeValue);
+                leading = float.Parse(attributeValue, CultureInfo.InvariantCulture);
             }
 
             //Font
@@ -1521,7 +1522,7 @@ namespace Beldevo.DocGenWrapper
             {
                 float indentLeft = 0;
                 attributeValue = rootEle.GetAttribute("IndentLeft");
-                indentLeft = float.Parse(attributeValue);
+                indentLeft = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                 listItem.IndentationLeft = indentLeft;
             }
 
@@ -1530,7 +1531,7 @@ namespace Beldevo.DocGenWrapper
             {
                 float indentRight = 0;
                 attributeValue = rootEle.GetAttribute("IndentRight");
-                indentRight = float.Parse(attributeValue);
+                indentRight = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                 listItem.IndentationRight = indentRight;
             }
 
@@ -1539,7 +1540,7 @@ namespace Beldevo.DocGenWrapper
             {
                 float firstLineIndent = 0;
                 attributeValue = rootEle.GetAttribute("FirstLineIndent");
-                firstLineIndent = float.Parse(attributeValue);
+                firstLineIndent = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                 listItem.FirstLineIndent = firstLineIndent;
             }
 
@@ -1548,7 +1549,7 @@ namespace Beldevo.DocGenWrapper
             {
                 float spaceBefore = 0;
                 attributeValue = rootEle.GetAttribute("SpaceBefore");
-                spaceBefore = float.Parse(attributeValue);
+                spaceBefore = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                 listItem.SpacingBefore = spaceBefore;
             }
             // SpaceAfter
@@ -1556,7 +1557,7 @@ namespace Beldevo.DocGenWrapper
             {
                 float spaceAfter = 0;
                 attributeValue = rootEle.GetAttribute("SpaceAfter");
-                spaceAfter = float.Parse(attributeValue);
+                spaceAfter = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                 listItem.SpacingAfter = spaceAfter;
             }
 
@@ -1565,7 +1566,7 @@ namespace Beldevo.DocGenWrapper
             {
                 float extraParaSpace = 0;
                 attributeValue = rootEle.GetAttribute("ExtraParaSpace");
-                extraParaSpace = float.Parse(attributeValue);
+                extraParaSpace = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                 listItem.ExtraParagraphSpace = extraParaSpace;
             }
 
@@ -1751,7 +1752,7 @@ namespace Beldevo.DocGenWrapper
             if (rootEle.HasAttribute("SymbolIndent"))
             {
                 attributeValue = rootEle.GetAttribute("SymbolIndent");
-                symbolIndent = float.Parse(attributeValue);
+                symbolIndent = float.Parse(attributeValue, CultureInfo.InvariantCulture);
             }
 
             //Lowercase
@@ -1768,51 +1769,51 @@ namespace Beldevo.DocGenWrapper
             {
                 attributeValue = rootEle.GetAttribute("Type");
                 listType = int.Parse(attributeValue);
-                if (listType == 0)
+            }
+            if (listType < 1 || listType > 4)
+            {
+                bool numbered = false;
+                if (rootEle.HasAttribute("Numbered"))
                 {
-                    bool numbered = false;
-                    if (rootEle.HasAttribute("Numbered"))
-                    {
-                        attributeValue = rootEle.GetAttribute("Numbered");
-                        numbered = (int.Parse(attributeValue) == 0 ? false : true);
-                    }
-                    bool lettered = false;
-                    if (rootEle.HasAttribute("Lettered"))
-                    {
-                        attributeValue = rootEle.GetAttribute("Lettered");
-                        lettered = (int.Parse(attributeValue) == 0 ? false : true);
-                    }
-                    list = new List(numbered, lettered, symbolIndent);
-                    list.Lowercase = lowercase;
+                    attributeValue = rootEle.GetAttribute("Numbered");
+                    numbered = (int.Parse(attributeValue) == 0 ? false : true);
                 }
-                else if (listType == 1)//Roman
+                bool lettered = false;
+                if (rootEle.HasAttribute("Lettered"))
                 {
-                    list = new RomanList(lowercase, (int)symbolIndent);
+                    attributeValue = rootEle.GetAttribute("Lettered");
+                    lettered = (int.Parse(attributeValue) == 0 ? false : true);
                 }
-                else if (listType == 2)//GreekList
+                list = new List(numbered, lettered, symbolIndent);
+                list.Lowercase = lowercase;
+            }
+            else if (listType == 1)//Roman
+            {
+                list = new RomanList(lowercase, (int)symbolIndent);
+            }
+            else if (listType == 2)//GreekList
+            {
+                list = new GreekList(lowercase, (int)symbolIndent);
+            }
+            else if (listType == 3)//ZapfDingbatsNumberList
+            {
+                int numberType = 0;
+                if (rootEle.HasAttribute("NumberType"))
                 {
-                    list = new GreekList(lowercase, (int)symbolIndent);
+                    attributeValue = rootEle.GetAttribute("NumberType");
+                    numberType = int.Parse(attributeValue);
                 }
-                else if (listType == 3)//ZapfDingbatsNumberList
+                list = new ZapfDingbatsNumberList(numberType, (int)symbolIndent);
+            }
+            else if (listType == 4)//ZapfDingbatsList
+            {
+                int charNumber = 42;
+                if (rootEle.HasAttribute("CharNumber"))
                 {
-                    int numberType = 0;
-                    if (rootEle.HasAttribute("NumberType"))
-                    {
-                        attributeValue = rootEle.GetAttribute("NumberType");
-                        numberType = int.Parse(attributeValue);
-                    }
-                    list = new ZapfDingbatsNumberList(numberType, (int)symbolIndent);
+                    attributeValue = rootEle.GetAttribute("CharNumber");
+                    charNumber = int.Parse(attributeValue);
                 }
-                else if (listType == 4)//ZapfDingbatsList
-                {
-                    int charNumber = 42;
-                    if (rootEle.HasAttribute("CharNumber"))
-                    {
-                        attributeValue = rootEle.GetAttribute("CharNumber");
-                        charNumber = int.Parse(attributeValue);
-                    }
-                    list = new ZapfDingbatsList(charNumber, (int)symbolIndent);
-                }
+                list = new ZapfDingbatsList(charNumber, (int)symbolIndent);
             }
 
             //Autoindent
@@ -1879,7 +1880,7 @@ namespace Beldevo.DocGenWrapper
             {
                 float indentationLeft = 0;
                 attributeValue = rootEle.GetAttribute("IndentationLeft");
-                indentationLeft = float.Parse(attributeValue);
+                indentationLeft = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                 list.IndentationLeft = indentationLeft;
             }
 
@@ -1888,7 +1889,7 @@ namespace Beldevo.DocGenWrapper
             {
                 float indentationRight = 0;
                 attributeValue = rootEle.GetAttribute("IndentationRight");
-                indentationRight = float.Parse(attributeValue);
+                indentationRight = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                 list.IndentationRight = indentationRight;
             }
 
@@ -2071,7 +2072,7 @@ namespace Beldevo.DocGenWrapper
             if (rootEle.HasAttribute("MinimumHeight"))
             {
                 attributeValue = rootEle.GetAttribute("MinimumHeight");
-                float minimumHeight = float.Parse(attributeValue);
+                float minimumHeight = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                 cellAttribute["MinimumHeight"] = minimumHeight;
             }
 
@@ -2079,7 +2080,7 @@ namespace Beldevo.DocGenWrapper
             if (rootEle.HasAttribute("FixedHeight"))
             {
                 attributeValue = rootEle.GetAttribute("FixedHeight");
-                float fixedHeight = float.Parse(attributeValue);
+                float fixedHeight = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                 cellAttribute["FixedHeight"] = fixedHeight;
             }
 
@@ -2103,7 +2104,7 @@ namespace Beldevo.DocGenWrapper
             if (rootEle.HasAttribute("Indent"))
             {
                 attributeValue = rootEle.GetAttribute("Indent");
-                float indent = float.Parse(attributeValue);
+                float indent = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                 cellAttribute["Indent"] = indent;
             }
 
@@ -2111,7 +2112,7 @@ namespace Beldevo.DocGenWrapper
             if (rootEle.HasAttribute("FollowingIndent"))
             {
                 attributeValue = rootEle.GetAttribute("FollowingIndent");
-                float followingIndent = float.Parse(attributeValue);
+                float followingIndent = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                 cellAttribute["FollowingIndent"] = followingIndent;
             }
 
@@ -2119,7 +2120,7 @@ namespace Beldevo.DocGenWrapper
             if (rootEle.HasAttribute("RightIndent"))
             {
                 attributeValue = rootEle.GetAttribute("RightIndent");
-                float rightIndent = float.Parse(attributeValue);
+                float rightIndent = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                 cellAttribute["RightIndent"] = rightIndent;
             }
 
@@ -2127,7 +2128,7 @@ namespace Beldevo.DocGenWrapper
             if (rootEle.HasAttribute("ExtraParagraphSpace"))
             {
                 attributeValue = rootEle.GetAttribute("ExtraParagraphSpace");
-                float extraParagraphSpace = float.Parse(attributeValue);
+                float extraParagraphSpace = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                 cellAttribute["ExtraParagraphSpace"] = extraParagraphSpace;
             }
 
@@ -2135,7 +2136,7 @@ namespace Beldevo.DocGenWrapper
             if (rootEle.HasAttribute("SpaceCharRatio"))
             {
                 attributeValue = rootEle.GetAttribute("SpaceCharRatio");
-                float spaceCharRatio = float.Parse(attributeValue);
+                float spaceCharRatio = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                 cellAttribute["SpaceCharRatio"] = spaceCharRatio;
             }
 
@@ -2163,10 +2164,10 @@ namespace Beldevo.DocGenWrapper
                 string[] values = attributeValue.Split(separators, StringSplitOptions.RemoveEmptyEntries);
                 if (values.Length >= 4)
                 {
-                    float paddingLeft = float.Parse(values[0]);
-                    float paddingRight = float.Parse(values[1]);
-                    float paddingTop = float.Parse(values[2]);
-                    float paddingBottom = float.Parse(values[3]);
+                    float paddingLeft = float.Parse(values[0], CultureInfo.InvariantCulture);
+                    float paddingRight = float.Parse(values[1], CultureInfo.InvariantCulture);
+                    float paddingTop = float.Parse(values[2], CultureInfo.InvariantCulture);
+                    float paddingBottom = float.Parse(values[3], CultureInfo.InvariantCulture);
                     cellAttribute["PaddingLeft"] = paddingLeft;
                     cellAttribute["PaddingRight"] = paddingRight;
                     cellAttribute["PaddingTop"] = paddingTop;
@@ -2200,7 +2201,7 @@ namespace Beldevo.DocGenWrapper
             if (rootEle.HasAttribute("Leading"))
             {
                 attributeValue = rootEle.GetAttribute("Leading");
-                float leading = float.Parse(attributeValue);
+                float leading = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                 cellAttribute["Leading"] = leading;
             }
         }
@@ -2486,14 +2487,14 @@ namespace Beldevo.DocGenWrapper
                 if (rootEle.HasAttribute("MinimumHeight"))
                 {
                     attributeValue = rootEle.GetAttribute("MinimumHeight");
-                    cell.MinimumHeight = float.Parse(attributeValue);
+                    cell.MinimumHeight = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                 }
 
                 //FixedHeight
                 if (rootEle.HasAttribute("FixedHeight"))
                 {
                     attributeValue = rootEle.GetAttribute("FixedHeight");
-                    cell.FixedHeight = float.Parse(attributeValue);
+                    cell.FixedHeight = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                 }
 
                 //NoWrap
@@ -2514,35 +2515,35 @@ namespace Beldevo.DocGenWrapper
                 if (rootEle.HasAttribute("Indent"))
                 {
                     attributeValue = rootEle.GetAttribute("Indent");
-                    cell.Indent = float.Parse(attributeValue);
+                    cell.Indent = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                 }
 
                 //FollowingIndent
                 if (rootEle.HasAttribute("FollowingIndent"))
                 {
                     attributeValue = rootEle.GetAttribute("FollowingIndent");
-                    cell.FollowingIndent = float.Parse(attributeValue);
+                    cell.FollowingIndent = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                 }
 
                 // RightIndent
                 if (rootEle.HasAttribute("RightIndent"))
                 {
                     attributeValue = rootEle.GetAttribute("RightIndent");
-                    cell.RightIndent = float.Parse(attributeValue);
+                    cell.RightIndent = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                 }
 
                 //ExtraParagraphSpace
                 if (rootEle.HasAttribute("ExtraParagraphSpace"))
                 {
                     attributeValue = rootEle.GetAttribute("ExtraParagraphSpace");
-                    cell.ExtraParagraphSpace = float.Parse(attributeValue);
+                    cell.ExtraParagraphSpace = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                 }
 
                 //SpaceCharRatio
                 if (rootEle.HasAttribute("SpaceCharRatio"))
                 {
                     attributeValue = rootEle.GetAttribute("SpaceCharRatio");
-                    cell.SpaceCharRatio = float.Parse(attributeValue);
+                    cell.SpaceCharRatio = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                 }
 
                 //UseAscender
@@ -2567,10 +2568,10 @@ namespace Beldevo.DocGenWrapper
                     string[] values = attributeValue.Split(separators, StringSplitOptions.RemoveEmptyEntries);
                     if (values.Length >= 4)
                     {
-                        cell.PaddingLeft = float.Parse(values[0]);
-                        cell.PaddingRight = float.Parse(values[1]);
-                        cell.PaddingTop = float.Parse(values[2]);
-                        cell.PaddingBottom = float.Parse(values[3]);
+                        cell.PaddingLeft = float.Parse(values[0], CultureInfo.InvariantCulture);
+                        cell.PaddingRight = float.Parse(values[1], CultureInfo.InvariantCulture);
+                        cell.PaddingTop = float.Parse(values[2], CultureInfo.InvariantCulture);
+                        cell.PaddingBottom = float.Parse(values[3], CultureInfo.InvariantCulture);
                     }
                 }
 
@@ -2627,7 +2628,7 @@ namespace Beldevo.DocGenWrapper
                 if (rootEle.HasAttribute("Leading"))
                 {
                     attributeValue = rootEle.GetAttribute("Leading");
-                    cell.SetLeading(0, float.Parse(attributeValue));
+                    cell.SetLeading(0, float.Parse(attributeValue, CultureInfo.InvariantCulture));
                 }
             }
 
@@ -2880,7 +2881,7 @@ namespace Beldevo.DocGenWrapper
                     widthPercentageArray = new float[strings.Length];
                     for (int i = 0; i < strings.Length; i++)
                     {
-                        widthPercentageArray[i] = float.Parse(strings[i]);
+                        widthPercentageArray[i] = float.Parse(strings[i], CultureInfo.InvariantCulture);
                     }
                 }
             }
@@ -2907,7 +2908,7 @@ namespace Beldevo.DocGenWrapper
                 if (rootEle.HasAttribute("TotalWidth"))
                 {
                     attributeValue = rootEle.GetAttribute("TotalWidth");
-                    totalWidth = float.Parse(attributeValue);
+                    totalWidth = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                     table.TotalWidth = totalWidth;
                 }
             }
@@ -2918,7 +2919,7 @@ namespace Beldevo.DocGenWrapper
                 if (rootEle.HasAttribute("WidthPercentage"))
                 {
                     attributeValue = rootEle.GetAttribute("WidthPercentage");
-                    widthPercentage = float.Parse(attributeValue);
+                    widthPercentage = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                     table.WidthPercentage = widthPercentage;
                 }
             }
@@ -2954,7 +2955,7 @@ namespace Beldevo.DocGenWrapper
             if (rootEle.HasAttribute("SpacingBefore"))
             {
                 attributeValue = rootEle.GetAttribute("SpacingBefore");
-                spacingBefore = float.Parse(attributeValue);
+                spacingBefore = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                 table.SpacingBefore = spacingBefore;
             }
 
@@ -2963,7 +2964,7 @@ namespace Beldevo.DocGenWrapper
             if (rootEle.HasAttribute("SpacingAfter"))
             {
                 attributeValue = rootEle.GetAttribute("SpacingAfter");
-                spacingAfter = float.Parse(attributeValue);
+                spacingAfter = float.Parse(attributeValue, CultureInfo.InvariantCulture);
                 table.SpacingAfter = spacingAfter;
             }
 

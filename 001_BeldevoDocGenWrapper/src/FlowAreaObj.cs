@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Xml;
 
@@ -105,10 +106,10 @@ namespace Beldevo.DocGenWrapper
         public void ToXml(XmlWriter write, String strElementName)
         {
             write.WriteStartElement(strElementName);
-            write.WriteAttributeString("Width", fWidth.ToString());
-            write.WriteAttributeString("Height", fHeight.ToString());
-            write.WriteAttributeString("PosX", fPosX.ToString());
-            write.WriteAttributeString("PosY", fPosY.ToString());
+            write.WriteAttributeString("Width", fWidth.ToString(CultureInfo.InvariantCulture));
+            write.WriteAttributeString("Height", fHeight.ToString(CultureInfo.InvariantCulture));
+            write.WriteAttributeString("PosX", fPosX.ToString(CultureInfo.InvariantCulture));
+            write.WriteAttributeString("PosY", fPosY.ToString(CultureInfo.InvariantCulture));
 
             foreach (IBaseFlowObj flowObj in m_FlowObjList)
             {
@@ -185,25 +186,25 @@ namespace Beldevo.DocGenWrapper
             if (element.HasAttribute("Width"))
             {
                 str = element.GetAttribute("Width");
-                width = float.Parse(str);
+                width = float.Parse(str, CultureInfo.InvariantCulture);
             }
             float height = 842.0F;
             if (element.HasAttribute("Height"))
             {
                 str = element.GetAttribute("Height");
-                height = float.Parse(str);
+                height = float.Parse(str, CultureInfo.InvariantCulture);
             }
             float posX = 0.0F;
             if (element.HasAttribute("PosX"))
             {
                 str = element.GetAttribute("PosX");
-                posX = float.Parse(str);
+                posX = float.Parse(str, CultureInfo.InvariantCulture);
             }
             float posY = 0.0F;
             if (element.HasAttribute("PosY"))
             {
                 str = element.GetAttribute("PosY");
-                posY = float.Parse(str);
+                posY = float.Parse(str, CultureInfo.InvariantCulture);
             }
             flowAreaObj = new FlowAreaObj(width, height, posX, posY, defaultFontObj);
 

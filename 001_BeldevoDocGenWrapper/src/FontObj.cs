@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 
 namespace Beldevo.DocGenWrapper
@@ -122,7 +123,7 @@ namespace Beldevo.DocGenWrapper
             write.WriteStartElement(strElementName);
 
             write.WriteAttributeString("Name", m_strFontName);
-            write.WriteAttributeString("Size", this.m_fFontSize.ToString());
+            write.WriteAttributeString("Size", this.m_fFontSize.ToString(CultureInfo.InvariantCulture));
 
             if (this.m_bBold)
                 write.WriteAttributeString("Bold", "1");
@@ -166,7 +167,7 @@ namespace Beldevo.DocGenWrapper
             if (fontElement.HasAttribute("Size"))
             {
                 strText = fontElement.GetAttribute("Size");
-                fontSize = float.Parse(strText);
+                fontSize = float.Parse(strText, CultureInfo.InvariantCulture);
             }
 
             bool bBold = false;

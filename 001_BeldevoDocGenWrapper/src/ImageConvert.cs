@@ -137,7 +137,7 @@ namespace Beldevo.DocGenWrapper
 							}
 						}
 					}
-					else if(image.imagetype == (int)ImageType.JPEG ||
+					if(image.imagetype == (int)ImageType.JPEG ||
 							image.imagetype == (int)ImageType.PNG ||
 							image.imagetype == (int)ImageType.TGA)
 					{
@@ -203,7 +203,7 @@ namespace Beldevo.DocGenWrapper
 							nImageDpiX = (int)fDpiX;
 							nImageDpiY = (int)fDpiY;
 						}
-						else
+						if(nImageDpiX <= 10 || nImageDpiY <= 10)
 						{
 							nImageDpiX = 72;
 							nImageDpiY = 72;
@@ -234,7 +234,7 @@ namespace Beldevo.DocGenWrapper
 
 						if(bLongFileName && itext_image.InitialRotation != 0.0f)
 						{
-							int nTempHeight = (int)Math.Sin(itext_image.InitialRotation);
+							int nTempHeight = (int)Math.Round(Math.Cos(itext_image.InitialRotation));
 							if(nTempHeight == 0)
 							{
 								float fTemp = fTempHeight;

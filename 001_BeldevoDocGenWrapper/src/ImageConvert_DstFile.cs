@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 namespace Beldevo.DocGenWrapper
 {
@@ -49,19 +50,19 @@ namespace Beldevo.DocGenWrapper
 				if(pageSizeElem.HasAttribute("width") && pageSizeElem.HasAttribute("height")){
 					bFixedPageSize = true;
 					string sWidth = pageSizeElem.GetAttribute("width");
-					width = float.Parse(sWidth);
+					width = float.Parse(sWidth, CultureInfo.InvariantCulture);
 					string sHeight = pageSizeElem.GetAttribute("height");
-					height = float.Parse(sHeight);
+					height = float.Parse(sHeight, CultureInfo.InvariantCulture);
 				}
 				//解析图片距离页面边距
 				if(pageSizeElem.HasAttribute("margin")){					
 					string margin = pageSizeElem.GetAttribute("margin");
 					string[] arr = margin.Split(';');
 					if(arr.Length == 4){
-						margin_left = float.Parse(arr[0]);
-						margin_top = float.Parse(arr[1]);
-						margin_right = float.Parse(arr[2]);
-						margin_bottom = float.Parse(arr[3]);						
+						margin_left = float.Parse(arr[0], CultureInfo.InvariantCulture);
+						margin_top = float.Parse(arr[1], CultureInfo.InvariantCulture);
+						margin_right = float.Parse(arr[2], CultureInfo.InvariantCulture);
+						margin_bottom = float.Parse(arr[3], CultureInfo.InvariantCulture);						
 					}
 				}
 				//jpg质量

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace Beldevo.DocGenWrapper
 {
@@ -100,19 +101,19 @@ namespace Beldevo.DocGenWrapper
             write.WriteAttributeString("FileName", m_strFileName);
             if (m_fScaleFitWidth > 0)
             {
-                write.WriteAttributeString("ScaleFitWidth", m_fScaleFitWidth.ToString());
+                write.WriteAttributeString("ScaleFitWidth", m_fScaleFitWidth.ToString(CultureInfo.InvariantCulture));
             }
             if (m_fScaleFitHeight > 0)
             {
-                write.WriteAttributeString("ScaleFitHeight", m_fScaleFitHeight.ToString());
+                write.WriteAttributeString("ScaleFitHeight", m_fScaleFitHeight.ToString(CultureInfo.InvariantCulture));
             }
             if (m_fSpaceBefore != 0)
             {
-                write.WriteAttributeString("SpaceBefore", m_fSpaceBefore.ToString());
+                write.WriteAttributeString("SpaceBefore", m_fSpaceBefore.ToString(CultureInfo.InvariantCulture));
             }
             if (m_fSpaceAfter != 0)
             {
-                write.WriteAttributeString("SpaceAfter", m_fSpaceAfter.ToString());
+                write.WriteAttributeString("SpaceAfter", m_fSpaceAfter.ToString(CultureInfo.InvariantCulture));
             }
             write.WriteEndElement();
         }
@@ -155,28 +156,28 @@ namespace Beldevo.DocGenWrapper
             if (imageElement.HasAttribute("ScaleFitWidth"))
             {
                 strVal = imageElement.GetAttribute("ScaleFitWidth");
-                fScaleFitWidth = float.Parse(strVal);
+                fScaleFitWidth = float.Parse(strVal, CultureInfo.InvariantCulture);
             }
             //ScaleFitHeight
             float fScaleFitHeight = 0;
             if (imageElement.HasAttribute("ScaleFitHeight"))
             {
                 strVal = imageElement.GetAttribute("ScaleFitHeight");
-                fScaleFitHeight = float.Parse(strVal);
+                fScaleFitHeight = float.Parse(strVal, CultureInfo.InvariantCulture);
             }
             //SpaceBefore
             float fSpaceBefore = 0;
             if (imageElement.HasAttribute("SpaceBefore"))
             {
                 strVal = imageElement.GetAttribute("SpaceBefore");
-                fSpaceBefore = float.Parse(strVal);
+                fSpaceBefore = float.Parse(strVal, CultureInfo.InvariantCulture);
             }
             //SpaceAfter
             float fSpaceAfter = 0;
             if (imageElement.HasAttribute("SpaceAfter"))
             {
                 strVal = imageElement.GetAttribute("SpaceAfter");
-                fSpaceAfter = float.Parse(strVal);
+                fSpaceAfter = float.Parse(strVal, CultureInfo.InvariantCulture);
             }
             imageObj = new ImageObj(strPdfFilePath, fScaleFitWidth, fScaleFitHeight, fSpaceBefore, fSpaceAfter);
             return imageObj;

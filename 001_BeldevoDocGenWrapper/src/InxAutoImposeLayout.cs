@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Xml;
 
@@ -184,14 +185,14 @@ namespace Beldevo.DocGenWrapper
             if (m_nMarkType != MarkType.MarkType_Unknown)
             {
                 XmlNode lineWidthNode = markNode.SelectSingleNode("LineWidth");
-                m_fMarkLineWidth = float.Parse(lineWidthNode.InnerText);
+                m_fMarkLineWidth = float.Parse(lineWidthNode.InnerText, CultureInfo.InvariantCulture);
                 m_fMarkLineWidth = UnitConvert.Convert2POUND(m_fMarkLineWidth, MeasureUnit.UNIT_MM);
 
                 XmlNode markSizeNode = markNode.SelectSingleNode("Size");
                 if (markSizeNode != null)
                 {
-                    m_fMarkWidth = float.Parse(markSizeNode.Attributes["X"].Value);
-                    m_fMarkHeight = float.Parse(markSizeNode.Attributes["Y"].Value);
+                    m_fMarkWidth = float.Parse(markSizeNode.Attributes["X"].Value, CultureInfo.InvariantCulture);
+                    m_fMarkHeight = float.Parse(markSizeNode.Attributes["Y"].Value, CultureInfo.InvariantCulture);
                     m_fMarkWidth = UnitConvert.Convert2POUND(m_fMarkWidth, MeasureUnit.UNIT_MM);
                     m_fMarkHeight = UnitConvert.Convert2POUND(m_fMarkHeight, MeasureUnit.UNIT_MM);
                 }
@@ -199,8 +200,8 @@ namespace Beldevo.DocGenWrapper
                 XmlNode cuthairOffsetNode = markNode.SelectSingleNode("Offset");
                 if (cuthairOffsetNode != null)
                 {
-                    m_fMarkOffsetX = float.Parse(cuthairOffsetNode.Attributes["X"].Value);
-                    m_fMarkOffsetY = float.Parse(cuthairOffsetNode.Attributes["Y"].Value);
+                    m_fMarkOffsetX = float.Parse(cuthairOffsetNode.Attributes["X"].Value, CultureInfo.InvariantCulture);
+                    m_fMarkOffsetY = float.Parse(cuthairOffsetNode.Attributes["Y"].Value, CultureInfo.InvariantCulture);
                     m_fMarkOffsetX = UnitConvert.Convert2POUND(m_fMarkOffsetX, MeasureUnit.UNIT_MM);
                     m_fMarkOffsetY = UnitConvert.Convert2POUND(m_fMarkOffsetY, MeasureUnit.UNIT_MM);
                 }
@@ -337,8 +338,8 @@ namespace Beldevo.DocGenWrapper
             XmlNode tmpNode = simpleNupNode.SelectSingleNode("BaseSize");
             if (tmpNode != null)
             {
-                m_fWidth = float.Parse(tmpNode.Attributes["X"].Value);
-                m_fHeight = float.Parse(tmpNode.Attributes["Y"].Value);
+                m_fWidth = float.Parse(tmpNode.Attributes["X"].Value, CultureInfo.InvariantCulture);
+                m_fHeight = float.Parse(tmpNode.Attributes["Y"].Value, CultureInfo.InvariantCulture);
                 m_fWidth = UnitConvert.Convert2POUND(m_fWidth, MeasureUnit.UNIT_MM);
                 m_fHeight = UnitConvert.Convert2POUND(m_fHeight, MeasureUnit.UNIT_MM);
             }
@@ -352,7 +353,7 @@ namespace Beldevo.DocGenWrapper
                     String[] words = gapsText.Split(delimiterChars, StringSplitOptions.RemoveEmptyEntries);
                     foreach (String s in words)
                     {
-                        float fGap = float.Parse(s);
+                        float fGap = float.Parse(s, CultureInfo.InvariantCulture);
                         fGap = UnitConvert.Convert2POUND(fGap, MeasureUnit.UNIT_MM);
                         m_GapXList.Add(fGap);
                     }
@@ -368,7 +369,7 @@ namespace Beldevo.DocGenWrapper
                     String[] words = gapsText.Split(delimiterChars, StringSplitOptions.RemoveEmptyEntries);
                     foreach (String s in words)
                     {
-                        float fGap = float.Parse(s);
+                        float fGap = float.Parse(s, CultureInfo.InvariantCulture);
                         fGap = UnitConvert.Convert2POUND(fGap, MeasureUnit.UNIT_MM);
                         m_GapYList.Add(fGap);
                     }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Diagnostics;
 using System.IO;
 
@@ -214,8 +215,8 @@ namespace Beldevo.DocGenWrapper
 				string strSize= node.Attributes["PageSize"].Value;
 				char[] delimiterChars = {' '};
 				string []sizeArr = strSize.Split(delimiterChars,StringSplitOptions.RemoveEmptyEntries); 
-				m_fPageWidth = float.Parse(sizeArr[0]);
-				m_fPageHeight = float.Parse(sizeArr[1]);
+				m_fPageWidth = float.Parse(sizeArr[0], CultureInfo.InvariantCulture);
+				m_fPageHeight = float.Parse(sizeArr[1], CultureInfo.InvariantCulture);
 				
 				xmlAttri = node.Attributes["BaseTemplatePage"];
 				if(null != xmlAttri){
@@ -240,7 +241,7 @@ namespace Beldevo.DocGenWrapper
 						
 						eachSplitChildNode = childNode.SelectSingleNode("PageNum");
 						string strPageNum = eachSplitChildNode.InnerText;
-						stSplitFile.m_nPageNum = short.Parse(strPageNum);
+						stSplitFile.m_nPageNum = int.Parse(strPageNum);
 						eachSplitChildNode = childNode.SelectSingleNode("PageRange");
 						string strPageRange = eachSplitChildNode.InnerText;
 						char[] rangeSplitChar = {' '};
@@ -305,7 +306,7 @@ namespace Beldevo.DocGenWrapper
 						writer.WriteAttributeString("Num", m_nFileNum.ToString());
 						writer.WriteAttributeString("TotalPages", m_nTotalPage.ToString());
 						writer.WriteAttributeString("TimeStamp", m_strTimeStamp);
-						writer.WriteAttributeString("PageSize", m_fPageWidth + " " + m_fPageHeight);
+						writer.WriteAttributeString("PageSize", m_fPageWidth.ToString(CultureInfo.InvariantCulture) + " " + m_fPageHeight.ToString(CultureInfo.InvariantCulture));
 						writer.WriteAttributeString("BaseTemplatePage", m_nBaseTemplatePage.ToString());
 						writer.WriteAttributeString("FormReuseType", m_nFormReuseType.ToString());
 						writer.WriteAttributeString("Encrypt", m_nEncryptType == 0?"0":"1");

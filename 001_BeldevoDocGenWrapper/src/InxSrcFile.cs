@@ -138,10 +138,14 @@ namespace Beldevo.DocGenWrapper
                 return -1;
             }
             Int32 first = inxpath.LastIndexOf('\\');            
-            String srcfilepath = inxpath.Substring(0, first);
+            String srcfilepath = first < 0 ? "." : inxpath.Substring(0, first);
             String srcfilename = inxpath.Substring(first+1);
             if (!overridesource)
             {
+                if (dstInxpath.Length == 0)
+                {
+                    return -1;
+                }
                 if (!System.IO.Directory.Exists(dstInxpath))
                 {
                     System.IO.Directory.CreateDirectory(dstInxpath);

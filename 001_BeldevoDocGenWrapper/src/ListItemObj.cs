@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Xml;
 
@@ -143,7 +144,7 @@ namespace Beldevo.DocGenWrapper
             write.WriteStartElement(strElementName);
             if (this.m_fMultipliedLeading != 1.1f)
             {
-                write.WriteAttributeString("Leading", this.m_fMultipliedLeading.ToString());
+                write.WriteAttributeString("Leading", this.m_fMultipliedLeading.ToString(CultureInfo.InvariantCulture));
             }
             if (this.m_nAlignment != 0)
             {
@@ -151,27 +152,27 @@ namespace Beldevo.DocGenWrapper
             }
             if (this.m_fIndentLeft != 0f)
             {
-                write.WriteAttributeString("IndentLeft", this.m_fIndentLeft.ToString());
+                write.WriteAttributeString("IndentLeft", this.m_fIndentLeft.ToString(CultureInfo.InvariantCulture));
             }
             if (this.m_fIndentRight != 0f)
             {
-                write.WriteAttributeString("IndentRight", this.m_fIndentRight.ToString());
+                write.WriteAttributeString("IndentRight", this.m_fIndentRight.ToString(CultureInfo.InvariantCulture));
             }
             if (this.m_fFirstLineIndent != 0f)
             {
-                write.WriteAttributeString("FirstLineIndent", this.m_fFirstLineIndent.ToString());
+                write.WriteAttributeString("FirstLineIndent", this.m_fFirstLineIndent.ToString(CultureInfo.InvariantCulture));
             }
             if (this.m_fSpaceBefore != 0f)
             {
-                write.WriteAttributeString("SpaceBefore", this.m_fSpaceBefore.ToString());
+                write.WriteAttributeString("SpaceBefore", this.m_fSpaceBefore.ToString(CultureInfo.InvariantCulture));
             }
             if (this.m_fSpaceAfter != 0f)
             {
-                write.WriteAttributeString("SpaceAfter", this.m_fSpaceAfter.ToString());
+                write.WriteAttributeString("SpaceAfter", this.m_fSpaceAfter.ToString(CultureInfo.InvariantCulture));
             }
             if (this.m_fExtraParaSpace != 0f)
             {
-                write.WriteAttributeString("ExtraParaSpace", this.m_fExtraParaSpace.ToString());
+                write.WriteAttributeString("ExtraParaSpace", this.m_fExtraParaSpace.ToString(CultureInfo.InvariantCulture));
             }
             if (this.m_bKeepTogether)
             {

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Xml;
 
@@ -115,9 +116,9 @@ namespace Beldevo.DocGenWrapper
             {
                 write.WriteAttributeString("Lowercase", "1");
             }
-            if (m_fSymbolIndent != 0)
+            if (m_fSymbolIndent != 12)
             {
-                write.WriteAttributeString("SymbolIndent", m_fSymbolIndent.ToString());
+                write.WriteAttributeString("SymbolIndent", m_fSymbolIndent.ToString(CultureInfo.InvariantCulture));
             }
             if (m_bAutoindent)
             {
@@ -141,11 +142,11 @@ namespace Beldevo.DocGenWrapper
             }
             if (m_fIndentationLeft != 0)
             {
-                write.WriteAttributeString("IndentationLeft", m_fIndentationLeft.ToString());
+                write.WriteAttributeString("IndentationLeft", m_fIndentationLeft.ToString(CultureInfo.InvariantCulture));
             }
             if (m_fIndentationRight != 0)
             {
-                write.WriteAttributeString("IndentationRight", m_fIndentationRight.ToString());
+                write.WriteAttributeString("IndentationRight", m_fIndentationRight.ToString(CultureInfo.InvariantCulture));
             }
             if (m_bListSymbol)
             {
@@ -203,7 +204,7 @@ namespace Beldevo.DocGenWrapper
             if (ele.HasAttribute("SymbolIndent"))
             {
                 strValue = ele.GetAttribute("SymbolIndent");
-                list.SymbolIndent = float.Parse( strValue );
+                list.SymbolIndent = float.Parse( strValue , CultureInfo.InvariantCulture);
             }
             if (ele.HasAttribute("Lowercase"))
             {
@@ -279,12 +280,12 @@ namespace Beldevo.DocGenWrapper
             if( ele.HasAttribute( "IndentationLeft" ) )
             {
                 strValue = ele.GetAttribute("IndentationLeft");
-                list.IndentationLeft = float.Parse(strValue);
+                list.IndentationLeft = float.Parse(strValue, CultureInfo.InvariantCulture);
             }
             if( ele.HasAttribute( "IndentationRight" ) )
             {
                 strValue = ele.GetAttribute("IndentationRight");
-                list.IndentationRight = float.Parse(strValue);
+                list.IndentationRight = float.Parse(strValue, CultureInfo.InvariantCulture);
             }
 
             XmlNodeList nodeList = root.ChildNodes;

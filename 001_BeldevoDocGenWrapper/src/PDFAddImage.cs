@@ -172,7 +172,7 @@ namespace Beldevo.DocGenWrapper
                         imageDpiX = (int) XDPI;
                         imageDpiY = (int) YDPI;
                     }
-                    else
+                    if (imageDpiX <= 10 || imageDpiY <= 10)
                     {
                         imageDpiX = 72;
                         imageDpiY = 72;
@@ -202,7 +202,7 @@ namespace Beldevo.DocGenWrapper
 								
                 if (bImageIsGenerated == false && nImageType == ImageType.TIFF && image.InitialRotation != 0)
                 {
-                    int rotateType = (int) Math.Sin(image.InitialRotation);
+                    int rotateType = (int) Math.Round(Math.Cos(image.InitialRotation));
                     //rotateType = 0，旋转90度或者270度，0度或者180度
                     if (rotateType == 0)
                     {

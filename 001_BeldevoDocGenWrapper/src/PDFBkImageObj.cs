@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Xml;
 
@@ -62,10 +63,10 @@ namespace Beldevo.DocGenWrapper
             write.WriteStartElement(strElementName);
             write.WriteAttributeString("FileName", m_strFileName);
             write.WriteAttributeString("PageNum", m_nPageNum.ToString());
-            write.WriteAttributeString("Width", m_fWidth.ToString());
-            write.WriteAttributeString("Height", m_fHeight.ToString());
-            write.WriteAttributeString("CenterX", m_fCenterX.ToString());
-            write.WriteAttributeString("CenterY", m_fCenterY.ToString());
+            write.WriteAttributeString("Width", m_fWidth.ToString(CultureInfo.InvariantCulture));
+            write.WriteAttributeString("Height", m_fHeight.ToString(CultureInfo.InvariantCulture));
+            write.WriteAttributeString("CenterX", m_fCenterX.ToString(CultureInfo.InvariantCulture));
+            write.WriteAttributeString("CenterY", m_fCenterY.ToString(CultureInfo.InvariantCulture));
             write.WriteEndElement();
         }
 
@@ -108,25 +109,25 @@ namespace Beldevo.DocGenWrapper
             if (element.HasAttribute("Width"))
             {
                 strParameter = element.GetAttribute("Width");
-                fWidth = float.Parse(strParameter);
+                fWidth = float.Parse(strParameter, CultureInfo.InvariantCulture);
             }
             float fHeight = 0;
             if (element.HasAttribute("Height"))
             {
                 strParameter = element.GetAttribute("Height");
-                fHeight = float.Parse(strParameter);
+                fHeight = float.Parse(strParameter, CultureInfo.InvariantCulture);
             }
             float fCenterX = 0;
             if (element.HasAttribute("CenterX"))
             {
                 strParameter = element.GetAttribute("CenterX");
-                fCenterX = float.Parse(strParameter);
+                fCenterX = float.Parse(strParameter, CultureInfo.InvariantCulture);
             }
             float fCenterY = 0;
             if (element.HasAttribute("CenterY"))
             {
                 strParameter = element.GetAttribute("CenterY");
-                fCenterY = float.Parse(strParameter);
+                fCenterY = float.Parse(strParameter, CultureInfo.InvariantCulture);
             }            
             if (nPageNum == 0 || !File.Exists(strFileName))  
             {

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.IO;
@@ -79,12 +80,12 @@ namespace Beldevo.DocGenWrapper
             if (element.HasAttribute("width"))
             {
                 String widthtext = element.GetAttribute("width");
-                width = float.Parse(widthtext);
+                width = float.Parse(widthtext, CultureInfo.InvariantCulture);
             }
             if (element.HasAttribute("height"))
             {
                 String heighttext = element.GetAttribute("height");
-                height = float.Parse(heighttext);
+                height = float.Parse(heighttext, CultureInfo.InvariantCulture);
             }
             if ((width < 30) || (height < 30))
             {
@@ -111,10 +112,10 @@ namespace Beldevo.DocGenWrapper
                 String[] margins = margin.Split(';');
                 if (margins.Length == 4)
                 {
-                    margin_left = float.Parse(margins[0]);
-                    margin_top = float.Parse(margins[1]);
-                    margin_right = float.Parse(margins[2]);
-                    margin_bottom = float.Parse(margins[3]);
+                    margin_left = float.Parse(margins[0], CultureInfo.InvariantCulture);
+                    margin_top = float.Parse(margins[1], CultureInfo.InvariantCulture);
+                    margin_right = float.Parse(margins[2], CultureInfo.InvariantCulture);
+                    margin_bottom = float.Parse(margins[3], CultureInfo.InvariantCulture);
                 }
             }
             if ((margin_left > 50) || (margin_top > 50) || (margin_right > 50) || (margin_bottom > 50))
@@ -142,7 +143,8 @@ namespace Beldevo.DocGenWrapper
 
             iTextSharp.text.Rectangle pagesize = new iTextSharp.text.Rectangle(width, height);
             Document outdoc = new Document(pagesize);
-            PdfWriter outwriter = PdfWriter.GetInstance(outdoc, new FileStream(dstpath, FileMode.Create));
+            FileStream outStream = new FileStream(dstpath, FileMode.Create);
+            PdfWriter outwriter = PdfWriter.GetInstance(outdoc, outStream);
             if (passwordout.Length > 0)
             {
                 outwriter.SetEncryption(1, passwordout, passwordout, -1);
@@ -191,6 +193,8 @@ namespace Beldevo.DocGenWrapper
                             }
                             catch (Exception ex)
                             {
+                                outStream.Close();
+                                reader.Close();
                                 throw (new ExcpetionPDFFullPermission(ex.Message));
                             }
                             cb.SaveState();
@@ -236,6 +240,8 @@ namespace Beldevo.DocGenWrapper
                             }
                             catch (Exception ex)
                             {
+                                outStream.Close();
+                                reader.Close();
                                 throw (new ExcpetionPDFFullPermission(ex.Message));
                             }
                             cb.SaveState();

@@ -94,18 +94,15 @@ namespace Beldevo.DocGenWrapper
 				string strKeep = eleFileName.GetAttribute( "keepstem" );
 				int nKeepStem = int.Parse( strKeep );
 				keepstem = ( nKeepStem == 1 )?true:false;
-				if ( keepstem )
+			}
+			if ( keepstem )
+			{
+				int index = strSrcPath.LastIndexOfAny( new char[] { '\\', '/' } );
+				strStem = strSrcPath.Substring( index + 1 );
+				index = strStem.LastIndexOf( '.' );
+				if ( index != -1 )
 				{
-					int index = strSrcPath.LastIndexOf( '\\' );
-					if ( index != -1 )
-					{
-						strStem = strSrcPath.Substring( index + 1 );
-						index = strStem.LastIndexOf( '.' );
-						if ( index != -1 )
-						{
-							strStem = strStem.Substring( 0, index );
-						}
-					}
+					strStem = strStem.Substring( 0, index );
 				}
 			}
 			if ( eleFileName.HasAttribute( "extension" ) )

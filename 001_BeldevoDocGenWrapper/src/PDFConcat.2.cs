@@ -69,7 +69,8 @@ namespace Beldevo.DocGenWrapper
             Document document = new Document();
 
             
-            PdfWriter writer = PdfWriter.GetInstance(document, new FileStream(dstFile.path, FileMode.Create));
+            FileStream dstStream = new FileStream(dstFile.path, FileMode.Create);
+            PdfWriter writer = PdfWriter.GetInstance(document, dstStream);
             if (dstFile.passwordout.Length > 0)
                 writer.SetEncryption(1, dstFile.passwordout, dstFile.passwordout, -1);
 
@@ -108,9 +109,12 @@ namespace Beldevo.DocGenWrapper
                             reader = new PdfReader(srcPdfFile);
                         pdfReaders[srcPdfFile] = reader;
                     }
-                    catch (Exception)
+                    catch (Exception e)
                     {
-                        break;
+                        dstStream.Close();
+                        foreach (PdfReader openReader in pdfReaders.Values)
+                            openReader.Close();
+                        throw new ExcpetionPDFReadPermission(e.Message);
                     }
                 }
 
@@ -128,6 +132,9 @@ namespace Beldevo.DocGenWrapper
                      }
                     catch (Exception ex)
                      {
+                         dstStream.Close();
+                         foreach (PdfReader openReader in pdfReaders.Values)
+                             openReader.Close();
                          throw new ExcpetionPDFFullPermission(ex.Message);
                      }
                      float pw = Page.Width;

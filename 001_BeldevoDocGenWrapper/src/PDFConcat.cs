@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections;
 using System.Xml;
 using System.IO;
@@ -45,10 +46,10 @@ namespace Beldevo.DocGenWrapper
                 {
                     bFixedPageSize = true;
                     string strValue = element.GetAttribute("width");
-                    width = float.Parse(strValue);
+                    width = float.Parse(strValue, CultureInfo.InvariantCulture);
 
                     strValue = element.GetAttribute("height");
-                    height = float.Parse(strValue);
+                    height = float.Parse(strValue, CultureInfo.InvariantCulture);
                 }
 
                 if (element.HasAttribute("margin"))
@@ -57,10 +58,10 @@ namespace Beldevo.DocGenWrapper
                     string[] margins = strMargin.Split(';');
                     if (margins.Length == 4)
                     {
-                        margin_left = float.Parse(margins[0]);
-                        margin_top = float.Parse(margins[1]);
-                        margin_right = float.Parse(margins[2]);
-                        margin_bottom = float.Parse(margins[3]);
+                        margin_left = float.Parse(margins[0], CultureInfo.InvariantCulture);
+                        margin_top = float.Parse(margins[1], CultureInfo.InvariantCulture);
+                        margin_right = float.Parse(margins[2], CultureInfo.InvariantCulture);
+                        margin_bottom = float.Parse(margins[3], CultureInfo.InvariantCulture);
                     }                    
                 }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
@@ -111,12 +112,12 @@ namespace Beldevo.DocGenWrapper
       if (element.HasAttribute("width"))
       {
         string sWidth = element.GetAttribute("width");
-        width = float.Parse(sWidth);
+        width = float.Parse(sWidth, CultureInfo.InvariantCulture);
       }
       if (element.HasAttribute("height"))
       {
         string sHeight = element.GetAttribute("height");
-        height = float.Parse(sHeight);
+        height = float.Parse(sHeight, CultureInfo.InvariantCulture);
       }
       //校验
       if (width < 150 || height < 150)
@@ -127,12 +128,12 @@ namespace Beldevo.DocGenWrapper
       if (element.HasAttribute("overlapx"))
       {
         string sOverlapx = element.GetAttribute("overlapx");
-        overlapx = float.Parse(sOverlapx);
+        overlapx = float.Parse(sOverlapx, CultureInfo.InvariantCulture);
       }
       if (element.HasAttribute("overlapy"))
       {
         string sOverlapy = element.GetAttribute("overlapy");
-        overlapy = float.Parse(sOverlapy);
+        overlapy = float.Parse(sOverlapy, CultureInfo.InvariantCulture);
       }
       if (overlapx > 283.46f || overlapy > 283.46f)
       {
@@ -145,10 +146,10 @@ namespace Beldevo.DocGenWrapper
         string[] strs = sMargin.Split(';');
         if (strs.Length == 4)
         {
-          margin_left = float.Parse(strs[0]);
-          margin_top = float.Parse(strs[1]);
-          margin_right = float.Parse(strs[2]);
-          margin_bottom = float.Parse(strs[3]);
+          margin_left = float.Parse(strs[0], CultureInfo.InvariantCulture);
+          margin_top = float.Parse(strs[1], CultureInfo.InvariantCulture);
+          margin_right = float.Parse(strs[2], CultureInfo.InvariantCulture);
+          margin_bottom = float.Parse(strs[3], CultureInfo.InvariantCulture);
         }
       }
       if (margin_left > 50 || margin_top > 50 || margin_right > 50 || margin_bottom > 50)
@@ -157,6 +158,10 @@ namespace Beldevo.DocGenWrapper
         margin_top = 0;
         margin_right = 0;
         margin_bottom = 0;
+      }
+      if (overlapx >= width - margin_left - margin_right || overlapy >= height - margin_top - margin_bottom)
+      {
+        throw new Exception("PDFDivide: overlap is not smaller than the sub page\n");
       }
     }
 
@@ -210,7 +215,7 @@ namespace Beldevo.DocGenWrapper
           {
             continue;
           }
-          if (pair.nEnd == -1)
+          if (pair.nEnd == -1 || pair.nEnd > logicPageNum)
           {
             pair.nEnd = logicPageNum;
           }
@@ -292,6 +297,10 @@ namespace Beldevo.DocGenWrapper
             DivideSubPage(reader, nLogicPage, writeDoc, writer, infoReader);
           }
         }
+      }
+      else
+      {
+        writer.PageEmpty = false;
       }
       writeDoc.Close();
       reader.Close();

@@ -117,22 +117,25 @@ namespace Beldevo.DocGenWrapper
             }
 
             PdfStamper stamper = null;
+            FileStream dstStream = null;
             bool bIsModifySourceFile = false;
+            String strDstPdfFile = m_strDstPdfFile;
             try
             {
                 bIsModifySourceFile = String.Compare(m_strSrcPdfFile, m_strDstPdfFile, true) == 0;
 
                 if (bIsModifySourceFile)
                 {
-                    m_strDstPdfFile += ".new";
+                    strDstPdfFile += ".new";
                 }
+                dstStream = new FileStream(strDstPdfFile, FileMode.Create);
                 if (m_bAppendMode)
                 {
-                    stamper = new PdfStamper(m_reader, new FileStream(m_strDstPdfFile, FileMode.Create), '\0', true);
+                    stamper = new PdfStamper(m_reader, dstStream, '\0', true);
                 }
                 else
                 {
-                    stamper = new PdfStamper(m_reader, new FileStream(m_strDstPdfFile, FileMode.Create));
+                    stamper = new PdfStamper(m_reader, dstStream);
                     if (m_nEncryptType == 4)
                         stamper.SetEncryption(m_nEncryptType, m_strDstUserPWD, m_strDstOwnerPWD, m_nPermission);
                     else if (m_strDstUserPWD.Length > 0 || m_strDstOwnerPWD.Length > 0 || m_nPermission != -1)//-1默认打开所有权限
@@ -140,9 +143,9 @@ namespace Beldevo.DocGenWrapper
                 }
 
                 if (m_nRipVersion != 0)
-                    m_ripVersionDict.Add("V", m_nRipVersion);
+                    m_ripVersionDict["V"] = m_nRipVersion;
                 if (m_strRipEmbedTime != null)
-                    m_ripVersionDict.Add("T", m_strRipEmbedTime);
+                    m_ripVersionDict["T"] = m_strRipEmbedTime;
                 if (m_ripVersionDict.Count > 0)
                     stamper.RipVersionCatalog = m_ripVersionDict;
             }
@@ -154,6 +157,8 @@ namespace Beldevo.DocGenWrapper
             }
             if (stamper != null)
                 stamper.Close();
+            else if (dstStream != null)
+                dstStream.Close();
             if (m_reader != null)
             {
                 m_reader.Close();
@@ -162,13 +167,13 @@ namespace Beldevo.DocGenWrapper
 
             if (nRet != 0)
             {
-                if (File.Exists(m_strDstPdfFile))
-                    File.Delete(m_strDstPdfFile);
+                if (File.Exists(strDstPdfFile))
+                    File.Delete(strDstPdfFile);
             }
             else if (bIsModifySourceFile)
             {
                 File.Delete(m_strSrcPdfFile);
-                File.Move(m_strDstPdfFile, m_strSrcPdfFile);
+                File.Move(strDstPdfFile, m_strSrcPdfFile);
             }
             return nRet;
         }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Collections;
 using System.Xml;
@@ -52,7 +53,7 @@ namespace Beldevo.DocGenWrapper
 
                 if (element.HasAttribute("rotate"))
                 {
-                    rotate = float.Parse(element.GetAttribute("rotate"));
+                    rotate = float.Parse(element.GetAttribute("rotate"), CultureInfo.InvariantCulture);
                 }
 
                 if (element.HasAttribute("fontname"))

@@ -700,6 +700,11 @@ namespace Beldevo.DocGenWrapper
 				
 					pageInfoCollect.pageInRefDict.Add(pageInRef.ToString(), i);
 				}
+
+				if (bPresparatedPageExist)
+				{
+					ParseLogicPage(reader);
+				}
 			}
 			
 
@@ -989,7 +994,7 @@ namespace Beldevo.DocGenWrapper
             buf.Append("</Info_PDF>\n");
 			
 			// 是否输出到文件, 便于调试：
-            if (dstpath.Length > 0)
+            if (!string.IsNullOrEmpty(dstpath))
             {
                 string fileName = dstpath;
                 System.IO.File.WriteAllText(fileName, buf.ToString());

@@ -653,7 +653,7 @@ namespace Beldevo.DocGenWrapper
                 image.ScaleAbsolute(fWidth, fHeight);
                 image.SetAbsolutePosition(fCenterX - newFWidth, fCenterY - newFHeight);
 
-                cb.AddImage(image,bInline);
+                (bInOverLay ? overLayCb : cb).AddImage(image,bInline);
             }
             else
             {
@@ -1202,10 +1202,10 @@ namespace Beldevo.DocGenWrapper
                     mediaOffsetBottom = realRect.Bottom - imageRect.Bottom;
                     
                     Matrix refOffsetMatrix = new Matrix(1, 0, 0, 1, 0, 0);
+                    refOffsetMatrix.Multiply(sepPage.mat);
                     refOffsetMatrix.Multiply(new Matrix(rotationCos, rotationSin, -rotationSin, rotationCos, pageCenterX, pageCenterY));
                     refOffsetMatrix.Multiply(new Matrix(1, 0, 0, 1, -(realRect.Width / 2) - mediaOffsetLeft, -(realRect.Height / 2) - mediaOffsetBottom));
 
-                    refOffsetMatrix.Multiply(sepPage.mat);
 
                     float[] m = refOffsetMatrix.Elements;
                     cb.AddTemplate(page, m[0], m[1], m[2], m[3], m[4], m[5]);

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text;
 using System.Xml;
 using System.IO;
@@ -74,12 +75,12 @@ namespace Beldevo.DocGenWrapper
 			if ( eleFileName.HasAttribute( "width" ) )
 			{
 				string strWidth = eleFileName.GetAttribute( "width" );
-				width = float.Parse( strWidth );
+				width = float.Parse( strWidth , CultureInfo.InvariantCulture);
 			}
 			if ( eleFileName.HasAttribute( "height" ) )
 			{
 				string strHeight = eleFileName.GetAttribute( "height" );
-				height = float.Parse( strHeight );
+				height = float.Parse( strHeight , CultureInfo.InvariantCulture);
 			}
 			if ( width < 30 || height < 30 )
 			{

@@ -25,7 +25,7 @@ namespace Beldevo.DocGenWrapper
                 PdfObject po = i.Next();
                 if (!po.IsIndirect())
                 {
-                    return false;
+                    continue;
                 }
                 else
                 {
@@ -43,7 +43,7 @@ namespace Beldevo.DocGenWrapper
         public static string GetCurrentDLLPath()
         {
             string strPath = PDFToolBox.GetCurrentDLLPathWithName();
-            int pathIndex = strPath.LastIndexOf("/");
+            int pathIndex = strPath.LastIndexOfAny(new char[] { '/', '\\' });
             strPath = strPath.Substring(0, pathIndex);
 
             return strPath;
@@ -66,7 +66,7 @@ namespace Beldevo.DocGenWrapper
 				xmlDoc.XmlResolver = null;
 				xmlDoc.LoadXml(strXmlSegment);
 
-				XmlNode xmlNode = xmlDoc.FirstChild;
+				XmlNode xmlNode = xmlDoc.DocumentElement;
 
 				ImageConvert imageB = new ImageConvert(xmlNode);
 				nRetVal = imageB.Convert();
@@ -99,7 +99,7 @@ namespace Beldevo.DocGenWrapper
 				xmlDoc.XmlResolver = null;
 				xmlDoc.LoadXml(strXmlSegment);
 
-				XmlNode xmlNode = xmlDoc.FirstChild;
+				XmlNode xmlNode = xmlDoc.DocumentElement;
 
 				PDFNup nup = new PDFNup(xmlNode);
 				nup.Nup();
@@ -151,7 +151,7 @@ namespace Beldevo.DocGenWrapper
 				xmlDoc.XmlResolver = null;
 				xmlDoc.LoadXml(strXmlSegment);
 
-				XmlNode xmlNode = xmlDoc.FirstChild;
+				XmlNode xmlNode = xmlDoc.DocumentElement;
 
 				PDFReverse nup = new PDFReverse(xmlNode);
 				nRetVal = nup.Reverse();
@@ -204,7 +204,7 @@ namespace Beldevo.DocGenWrapper
 				xmlDoc.XmlResolver = null;
 				xmlDoc.LoadXml(strXmlSegment);
 
-				XmlNode xmlNode = xmlDoc.FirstChild;
+				XmlNode xmlNode = xmlDoc.DocumentElement;
 
 				PDFSplit nup = new PDFSplit(xmlNode);
 				nRetVal = nup.Split();
@@ -257,7 +257,7 @@ namespace Beldevo.DocGenWrapper
 				xmlDoc.XmlResolver = null;
 				xmlDoc.LoadXml(strXmlSegment);
 
-				XmlNode xmlNode = xmlDoc.FirstChild;
+				XmlNode xmlNode = xmlDoc.DocumentElement;
 
 				PDFExtract nup = new PDFExtract(xmlNode);
 				nRetVal = nup.Extract();
@@ -310,7 +310,7 @@ namespace Beldevo.DocGenWrapper
 				xmlDoc.XmlResolver = null;
 				xmlDoc.LoadXml(strXmlSegment);
 
-				XmlNode xmlNode = xmlDoc.FirstChild;
+				XmlNode xmlNode = xmlDoc.DocumentElement;
 
 				PDFConcat nup = new PDFConcat(xmlNode);
 				nRetVal = nup.Concat();
@@ -363,7 +363,7 @@ namespace Beldevo.DocGenWrapper
 				xmlDoc.XmlResolver = null;
 				xmlDoc.LoadXml(strXmlSegment);
 
-				XmlNode xmlNode = xmlDoc.FirstChild;
+				XmlNode xmlNode = xmlDoc.DocumentElement;
 
 				PDFDivide nup = new PDFDivide(xmlNode);
 				nRetVal = nup.Divide();
@@ -415,7 +415,7 @@ namespace Beldevo.DocGenWrapper
 				xmlDoc.XmlResolver = null;
 				xmlDoc.LoadXml(strXmlSegment);
 
-				XmlNode xmlNode = xmlDoc.FirstChild;
+				XmlNode xmlNode = xmlDoc.DocumentElement;
 
 				PDFNormalize nup = new PDFNormalize(xmlNode);
 				nRetVal = nup.Normalize();
@@ -468,7 +468,7 @@ namespace Beldevo.DocGenWrapper
 				xmlDoc.XmlResolver = null;
 				xmlDoc.LoadXml(strXmlSegment);
 
-				XmlNode xmlNode = xmlDoc.FirstChild;
+				XmlNode xmlNode = xmlDoc.DocumentElement;
 
 				PDFWaterMark nup = new PDFWaterMark(xmlNode);
 				nRetVal = nup.WaterMark();
@@ -521,7 +521,7 @@ namespace Beldevo.DocGenWrapper
 				xmlDoc.XmlResolver = null;
 				xmlDoc.LoadXml(strXmlSegment);
 
-				XmlNode xmlNode = xmlDoc.FirstChild;
+				XmlNode xmlNode = xmlDoc.DocumentElement;
 
 				PDFBurst nup = new PDFBurst(xmlNode);
 				nRetVal = nup.Burst();
@@ -574,7 +574,7 @@ namespace Beldevo.DocGenWrapper
                 xmlDoc.XmlResolver = null;
                 xmlDoc.LoadXml(strXmlSegment);
 
-                XmlNode xmlNode = xmlDoc.FirstChild;
+                XmlNode xmlNode = xmlDoc.DocumentElement;
 
                 PDFInfoReader reader = new PDFInfoReader(xmlNode);
                 retXml = reader.GetInfoXml();
@@ -657,7 +657,7 @@ namespace Beldevo.DocGenWrapper
 				xmlDoc.XmlResolver = null;
 				xmlDoc.LoadXml(strXmlSegment);
 
-				XmlNode xmlNode = xmlDoc.FirstChild;
+				XmlNode xmlNode = xmlDoc.DocumentElement;
 
 				PDFBooklet nup = new PDFBooklet(xmlNode);
 				nRetVal = nup.Booklet();
@@ -710,7 +710,7 @@ namespace Beldevo.DocGenWrapper
 				xmlDoc.XmlResolver = null;
 				xmlDoc.LoadXml(strXmlSegment);
 
-				XmlNode xmlNode = xmlDoc.FirstChild;
+				XmlNode xmlNode = xmlDoc.DocumentElement;
 
 				PDFInsertPages nup = new PDFInsertPages(xmlNode);
 				nRetVal = nup.InsertPages();
@@ -763,7 +763,7 @@ namespace Beldevo.DocGenWrapper
 				xmlDoc.XmlResolver = null;
 				xmlDoc.LoadXml(strXmlSegment);
 
-				XmlNode xmlNode = xmlDoc.FirstChild;
+				XmlNode xmlNode = xmlDoc.DocumentElement;
 
 				PDFReplacePages nup = new PDFReplacePages(xmlNode);
 				nRetVal = nup.ReplacePages();
@@ -816,7 +816,7 @@ namespace Beldevo.DocGenWrapper
 				xmlDoc.XmlResolver = null;
 				xmlDoc.LoadXml(strXmlSegment);
 
-				XmlNode xmlNode = xmlDoc.FirstChild;
+				XmlNode xmlNode = xmlDoc.DocumentElement;
 
 				PDFDeletePages nup = new PDFDeletePages(xmlNode);
 				nRetVal = nup.DeletePages();
@@ -869,7 +869,7 @@ namespace Beldevo.DocGenWrapper
 				xmlDoc.XmlResolver = null;
 				xmlDoc.LoadXml(strXmlSegment);
 
-				XmlNode xmlNode = xmlDoc.FirstChild;
+				XmlNode xmlNode = xmlDoc.DocumentElement;
 
 				PDFCropPages nup = new PDFCropPages(xmlNode);
 				nRetVal = nup.CropPages();
@@ -922,7 +922,7 @@ namespace Beldevo.DocGenWrapper
 				xmlDoc.XmlResolver = null;
 				xmlDoc.LoadXml(strXmlSegment);
 
-				XmlNode xmlNode = xmlDoc.FirstChild;
+				XmlNode xmlNode = xmlDoc.DocumentElement;
 
 				PDFExtractText nup = new PDFExtractText(xmlNode);
 				nRetVal = nup.ExtractText();
@@ -976,7 +976,7 @@ namespace Beldevo.DocGenWrapper
 				xmlDoc.XmlResolver = null;
 				xmlDoc.LoadXml(strXmlSegment);
 
-				XmlNode xmlNode = xmlDoc.FirstChild;
+				XmlNode xmlNode = xmlDoc.DocumentElement;
 
 				PDFDecryptInx nup = new PDFDecryptInx(xmlNode);
 				nRetVal = nup.DecryptInx();
@@ -1029,7 +1029,7 @@ namespace Beldevo.DocGenWrapper
 				xmlDoc.XmlResolver = null;
 				xmlDoc.LoadXml(strXmlSegment);
 
-				XmlNode xmlNode = xmlDoc.FirstChild;
+				XmlNode xmlNode = xmlDoc.DocumentElement;
 
 				PdfInxAutoImpose nup = new PdfInxAutoImpose(xmlNode);
 				nRetVal = nup.AutoImpose();
@@ -1082,7 +1082,7 @@ namespace Beldevo.DocGenWrapper
 				xmlDoc.XmlResolver = null;
 				xmlDoc.LoadXml(strXmlSegment);
 
-				XmlNode xmlNode = xmlDoc.FirstChild;
+				XmlNode xmlNode = xmlDoc.DocumentElement;
 
 				XmlElement nodeFileName = xmlNode["FileName"];
 				string strXml = "";

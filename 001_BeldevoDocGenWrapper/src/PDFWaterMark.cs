@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Collections;
 using System.Text;
@@ -154,10 +155,10 @@ namespace Beldevo.DocGenWrapper
                         string[] tmparr = tmpstr.Split(',');
                         if (tmparr.Length == 4)
                         {
-                            float c = float.Parse(tmparr[0]);
-                            float m = float.Parse(tmparr[1]);
-                            float y = float.Parse(tmparr[2]);
-                            float k = float.Parse(tmparr[3]);
+                            float c = float.Parse(tmparr[0], CultureInfo.InvariantCulture);
+                            float m = float.Parse(tmparr[1], CultureInfo.InvariantCulture);
+                            float y = float.Parse(tmparr[2], CultureInfo.InvariantCulture);
+                            float k = float.Parse(tmparr[3], CultureInfo.InvariantCulture);
                             strokepaint = new CmykColor(c, m, y, k);
                         }
                     }
@@ -172,7 +173,7 @@ namespace Beldevo.DocGenWrapper
                         if (ele.HasAttribute("objectopacity"))
                         {
                             tmpstr = ele.GetAttribute("objectopacity");
-                            objectopacity = float.Parse(tmpstr);
+                            objectopacity = float.Parse(tmpstr, CultureInfo.InvariantCulture);
                         }
                     }
                 }
@@ -181,23 +182,23 @@ namespace Beldevo.DocGenWrapper
                 {
                     fontname = ele.GetAttribute("fontname");
                     string tmpstr = ele.GetAttribute("fontsize");
-                    fontsize = float.Parse(tmpstr);
+                    fontsize = float.Parse(tmpstr, CultureInfo.InvariantCulture);
                 }
 
                 if (ele.HasAttribute("rotate"))
                 {
                     string tmpstr = ele.GetAttribute("rotate");
-                    roate = float.Parse(tmpstr);
+                    roate = float.Parse(tmpstr, CultureInfo.InvariantCulture);
                 }
                 if (ele.HasAttribute("offsetx"))
                 {
                     string tmpstr = ele.GetAttribute("offsetx");
-                    offsetx = float.Parse(tmpstr);
+                    offsetx = float.Parse(tmpstr, CultureInfo.InvariantCulture);
                 }
                 if (ele.HasAttribute("offsety"))
                 {
                     string tmpstr = ele.GetAttribute("offsety");
-                    offsety = float.Parse(tmpstr);
+                    offsety = float.Parse(tmpstr, CultureInfo.InvariantCulture);
                 }
                 WaterMark_Str waterstr = new WaterMark_Str(strokepaint, transparency, objectopacity, fontname,
                     fontstyle, fontsize, roate, offsetx, offsety, ontoppage, contents);
@@ -242,7 +243,7 @@ namespace Beldevo.DocGenWrapper
                 if (ele.HasAttribute("rotate"))
                 {
                     string tmpstr = ele.GetAttribute("rotate");
-                    roate = float.Parse(tmpstr);
+                    roate = float.Parse(tmpstr, CultureInfo.InvariantCulture);
                 }
                 if (ele.HasAttribute("mask"))
                 {
@@ -258,10 +259,10 @@ namespace Beldevo.DocGenWrapper
                     string[] tmparr = tmpstr.Split(',');
                     if (tmparr.Length == 4)
                     {
-                        float c = float.Parse(tmparr[0]);
-                        float m = float.Parse(tmparr[1]);
-                        float y = float.Parse(tmparr[2]);
-                        float k = float.Parse(tmparr[3]);
+                        float c = float.Parse(tmparr[0], CultureInfo.InvariantCulture);
+                        float m = float.Parse(tmparr[1], CultureInfo.InvariantCulture);
+                        float y = float.Parse(tmparr[2], CultureInfo.InvariantCulture);
+                        float k = float.Parse(tmparr[3], CultureInfo.InvariantCulture);
                         maskcolor = new CmykColor(c, m, y, k);
                     }
                 }
@@ -274,7 +275,7 @@ namespace Beldevo.DocGenWrapper
                         if (ele.HasAttribute("objectopacity"))
                         {
                             tmpstr = ele.GetAttribute("objectopacity");
-                            objectopacity = float.Parse(tmpstr);
+                            objectopacity = float.Parse(tmpstr, CultureInfo.InvariantCulture);
                         }
                         if (ele.HasAttribute("blendmode"))
                         {
@@ -297,12 +298,12 @@ namespace Beldevo.DocGenWrapper
                 if (ele.HasAttribute("offsetx"))
                 {
                     string tmpstr = ele.GetAttribute("offsetx");
-                    offsetx = float.Parse(tmpstr);
+                    offsetx = float.Parse(tmpstr, CultureInfo.InvariantCulture);
                 }
                 if (ele.HasAttribute("offsety"))
                 {
                     string tmpstr = ele.GetAttribute("offsety");
-                    offsety = float.Parse(tmpstr);
+                    offsety = float.Parse(tmpstr, CultureInfo.InvariantCulture);
                 }
                 WaterMark_Image waterImage = new WaterMark_Image(roate, bmask, maskcolor, transparency, objectopacity, blendmode,
                     overprint, offsetx, offsety, ontoppage, imagepath);
@@ -610,7 +611,7 @@ namespace Beldevo.DocGenWrapper
                             nXres = (int)jpgDpiX;
                             nYres = (int)jpgDpiY;
                         }
-                        else
+                        if (nXres <= 10 || nYres <= 10)
                         {
                             nXres = 72;
                             nYres = 72;
@@ -620,71 +621,70 @@ namespace Beldevo.DocGenWrapper
                     float newwidth = 72.0f * image.PlainWidth / nXres;
                     float newheight = 72.0f * image.PlainHeight / nYres;
                     image.ScaleAbsolute(newwidth, newheight);
+                    PdfGState gs = null;
+                    if (waterimage.transparency == true)
+                    {
+                        gs = new PdfGState();
+                        gs.FillOpacity = waterimage.objectopacity;
+                        if (waterimage.blendmode > 0)
+                        {
+                            String strBlendMode = "Multiply";
+                            switch (waterimage.blendmode)
+                            {
+                                case 1:
+                                    strBlendMode = "Normal";
+                                    break;
+                                case 2:
+                                    strBlendMode = "Multiply";
+                                    break;
+                                case 3:
+                                    strBlendMode = "Screen";
+                                    break;
+                                case 4:
+                                    strBlendMode = "Overlay";
+                                    break;
+                                case 5:
+                                    strBlendMode = "Darken";
+                                    break;
+                                case 6:
+                                    strBlendMode = "Lighten";
+                                    break;
+                                case 7:
+                                    strBlendMode = "ColorDodge";
+                                    break;
+                                case 8:
+                                    strBlendMode = "ColorBurn";
+                                    break;
+                                case 9:
+                                    strBlendMode = "HardLight";
+                                    break;
+                                case 10:
+                                    strBlendMode = "SoftLight";
+                                    break;
+                                case 11:
+                                    strBlendMode = "Difference";
+                                    break;
+                                case 12:
+                                    strBlendMode = "Exclusion";
+                                    break;
+                                default:
+                                    strBlendMode = "Multiply";
+                                    break;
+                            }
+                            PdfName pdfBlendMode = new PdfName(strBlendMode);
+                            gs.BlendMode = pdfBlendMode;
+                        }
+                    }
+
                     if (waterimage.bmask == true)
                     {
                         image.RotationDegrees = waterimage.roate;
                         image.SetAbsolutePosition(waterimage.offsetx + pageleft, waterimage.offsety + pagebottom);
                         cb.SaveState();
-                        if (waterimage.transparency == true)
+                        if (gs != null)
                         {
-                            if (waterimage.blendmode > 0)
-                            {
-                                PdfGState gs = new PdfGState();
-                                String strBlendMode = "Multiply";
-                                switch (waterimage.blendmode)
-                                {
-                                    case 1:
-                                        strBlendMode = "Normal";
-                                        break;
-                                    case 2:
-                                        strBlendMode = "Multiply";
-                                        break;
-                                    case 3:
-                                        strBlendMode = "Screen";
-                                        break;
-                                    case 4:
-                                        strBlendMode = "Overlay";
-                                        break;
-                                    case 5:
-                                        strBlendMode = "Darken";
-                                        break;
-                                    case 6:
-                                        strBlendMode = "Lighten";
-                                        break;
-                                    case 7:
-                                        strBlendMode = "ColorDodge";
-                                        break;
-                                    case 8:
-                                        strBlendMode = "ColorBurn";
-                                        break;
-                                    case 9:
-                                        strBlendMode = "HardLight";
-                                        break;
-                                    case 10:
-                                        strBlendMode = "SoftLight";
-                                        break;
-                                    case 11:
-                                        strBlendMode = "Difference";
-                                        break;
-                                    case 12:
-                                        strBlendMode = "Exclusion";
-                                        break;
-                                    default:
-                                        strBlendMode = "Multiply";
-                                        break;
-                                }
-                                PdfName pdfBlendMode = new PdfName(strBlendMode);
-                                gs.BlendMode = pdfBlendMode;
-                                cb.SetGState(gs);
-                            }
-                            else
-                            {
-                                PdfGState gs = new PdfGState();
-                                gs.FillOpacity = waterimage.objectopacity;
-                                cb.SetGState(gs);
-                            }
+                            cb.SetGState(gs);
                         }
-
                         if (waterimage.overprint == true)
                         {
                             cb.SetOverPrint(true, true);
@@ -700,6 +700,14 @@ namespace Beldevo.DocGenWrapper
                         image.RotationDegrees = waterimage.roate;
                         image.SetAbsolutePosition(0, 0);
                         pt = cb.CreateTemplate(image.ScaledWidth, image.ScaledHeight);
+                        if (gs != null)
+                        {
+                            pt.SetGState(gs);
+                        }
+                        if (waterimage.overprint == true)
+                        {
+                            pt.SetOverPrint(true, true);
+                        }
                         pt.SetCmykColorFillF(1, 0, 0, 0);
                         pt.AddImage(image);
                         imageMap.Add(waterimage.path, pt);

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Xml;
 
@@ -57,12 +58,12 @@ namespace Beldevo.DocGenWrapper
 
 			if( m_fWidth != 595.0f )
 			{
-				write.WriteAttributeString("Width", m_fWidth.ToString());
+				write.WriteAttributeString("Width", m_fWidth.ToString(CultureInfo.InvariantCulture));
 			}
 
 			if ( m_fHeight != 842.0f )
 			{
-				write.WriteAttributeString("Height", m_fHeight.ToString());
+				write.WriteAttributeString("Height", m_fHeight.ToString(CultureInfo.InvariantCulture));
 			}
 
 			if( (m_fMarginLeft != 0.0f) ||
@@ -70,7 +71,7 @@ namespace Beldevo.DocGenWrapper
 				(m_fMarginTop != 0.0f) ||
 				(m_fMarginBottom != 0.0f) )
 			{
-				write.WriteAttributeString("Margin", String.Format("{0} {1} {2} {3}",
+				write.WriteAttributeString("Margin", String.Format(CultureInfo.InvariantCulture, "{0} {1} {2} {3}",
 																	m_fMarginLeft,
 																	m_fMarginRight,
 																	m_fMarginTop,
@@ -126,7 +127,7 @@ namespace Beldevo.DocGenWrapper
             if (ele.HasAttribute("Width"))
             {
                 strTmp = ele.GetAttribute("Width");
-                fWidth = float.Parse(strTmp);
+                fWidth = float.Parse(strTmp, CultureInfo.InvariantCulture);
             }
 
             // Height, Default is: 842
@@ -134,7 +135,7 @@ namespace Beldevo.DocGenWrapper
             if (ele.HasAttribute("Height"))
             {
                 strTmp = ele.GetAttribute("Height");
-                fHeight = float.Parse(strTmp);
+                fHeight = float.Parse(strTmp, CultureInfo.InvariantCulture);
             }
 
             // Margin, Default is: "0 0 0 0"
@@ -148,10 +149,10 @@ namespace Beldevo.DocGenWrapper
                 String[] arrString = strTmp.Split(splitChars, StringSplitOptions.RemoveEmptyEntries);
                 if (arrString.Length >= 4)
                 {
-                    fMarginLeft = float.Parse(arrString[0]);
-                    fMarginRight = float.Parse(arrString[1]);
-                    fMarginTop = float.Parse(arrString[2]);
-                    fMarginBottom = float.Parse(arrString[3]);
+                    fMarginLeft = float.Parse(arrString[0], CultureInfo.InvariantCulture);
+                    fMarginRight = float.Parse(arrString[1], CultureInfo.InvariantCulture);
+                    fMarginTop = float.Parse(arrString[2], CultureInfo.InvariantCulture);
+                    fMarginBottom = float.Parse(arrString[3], CultureInfo.InvariantCulture);
                 }
             }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Xml;
 
@@ -93,7 +94,7 @@ namespace Beldevo.DocGenWrapper
             write.WriteStartElement(strElementName);
             if (this.m_fMultipliedLeading != 1.1f)
             {
-                write.WriteAttributeString("Leading", this.m_fMultipliedLeading.ToString());
+                write.WriteAttributeString("Leading", this.m_fMultipliedLeading.ToString(CultureInfo.InvariantCulture));
             }
             if (this.m_nAlignment != (int)EParaAlignmentType.PAT_Left)
             {
@@ -101,27 +102,27 @@ namespace Beldevo.DocGenWrapper
             }
             if (this.m_fIndentLeft != 0)
             {
-                write.WriteAttributeString("IndentLeft", this.m_fIndentLeft.ToString());
+                write.WriteAttributeString("IndentLeft", this.m_fIndentLeft.ToString(CultureInfo.InvariantCulture));
             }
             if (this.m_fIndentRight != 0)
             {
-                write.WriteAttributeString("IndentRight", this.m_fIndentRight.ToString());
+                write.WriteAttributeString("IndentRight", this.m_fIndentRight.ToString(CultureInfo.InvariantCulture));
             }
             if (this.m_fFirstLineIndent != 0)
             {
-                write.WriteAttributeString("FirstLineIndent", this.m_fFirstLineIndent.ToString());
+                write.WriteAttributeString("FirstLineIndent", this.m_fFirstLineIndent.ToString(CultureInfo.InvariantCulture));
             }
             if (this.m_fSpaceBefore != 0)
             {
-                write.WriteAttributeString("SpaceBefore", this.m_fSpaceBefore.ToString());
+                write.WriteAttributeString("SpaceBefore", this.m_fSpaceBefore.ToString(CultureInfo.InvariantCulture));
             }
             if (this.m_fSpaceAfter != 0)
             {
-                write.WriteAttributeString("SpaceAfter", this.m_fSpaceAfter.ToString());
+                write.WriteAttributeString("SpaceAfter", this.m_fSpaceAfter.ToString(CultureInfo.InvariantCulture));
             }
             if (this.m_fExtraParaSpace != 0)
             {
-                write.WriteAttributeString("ExtraParaSpace", this.m_fExtraParaSpace.ToString());
+                write.WriteAttributeString("ExtraParaSpace", this.m_fExtraParaSpace.ToString(CultureInfo.InvariantCulture));
             }
             if (this.m_bKeepTogether == true)
             {
@@ -177,7 +178,7 @@ namespace Beldevo.DocGenWrapper
             if (xmlElement.HasAttribute("Leading") == true)
             {
                 strVale = xmlElement.GetAttribute("Leading");
-                paragraphObj.MultipliedLeading = float.Parse(strVale);
+                paragraphObj.MultipliedLeading = float.Parse(strVale, CultureInfo.InvariantCulture);
             }
             XmlNode fontNode = root.SelectSingleNode("Font");
             FontObj fontObj = FontObj.CreateFontObjFromXML(fontNode);
@@ -192,32 +193,32 @@ namespace Beldevo.DocGenWrapper
             if (xmlElement.HasAttribute("IndentLeft") == true)
             {
                 strVale = xmlElement.GetAttribute("IndentLeft");
-                paragraphObj.IndentLeft = float.Parse(strVale);
+                paragraphObj.IndentLeft = float.Parse(strVale, CultureInfo.InvariantCulture);
             }
             if (xmlElement.HasAttribute("IndentRight") == true)
             {
                 strVale = xmlElement.GetAttribute("IndentRight");
-                paragraphObj.IndentRight = float.Parse(strVale);
+                paragraphObj.IndentRight = float.Parse(strVale, CultureInfo.InvariantCulture);
             }
             if (xmlElement.HasAttribute("FirstLineIndent") == true)
             {
                 strVale = xmlElement.GetAttribute("FirstLineIndent");
-                paragraphObj.FirstLineIndent = float.Parse(strVale);
+                paragraphObj.FirstLineIndent = float.Parse(strVale, CultureInfo.InvariantCulture);
             }
             if (xmlElement.HasAttribute("SpaceBefore") == true)
             {
                 strVale = xmlElement.GetAttribute("SpaceBefore");
-                paragraphObj.SpaceBefore = float.Parse(strVale);
+                paragraphObj.SpaceBefore = float.Parse(strVale, CultureInfo.InvariantCulture);
             }
             if (xmlElement.HasAttribute("SpaceAfter") == true)
             {
                 strVale = xmlElement.GetAttribute("SpaceAfter");
-                paragraphObj.SpaceAfter = float.Parse(strVale);
+                paragraphObj.SpaceAfter = float.Parse(strVale, CultureInfo.InvariantCulture);
             }
             if (xmlElement.HasAttribute("ExtraParaSpace") == true)
             {
                 strVale = xmlElement.GetAttribute("ExtraParaSpace");
-                paragraphObj.ExtraParaSpace = float.Parse(strVale);
+                paragraphObj.ExtraParaSpace = float.Parse(strVale, CultureInfo.InvariantCulture);
             }
             if (xmlElement.HasAttribute("KeepTogether") == true)
             {

@@ -34,6 +34,7 @@ namespace Beldevo.DocGenWrapper
 
         private int m_nFullStackNumber;
         private int m_nPageOfLastStack;
+        private int m_nPagesPerStack;
 
         private int m_nPdfSplitFileNum;
 
@@ -53,6 +54,8 @@ namespace Beldevo.DocGenWrapper
             nRet = m_InxAutoImposeLayout.Validate();
             if (nRet != 0)
                 m_InxAutoImposeLayout = null;
+            else
+                m_nPagesPerStack = m_InxAutoImposeLayout.PagesPerStack;
 
             if (nRet == 0)
             {
@@ -65,7 +68,7 @@ namespace Beldevo.DocGenWrapper
                     {
                         int nAlignPage = 1;
 
-                        if (m_InxAutoImposeLayout.IsStack)
+                        if (m_InxAutoImposeLayout.IsStack && m_InxAutoImposeLayout.PagesPerStack > 0)
                         {
                             int nStack = m_InxAutoImposeLayout.PagesPerStack;
                             if (m_InxAutoImposeLayout.IsDuplex)
@@ -294,7 +297,7 @@ namespace Beldevo.DocGenWrapper
             m_nPageOfLastStack = 0;
 
             int nSubPagesPerSheet = m_nNumX * m_nNumY;
-            int nStack = m_InxAutoImposeLayout.PagesPerStack;
+            int nStack = m_nPagesPerStack;
 
             if (m_InxAutoImposeLayout.IsStack && nStack != 0)
             {
@@ -405,7 +408,7 @@ namespace Beldevo.DocGenWrapper
             string strInxSrcPath = inxFile.InxSrcPath;
             int nSlashPos = strInxSrcPath.LastIndexOf('\\');
             string strInxSrcFilename = strInxSrcPath.Substring(nSlashPos + 1);
-            string strInxSrcBasePath = strInxSrcPath.Substring(0, nSlashPos);
+            string strInxSrcBasePath = nSlashPos < 0 ? "." : strInxSrcPath.Substring(0, nSlashPos);
 
             bool bForceDst = inxFile.OverrideSource;
             string strDstInxPath = inxFile.DstInxpath;
@@ -497,7 +500,7 @@ namespace Beldevo.DocGenWrapper
 
             string strInxSrcPath = inxFile.InxSrcPath;
             int nSlashPos = strInxSrcPath.LastIndexOf('\\');
-            string strInxSrcBasePath = strInxSrcPath.Substring(0, nSlashPos);
+            string strInxSrcBasePath = nSlashPos < 0 ? "." : strInxSrcPath.Substring(0, nSlashPos);
             string strInxPassword = inxFile.InxPassword;
             bool bForceDst = inxFile.OverrideSource;
             string strDstInxPath = bForceDst ? strInxSrcBasePath : inxFile.DstInxpath;
@@ -523,7 +526,7 @@ namespace Beldevo.DocGenWrapper
                     nRet = OpenSheetPDF(strSheetPdfName, strPassword, nPermission);
                     if (nRet == 0)
                     {
-                        for (int i = 0; i < splitFileInfo.m_nPageNum; i++)
+                        for (int i = 0; i < splitFileInfo.m_nPageNum && nRet == 0; i++)
                         {
                             Rectangle pageSize = new Rectangle(0.0f, 0.0f, inxImp.PageWidth, inxImp.PageHeight);
                             pdfdoc.SetPageSize(pageSize);
@@ -547,6 +550,8 @@ namespace Beldevo.DocGenWrapper
                     }
 
                     CloseSheetPDF();
+                    if (nRet != 0)
+                        break;
                 }
             }
 

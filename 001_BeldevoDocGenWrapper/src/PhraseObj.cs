@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Xml;
 using System.Collections.Generic;
 namespace Beldevo.DocGenWrapper
@@ -58,7 +59,7 @@ namespace Beldevo.DocGenWrapper
             write.WriteStartElement(strElementName);
             if (1.1f != this.m_fMultipliedLeading)
             {
-                write.WriteAttributeString("Leading", this.m_fMultipliedLeading.ToString());
+                write.WriteAttributeString("Leading", this.m_fMultipliedLeading.ToString(CultureInfo.InvariantCulture));
             }
             if (this.m_FontObj != null)
             {
@@ -98,7 +99,7 @@ namespace Beldevo.DocGenWrapper
             if (paragraphElem.HasAttribute("Leading"))
             {
                 strTemp = paragraphElem.GetAttribute("Leading");
-                multipliedLeading = float.Parse(strTemp);
+                multipliedLeading = float.Parse(strTemp, CultureInfo.InvariantCulture);
             }
             XmlNode fontNode = root.SelectSingleNode("Font");
             FontObj fontObj = FontObj.CreateFontObjFromXML(fontNode);

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Xml;
 using System.Drawing;
@@ -120,7 +121,7 @@ namespace Beldevo.DocGenWrapper
                     float defaultAttr = (float)(attrDefault["MinimumHeight"]);
                     if (myAttr != defaultAttr)
                     {
-                        write.WriteAttributeString("MinimumHeight", myAttr.ToString());
+                        write.WriteAttributeString("MinimumHeight", myAttr.ToString(CultureInfo.InvariantCulture));
                     }
                 }
                 if (attrObj.ContainsKey("FixedHeight"))
@@ -129,7 +130,7 @@ namespace Beldevo.DocGenWrapper
                     float defaultAttr = (float)(attrDefault["FixedHeight"]);
                     if (myAttr != defaultAttr)
                     {
-                        write.WriteAttributeString("FixedHeight", myAttr.ToString());
+                        write.WriteAttributeString("FixedHeight", myAttr.ToString(CultureInfo.InvariantCulture));
                     }
                 }
                 if (attrObj.ContainsKey("NoWrap"))
@@ -156,7 +157,7 @@ namespace Beldevo.DocGenWrapper
                     float defaultAttr = (float)(attrDefault["Indent"]);
                     if (myAttr != defaultAttr)
                     {
-                        write.WriteAttributeString("Indent", myAttr.ToString());
+                        write.WriteAttributeString("Indent", myAttr.ToString(CultureInfo.InvariantCulture));
                     }
                 }
                 if (attrObj.ContainsKey("FollowingIndent"))
@@ -165,7 +166,7 @@ namespace Beldevo.DocGenWrapper
                     float defaultAttr = (float)(attrDefault["FollowingIndent"]);
                     if (myAttr != defaultAttr)
                     {
-                        write.WriteAttributeString("FollowingIndent", myAttr.ToString());
+                        write.WriteAttributeString("FollowingIndent", myAttr.ToString(CultureInfo.InvariantCulture));
                     }
                 }
                 if (attrObj.ContainsKey("RightIndent"))
@@ -174,7 +175,7 @@ namespace Beldevo.DocGenWrapper
                     float defaultAttr = (float)(attrDefault["RightIndent"]);
                     if (myAttr != defaultAttr)
                     {
-                        write.WriteAttributeString("RightIndent", myAttr.ToString());
+                        write.WriteAttributeString("RightIndent", myAttr.ToString(CultureInfo.InvariantCulture));
                     }
                 }
                 if (attrObj.ContainsKey("ExtraParagraphSpace"))
@@ -183,7 +184,7 @@ namespace Beldevo.DocGenWrapper
                     float defaultAttr = (float)(attrDefault["ExtraParagraphSpace"]);
                     if (myAttr != defaultAttr)
                     {
-                        write.WriteAttributeString("ExtraParagraphSpace", myAttr.ToString());
+                        write.WriteAttributeString("ExtraParagraphSpace", myAttr.ToString(CultureInfo.InvariantCulture));
                     }
                 }
                 if (attrObj.ContainsKey("SpaceCharRatio"))
@@ -192,7 +193,7 @@ namespace Beldevo.DocGenWrapper
                     float defaultAttr = (float)(attrDefault["SpaceCharRatio"]);
                     if (myAttr != defaultAttr)
                     {
-                        write.WriteAttributeString("SpaceCharRatio", myAttr.ToString());
+                        write.WriteAttributeString("SpaceCharRatio", myAttr.ToString(CultureInfo.InvariantCulture));
                     }
                 }
                 if (attrObj.ContainsKey("UseAscender"))
@@ -259,7 +260,7 @@ namespace Beldevo.DocGenWrapper
                     float defaultAttr = (float)(attrDefault["Leading"]);
                     if (myAttr != defaultAttr)
                     {
-                        write.WriteAttributeString("Leading", myAttr.ToString());
+                        write.WriteAttributeString("Leading", myAttr.ToString(CultureInfo.InvariantCulture));
                     }
                 }
                 bool useBorder = false;
@@ -314,7 +315,7 @@ namespace Beldevo.DocGenWrapper
                     float defaultAttr = 0;
                     if (myAttr != defaultAttr)
                     {
-                        write.WriteAttributeString("MinimumHeight", myAttr.ToString());
+                        write.WriteAttributeString("MinimumHeight", myAttr.ToString(CultureInfo.InvariantCulture));
                     }
                 }
                 if (attrObj.ContainsKey("FixedHeight"))
@@ -323,7 +324,7 @@ namespace Beldevo.DocGenWrapper
                     float defaultAttr = 0;
                     if (myAttr != defaultAttr)
                     {
-                        write.WriteAttributeString("FixedHeight", myAttr.ToString());
+                        write.WriteAttributeString("FixedHeight", myAttr.ToString(CultureInfo.InvariantCulture));
                     }
                 }
                 if (attrObj.ContainsKey("NoWrap"))
@@ -350,7 +351,7 @@ namespace Beldevo.DocGenWrapper
                     float defaultAttr = 0;
                     if (myAttr != defaultAttr)
                     {
-                        write.WriteAttributeString("Indent", myAttr.ToString());
+                        write.WriteAttributeString("Indent", myAttr.ToString(CultureInfo.InvariantCulture));
                     }
                 }
                 if (attrObj.ContainsKey("FollowingIndent"))
@@ -359,7 +360,7 @@ namespace Beldevo.DocGenWrapper
                     float defaultAttr = 0;
                     if (myAttr != defaultAttr)
                     {
-                        write.WriteAttributeString("FollowingIndent", myAttr.ToString());
+                        write.WriteAttributeString("FollowingIndent", myAttr.ToString(CultureInfo.InvariantCulture));
                     }
                 }
                 if (attrObj.ContainsKey("RightIndent"))
@@ -368,7 +369,7 @@ namespace Beldevo.DocGenWrapper
                     float defaultAttr = 0;
                     if (myAttr != defaultAttr)
                     {
-                        write.WriteAttributeString("RightIndent", myAttr.ToString());
+                        write.WriteAttributeString("RightIndent", myAttr.ToString(CultureInfo.InvariantCulture));
                     }
                 }
                 if (attrObj.ContainsKey("ExtraParagraphSpace"))
@@ -377,7 +378,7 @@ namespace Beldevo.DocGenWrapper
                     float defaultAttr = 0;
                     if (myAttr != defaultAttr)
                     {
-                        write.WriteAttributeString("ExtraParagraphSpace", myAttr.ToString());
+                        write.WriteAttributeString("ExtraParagraphSpace", myAttr.ToString(CultureInfo.InvariantCulture));
                     }
                 }
                 if (attrObj.ContainsKey("SpaceCharRatio"))
@@ -386,7 +387,7 @@ namespace Beldevo.DocGenWrapper
                     float defaultAttr = (float)2.5;
                     if (myAttr != defaultAttr)
                     {
-                        write.WriteAttributeString("SpaceCharRatio", myAttr.ToString());
+                        write.WriteAttributeString("SpaceCharRatio", myAttr.ToString(CultureInfo.InvariantCulture));
                     }
                 }
                 if (attrObj.ContainsKey("UseAscender"))
@@ -449,7 +450,7 @@ namespace Beldevo.DocGenWrapper
                     float defaultAttr = (float)1.1;
                     if (myAttr != defaultAttr)
                     {
-                        write.WriteAttributeString("Leading", myAttr.ToString());
+                        write.WriteAttributeString("Leading", myAttr.ToString(CultureInfo.InvariantCulture));
                     }
                 }
                 bool useBorder = false;

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Xml;
 
@@ -89,7 +90,7 @@ namespace Beldevo.DocGenWrapper
                 float minimumHeight = (float)m_CellAttribute["MinimumHeight"];
                 if (minimumHeight != (float)0.0)
                 {
-                    write.WriteAttributeString("MinimumHeight", minimumHeight.ToString());
+                    write.WriteAttributeString("MinimumHeight", minimumHeight.ToString(CultureInfo.InvariantCulture));
                 }
             }
             if (m_CellAttribute.ContainsKey("FixedHeight"))
@@ -97,7 +98,7 @@ namespace Beldevo.DocGenWrapper
                 float fixedHeight = (float)m_CellAttribute["FixedHeight"];
                 if (fixedHeight != (float)0.0)
                 {
-                    write.WriteAttributeString("FixedHeight", fixedHeight.ToString());
+                    write.WriteAttributeString("FixedHeight", fixedHeight.ToString(CultureInfo.InvariantCulture));
                 }
             }
             if (m_CellAttribute.ContainsKey("NoWrap"))
@@ -121,7 +122,7 @@ namespace Beldevo.DocGenWrapper
                 float indent = (float)m_CellAttribute["Indent"];
                 if (indent != (float)0.0)
                 {
-                    write.WriteAttributeString("Indent", indent.ToString());
+                    write.WriteAttributeString("Indent", indent.ToString(CultureInfo.InvariantCulture));
                 }
             }
             if (m_CellAttribute.ContainsKey("FollowingIndent"))
@@ -129,7 +130,7 @@ namespace Beldevo.DocGenWrapper
                 float followingIndent = (float)m_CellAttribute["FollowingIndent"];
                 if (followingIndent != (float)0.0)
                 {
-                    write.WriteAttributeString("FollowingIndent", followingIndent.ToString());
+                    write.WriteAttributeString("FollowingIndent", followingIndent.ToString(CultureInfo.InvariantCulture));
                 }
             }
             if (m_CellAttribute.ContainsKey("RightIndent"))
@@ -137,7 +138,7 @@ namespace Beldevo.DocGenWrapper
                 float rightIndent = (float)m_CellAttribute["RightIndent"];
                 if (rightIndent != (float)0.0)
                 {
-                    write.WriteAttributeString("RightIndent", rightIndent.ToString());
+                    write.WriteAttributeString("RightIndent", rightIndent.ToString(CultureInfo.InvariantCulture));
                 }
             }
             if (m_CellAttribute.ContainsKey("ExtraParagraphSpace"))
@@ -145,7 +146,7 @@ namespace Beldevo.DocGenWrapper
                 float extraParagraphSpace = (float)m_CellAttribute["ExtraParagraphSpace"];
                 if (extraParagraphSpace != (float)0.0)
                 {
-                    write.WriteAttributeString("ExtraParagraphSpace", extraParagraphSpace.ToString());
+                    write.WriteAttributeString("ExtraParagraphSpace", extraParagraphSpace.ToString(CultureInfo.InvariantCulture));
                 }
             }
             if (m_CellAttribute.ContainsKey("SpaceCharRatio"))
@@ -153,7 +154,7 @@ namespace Beldevo.DocGenWrapper
                 float spaceCharRatio = (float)m_CellAttribute["SpaceCharRatio"];
                 if (spaceCharRatio != (float)2.5)
                 {
-                    write.WriteAttributeString("SpaceCharRatio", spaceCharRatio.ToString());
+                    write.WriteAttributeString("SpaceCharRatio", spaceCharRatio.ToString(CultureInfo.InvariantCulture));
                 }
             }
             if (m_CellAttribute.ContainsKey("UseAscender"))
@@ -196,7 +197,7 @@ namespace Beldevo.DocGenWrapper
             }
             if (paddingLeft != 2 || paddingRight != 2 || paddingTop != 2 || paddingBottom != 2)
             {
-                write.WriteAttributeString("Padding", string.Format("{0} {1} {2} {3}", paddingLeft, paddingRight, paddingTop, paddingBottom));
+                write.WriteAttributeString("Padding", string.Format(CultureInfo.InvariantCulture, "{0} {1} {2} {3}", paddingLeft, paddingRight, paddingTop, paddingBottom));
             }
 
             if (m_CellAttribute.ContainsKey("UseBorderPadding"))
@@ -213,7 +214,7 @@ namespace Beldevo.DocGenWrapper
                 float leading = (float)m_CellAttribute["Leading"];
                 if (leading != (float)1.1)
                 {
-                    write.WriteAttributeString("Leading", leading.ToString());
+                    write.WriteAttributeString("Leading", leading.ToString(CultureInfo.InvariantCulture));
                 }
             }
 
@@ -277,14 +278,14 @@ namespace Beldevo.DocGenWrapper
             if (xe.HasAttribute("MinimumHeight"))
             {
                 value = xe.GetAttribute("MinimumHeight");
-                float minimumHeight = float.Parse(value);
+                float minimumHeight = float.Parse(value, CultureInfo.InvariantCulture);
                 cellAttribute["MinimumHeight"] = minimumHeight;
             }
 
             if (xe.HasAttribute("FixedHeight"))
             {
                 value = xe.GetAttribute("FixedHeight");
-                float fixedHeight = float.Parse(value);
+                float fixedHeight = float.Parse(value, CultureInfo.InvariantCulture);
                 cellAttribute["FixedHeight"] = fixedHeight;
             }
 
@@ -305,35 +306,35 @@ namespace Beldevo.DocGenWrapper
             if (xe.HasAttribute("Indent"))
             {
                 value = xe.GetAttribute("Indent");
-                float indent = float.Parse(value);
+                float indent = float.Parse(value, CultureInfo.InvariantCulture);
                 cellAttribute["Indent"] = indent;
             }
 
             if (xe.HasAttribute("FollowingIndent"))
             {
                 value = xe.GetAttribute("FollowingIndent");
-                float followingIndent = float.Parse(value);
+                float followingIndent = float.Parse(value, CultureInfo.InvariantCulture);
                 cellAttribute["FollowingIndent"] = followingIndent;
             }
 
             if (xe.HasAttribute("RightIndent"))
             {
                 value = xe.GetAttribute("RightIndent");
-                float rightIndent = float.Parse(value);
+                float rightIndent = float.Parse(value, CultureInfo.InvariantCulture);
                 cellAttribute["RightIndent"] = rightIndent;
             }
 
             if (xe.HasAttribute("ExtraParagraphSpace"))
             {
                 value = xe.GetAttribute("ExtraParagraphSpace");
-                float extraParagraphSpace = float.Parse(value);
+                float extraParagraphSpace = float.Parse(value, CultureInfo.InvariantCulture);
                 cellAttribute["ExtraParagraphSpace"] = extraParagraphSpace;
             }
 
             if (xe.HasAttribute("SpaceCharRatio"))
             {
                 value = xe.GetAttribute("SpaceCharRatio");
-                float spaceCharRatio = float.Parse(value);
+                float spaceCharRatio = float.Parse(value, CultureInfo.InvariantCulture);
                 cellAttribute["SpaceCharRatio"] = spaceCharRatio;
             }
 
@@ -358,10 +359,10 @@ namespace Beldevo.DocGenWrapper
                 string []sarray = value.Split(cs, StringSplitOptions.RemoveEmptyEntries);
                 if (sarray.Length >= 4)
                 {
-                    float paddingLeft = float.Parse(sarray[0]);
-                    float paddingRight = float.Parse(sarray[1]);
-                    float paddingTop = float.Parse(sarray[2]);
-                    float paddingBottom = float.Parse(sarray[3]);
+                    float paddingLeft = float.Parse(sarray[0], CultureInfo.InvariantCulture);
+                    float paddingRight = float.Parse(sarray[1], CultureInfo.InvariantCulture);
+                    float paddingTop = float.Parse(sarray[2], CultureInfo.InvariantCulture);
+                    float paddingBottom = float.Parse(sarray[3], CultureInfo.InvariantCulture);
                     cellAttribute["PaddingLeft"] = paddingLeft;
                     cellAttribute["PaddingRight"] = paddingRight;
                     cellAttribute["PaddingTop"] = paddingTop;
@@ -393,7 +394,7 @@ namespace Beldevo.DocGenWrapper
             if (xe.HasAttribute("Leading"))
             {
                 value = xe.GetAttribute("Leading");
-                float leading = float.Parse(value);
+                float leading = float.Parse(value, CultureInfo.InvariantCulture);
                 cellAttribute["Leading"] = leading;
             }
             return tp;

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 
 using System.Xml;
@@ -109,11 +110,11 @@ namespace  Beldevo.DocGenWrapper
 			if( m_bLockedWidth == true )
 			{
 				write.WriteAttributeString("LockedWidth", "1");
-				write.WriteAttributeString("TotalWidth", m_fTotalWidth.ToString());
+				write.WriteAttributeString("TotalWidth", m_fTotalWidth.ToString(CultureInfo.InvariantCulture));
 			}
 			else
 			{
-				write.WriteAttributeString("WidthPercentage", m_fWidthPercentage.ToString());
+				write.WriteAttributeString("WidthPercentage", m_fWidthPercentage.ToString(CultureInfo.InvariantCulture));
 			}
 			write.WriteAttributeString("HAlignment", m_nHAlignment.ToString());
 			if( m_fWidthArray != null )
@@ -121,7 +122,7 @@ namespace  Beldevo.DocGenWrapper
 				String strWidth = "";
 				for( int j=0; j<m_fWidthArray.Length; ++j )
 				{
-					strWidth += m_fWidthArray[j].ToString();
+					strWidth += m_fWidthArray[j].ToString(CultureInfo.InvariantCulture);
 					if( j < (m_fWidthArray.Length-1) )
 					{
 						strWidth += " ";
@@ -135,11 +136,11 @@ namespace  Beldevo.DocGenWrapper
 			}
 			if( m_fSpacingBefore != 0 )
 			{
-				write.WriteAttributeString("SpacingBefore", m_fSpacingBefore.ToString());
+				write.WriteAttributeString("SpacingBefore", m_fSpacingBefore.ToString(CultureInfo.InvariantCulture));
 			}
 			if( m_fSpacingAfter != 0 )
 			{
-				write.WriteAttributeString("SpacingAfter", m_fSpacingAfter.ToString());
+				write.WriteAttributeString("SpacingAfter", m_fSpacingAfter.ToString(CultureInfo.InvariantCulture));
 			}
 			if( m_nHeaderRows != 0 )
 			{
@@ -222,7 +223,7 @@ namespace  Beldevo.DocGenWrapper
                     fWidthArray = new float[arrString.Length];
                     for (int j = 0; j < arrString.Length; ++j)
                     {
-                        fWidthArray[j] = float.Parse(arrString[j]);
+                        fWidthArray[j] = float.Parse(arrString[j], CultureInfo.InvariantCulture);
                     }
                 }
             }
@@ -249,7 +250,7 @@ namespace  Beldevo.DocGenWrapper
                 if (ele.HasAttribute("TotalWidth"))
                 {
                     strTmp = ele.GetAttribute("TotalWidth");
-                    float fTotalWidth = float.Parse(strTmp);
+                    float fTotalWidth = float.Parse(strTmp, CultureInfo.InvariantCulture);
                     obj.TotalWidth = fTotalWidth;
                 }
             }
@@ -258,7 +259,7 @@ namespace  Beldevo.DocGenWrapper
                 if (ele.HasAttribute("WidthPercentage"))
                 {
                     strTmp = ele.GetAttribute("WidthPercentage");
-                    float fWidthPercentage = float.Parse(strTmp);
+                    float fWidthPercentage = float.Parse(strTmp, CultureInfo.InvariantCulture);
                     obj.WidthPercentage = fWidthPercentage;
                 }
             }
@@ -275,7 +276,7 @@ namespace  Beldevo.DocGenWrapper
             if (ele.HasAttribute("SpacingBefore"))
             {
                 strTmp = ele.GetAttribute("SpacingBefore");
-                float fSpacingBefore = float.Parse(strTmp);
+                float fSpacingBefore = float.Parse(strTmp, CultureInfo.InvariantCulture);
                 obj.SpacingBefore = fSpacingBefore;
             }
 
@@ -283,7 +284,7 @@ namespace  Beldevo.DocGenWrapper
             if (ele.HasAttribute("SpacingAfter"))
             {
                 strTmp = ele.GetAttribute("SpacingAfter");
-                float fSpacingAfter = float.Parse(strTmp);
+                float fSpacingAfter = float.Parse(strTmp, CultureInfo.InvariantCulture);
                 obj.SpacingAfter = fSpacingAfter;
             }
 
