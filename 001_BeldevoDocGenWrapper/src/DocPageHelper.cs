@@ -141,7 +141,7 @@ namespace Beldevo.DocGenWrapper
                     while (nRetValue == 2)
                     {
                         //再创建下一个FlowArea，累加进去
-                        container.CreateNewFlowArea(flowArea.Width, flowArea.Height, bTraceArea);
+                        container.CreateNewFlowArea(flowArea.Width, flowArea.Height, traceArea);
 
                         nRetValue = container.FlushContents(false);
                         nCount++;

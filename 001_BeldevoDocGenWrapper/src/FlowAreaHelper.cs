@@ -2667,6 +2667,10 @@ namespace Beldevo.DocGenWrapper
                 PdfPTable pdfPTable = GetTable((TableObj)cellObj.BaseFlowObj, imageDict);
                 cell = new PdfPCell(pdfPTable);
             }
+            else
+            {
+                cell = new PdfPCell();
+            }
             
             //Get Cell Attribute
             cell.Rowspan = cellObj.Rowspan;

@@ -2961,7 +2961,7 @@ namespace Beldevo.DocGenWrapper
 
         private static void BuildBorderXML(XmlWriter writer, int nType)
         {
-            BuildBorderXML(writer, 15);
+            BuildBorderXML(writer, nType, true, false);
         }
         private static void BuildBorderXML(XmlWriter writer, int nType, bool bStroke, bool bFill)
         {

@@ -18,7 +18,7 @@ namespace Beldevo.DocGenWrapper
         #region Constructors
 
         public FontObj() :
-            this("Arail", 16.0f)
+            this("Arial", 16.0f)
         {
         }
 
@@ -159,7 +159,7 @@ namespace Beldevo.DocGenWrapper
                 return null;
 
             XmlElement fontElement = (XmlElement) root;
-            string strFontFamily = "Arail";
+            string strFontFamily = "Arial";
             if (fontElement.HasAttribute("Name"))
                 strFontFamily = fontElement.GetAttribute("Name");
 

@@ -59,7 +59,7 @@ namespace Beldevo.DocGenWrapper
 					}	
 					if(Directory.Exists(strdir))
 					{
-						string[] filterArr = filter.Split(';');
+						string[] filterArr = filter.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
 						for(int i = 0;i < filterArr.Length; ++i)
 						{
 							string s = filterArr[i].Trim();

@@ -79,7 +79,7 @@ namespace Beldevo.DocGenWrapper
 
                 customPageList = new ArrayList();
                 int startpage = 0, endpage = 0;
-                string[] strlist = this.pagerange.Split(';');
+                string[] strlist = this.pagerange.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries);
                 foreach (object o in strlist)
                 {
                     string str = (string)o;

@@ -552,6 +552,10 @@ namespace Beldevo.DocGenWrapper
                         m_SimpleNup = null;
                     }
                 }
+                else
+                {
+                    m_nImposeType = ImposeType.ImposeType_Unknown;
+                }
             }
         }
 

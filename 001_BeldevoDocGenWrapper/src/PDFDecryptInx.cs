@@ -76,7 +76,7 @@ namespace Beldevo.DocGenWrapper
             }
 
             int nIndex = inxpath.LastIndexOf('\\');
-            string strPath = inxpath.Substring(0, nIndex);
+            string strPath = nIndex < 0 ? "." : inxpath.Substring(0, nIndex);
             string strFileName = inxpath.Substring(nIndex + 1);
 
             if (!System.IO.Directory.Exists(dstInxpath))

@@ -158,7 +158,7 @@ namespace Beldevo.DocGenWrapper
             if (!PageRangeType.IsValidPageRangeType(rangetype))
             {
                 rangetype = 0;
-                pagerange = "1";
+                this.pagerange = "1";
             }            
             this.rangetype = rangetype;
 

@@ -1666,6 +1666,7 @@ namespace Beldevo.DocGenWrapper
                     Trace.Indent();
                     Trace.WriteLine(de.Message);
                     Trace.Unindent();
+                    retval = -1;
                 }
                 pdfdoc = null;
             }

@@ -70,7 +70,7 @@ namespace Beldevo.DocGenWrapper
                             passwordout = "";
                         }
                         //校验
-                        string dstFileDir = "";
+                        string dstFileDir = ".";
                         int nSlashIndex = dstpath.LastIndexOf('\\');
                         if (nSlashIndex != -1)
                         {

@@ -221,6 +221,7 @@ namespace Beldevo.DocGenWrapper
                     Trace.Indent();
                     Trace.WriteLine(e.Message);
                     Trace.Unindent();
+                    nResult = -1;
                 }
 
                 pdfdoc = null;

@@ -216,7 +216,7 @@ namespace Beldevo.DocGenWrapper
 
 			if(splittype == SplitType_FileSize) // by size
 			{
-				CreateSubPDFWithFileSize(sPath, reader, nTotalPages);
+				nResult = CreateSubPDFWithFileSize(sPath, reader, nTotalPages);
 			}
 			else // by page number
 			{
@@ -427,12 +427,14 @@ namespace Beldevo.DocGenWrapper
 						document.Close();
 					}
 					bNeedCreateDoc = true;
+					nResult = -1;
 				}
 			}
 			
 			if(document != null)
 			{
 				document.Close();
+				File.Move(strTempFileName, GetFormatFileName(strBaseDstFileName, nStartPage, nTotalPages));
 			}
 			return nResult;
 		}

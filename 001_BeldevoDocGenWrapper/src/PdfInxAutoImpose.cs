@@ -166,7 +166,7 @@ namespace Beldevo.DocGenWrapper
                 float fRemWidth = fActualWidth;
                 float fRemHeight = fActualHeight;
 
-                if (fRemWidth < m_fSubPageWidth && fRemHeight <= m_fSubPageHeight)
+                if (fRemWidth < m_fSubPageWidth || fRemHeight < m_fSubPageHeight)
                     return -1;
 
                 float fRemWidthX = 0.0f;

@@ -63,7 +63,7 @@ namespace Beldevo.DocGenWrapper
                                 inTttf = false;
                             }
                         }
-                        else if (inTttf == true)
+                        else if (inTttf == true && line.IndexOf('=') > 0)
                         {
                             int j = line.IndexOf('=');
                             String sName = line.Substring(0, j);

@@ -49,6 +49,7 @@ namespace Beldevo.Win32Wrapper
         // converts a WMF to a temporary JPEG through GDI+; returns its path, or null
         public static string ConvertWmf2JpgByGdiPlus(string strWmfName)
         {
+            string strJpgName = null;
             try
             {
                 using (Image image = Image.FromFile(strWmfName))
@@ -59,13 +60,15 @@ namespace Beldevo.Win32Wrapper
                         graphics.Clear(Color.White);
                         graphics.DrawImage(image, 0, 0, image.Width, image.Height);
                     }
-                    string strJpgName = Path.GetTempFileName();
+                    strJpgName = Path.GetTempFileName();
                     bitmap.Save(strJpgName, ImageFormat.Jpeg);
                     return strJpgName;
                 }
             }
             catch (System.Exception)
             {
+                if (strJpgName != null)
+                    File.Delete(strJpgName);
                 return null;
             }
         }

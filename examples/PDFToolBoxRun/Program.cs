@@ -16,7 +16,12 @@ class Program
             return 2;
         }
         object[] callArgs = new object[] { File.ReadAllText(args[1]) }.Concat(args.Skip(2)).ToArray();
-        var method = typeof(PDFToolBox).GetMethods().First(m => m.Name == args[0] && m.GetParameters().Length == callArgs.Length);
+        var method = typeof(PDFToolBox).GetMethods().FirstOrDefault(m => m.Name == args[0] && m.GetParameters().Length == callArgs.Length);
+        if (method == null)
+        {
+            Console.Error.WriteLine("usage: PDFToolBoxRun PDF_Method job.xml [second argument]");
+            return 2;
+        }
         Console.WriteLine(method.Invoke(null, callArgs));
         return 0;
     }
