@@ -859,7 +859,7 @@ namespace Beldevo.DocGenWrapper
             int nNupType = m_InxAutoImposeLayout.SimpleNup.Nup_Type;
 
             int nSubPageNum = m_nNumX * m_nNumY;
-            if (m_InxAutoImposeLayout.IsStack)
+            if (m_InxAutoImposeLayout.IsStack && m_InxAutoImposeLayout.PagesPerStack != 0)
             {
                 if (m_InxAutoImposeLayout.IsDuplex)
                 {

@@ -65,7 +65,7 @@ namespace Beldevo.DocGenWrapper.Tests
             Assert.Equal(0, helper.AddParagraph(paragraph));
             Assert.Equal(0, helper.AddPhrase(new PhraseObj("DejaVu Sans", 12, "Phrase")));
             Assert.Equal(0, helper.AddTableFromXml("<Table WidthArray=\"1\"><DefaultCellProperty/><Cell Phrase=\"1\"><Phrase><Chunk><S>Cell</S></Chunk></Phrase></Cell></Table>"));
-            Assert.Equal(0, helper.AddListFromXml("<List Type=\"1\"><ListItem><Chunk><S>Item</S></Chunk></ListItem></List>"));
+            Assert.Equal(0, helper.AddListFromXml("<?xml version=\"1.0\"?><List Type=\"1\"><ListItem><Chunk><S>Item</S></Chunk></ListItem></List>"));
             helper.EndFlowArea();
             helper.EndPage();
             Assert.Equal(0, helper.OutputFile(Path.Combine(dir, "code.pdf"), false));
@@ -149,14 +149,70 @@ namespace Beldevo.DocGenWrapper.Tests
         [Fact]
         public void Lists_WrittenByToXml_ReadBackAsTheSameType()
         {
-            Assert.Equal(0, DocPage(Page(Lists())));
+            // a list of no Type is numbered; a symbol indent of 0 stays 0
+            Assert.Equal(0, DocPage(Page(Lists() + "<List SymbolIndent=\"0\"><ListItem><Chunk><S>NoType</S></Chunk></ListItem></List>")));
             DocPageHelper helper = new DocPageHelper();
             helper.Load(Path.Combine(dir, "page.xml"));
             helper.Save(Path.Combine(dir, "saved.xml"));
             helper = new DocPageHelper();
             Assert.Equal(0, helper.Load(Path.Combine(dir, "saved.xml")));
             Assert.Equal(0, helper.OutputFile(Path.Combine(dir, "saved.pdf"), false));
-            Assert.Equal(Texts(Path.Combine(dir, "page.pdf")), Texts(Path.Combine(dir, "saved.pdf")));
+            Assert.Equal(Placed(Path.Combine(dir, "page.pdf")), Placed(Path.Combine(dir, "saved.pdf")));
+            Assert.Equal(0, PDFToolBox.PDF_DocPage($"<DocPage><FileName docpagexml=\"{P("saved.xml")}\" docpagepdf=\"{P("saved2.pdf")}\"/></DocPage>"));
+            Assert.Equal(Placed(Path.Combine(dir, "page.pdf")), Placed(Path.Combine(dir, "saved2.pdf")));
+        }
+
+        // point decimals read and written under a comma-decimal culture
+        [Fact]
+        public void CommaDecimalCulture_ReadsAndWritesPointDecimals()
+        {
+            string page = "<Page Width=\"400.5\" Height=\"300.5\" Margin=\"1.5 1.5 1.5 1.5\"><FlowArea Width=\"300.5\" Height=\"200.5\" PosX=\"50.5\" PosY=\"50.5\">"
+                + Para("Point", "<Font Name=\"DejaVu Sans\" Size=\"10.5\"/>") + "<Phrase Leading=\"1.5\"><Chunk HScale=\"1.5\"><S>Wide</S></Chunk></Phrase>"
+                + "<Table WidthPercentage=\"60.5\" WidthArray=\"1.5 1\" SpacingBefore=\"4.5\"><DefaultCellProperty Padding=\"3.5 3.5 3.5 3.5\"/><Cell Phrase=\"1\" MinimumHeight=\"30.5\"><Phrase><Chunk><S>Cell</S></Chunk></Phrase></Cell><Cell Phrase=\"1\"><Phrase><Chunk><S>Next</S></Chunk></Phrase></Cell></Table>"
+                + "<List SymbolIndent=\"20.5\" IndentationLeft=\"5.5\"><ListItem><Chunk><S>Item</S></Chunk></ListItem></List></FlowArea></Page>";
+            Assert.Equal(0, DocPage(page));
+            string expected = Placed(Path.Combine(dir, "page.pdf"));
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(0, PDFToolBox.PDF_DocPage($"<DocPage><FileName docpagexml=\"{P("page.xml")}\" docpagepdf=\"{P("de.pdf")}\"/></DocPage>"));
+                Assert.Equal(expected, Placed(Path.Combine(dir, "de.pdf")));
+                DocPageHelper helper = new DocPageHelper();
+                Assert.Equal(0, helper.Load(Path.Combine(dir, "page.xml")));
+                Assert.Equal(0, helper.Save(Path.Combine(dir, "saved.xml")));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+            DocPageHelper loaded = new DocPageHelper();
+            Assert.Equal(0, loaded.Load(Path.Combine(dir, "saved.xml")));
+            Assert.Equal(0, loaded.OutputFile(Path.Combine(dir, "saved.pdf"), false));
+            Assert.Equal(expected, Placed(Path.Combine(dir, "saved.pdf")));
+        }
+
+        // an underlined chunk made in code is underlined below its baseline, as one read from XML
+        [Fact]
+        public void Underline_StandsBelowTheBaseline()
+        {
+            DocPageHelper helper = new DocPageHelper();
+            helper.SetDefaultFont("DejaVu Sans", 12);
+            helper.BeginPage(400, 300);
+            helper.BeginFlowArea(300, 200, 50, 50);
+            ChunkObj chunk = new ChunkObj("Under", new FontObj("DejaVu Sans", 20));
+            chunk.UnderLine = true;
+            chunk.UnderLineColor = new ColorObj(0, 0, 0);
+            Assert.Equal(0, helper.AddChunk(chunk));
+            helper.EndFlowArea();
+            helper.EndPage();
+            Assert.Equal(0, helper.OutputFile(Path.Combine(dir, "under.pdf"), false));
+            using (UglyToad.PdfPig.PdfDocument document = UglyToad.PdfPig.PdfDocument.Open(Path.Combine(dir, "under.pdf")))
+            {
+                UglyToad.PdfPig.Content.Page page = document.GetPage(1);
+                double baseline = page.Letters.First().StartBaseLine.Y;
+                Assert.Contains(page.ExperimentalAccess.Paths, path => path.GetBoundingRectangle().Value.Top < baseline);
+            }
         }
 
         [Fact]

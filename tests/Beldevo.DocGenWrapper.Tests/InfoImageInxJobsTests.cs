@@ -31,6 +31,13 @@ namespace Beldevo.DocGenWrapper.Tests
 
             Assert.Equal(0, PDFToolBox.PDF_PDFInfoReader($"<PDFInfoReader><FileName path=\"{P("a.pdf")}\" allpageinfo=\"1\"/></PDFInfoReader>", Path.Combine(dir, "info.xml")));
             Assert.Equal(new[] { "1 0 300 400", "2 0 400 300", "3 90 300 400", "4 0 200 200" }, Pages(File.ReadAllText(Path.Combine(dir, "info.xml"))));
+
+            // the reader built on a path reports without writing a file; the one built on a job counts the logical pages
+            Assert.Contains("pages=\"4\"", new PDFInfoReader(Path.Combine(dir, "a.pdf"), "").GetInfoXml());
+            MakePreSeparated(Path.Combine(dir, "sep.pdf"), new[] { "Cyan", "Black" }, new[] { "Cyan", "Magenta" });
+            System.Xml.XmlDocument job = new System.Xml.XmlDocument();
+            job.LoadXml($"<PDFInfoReader><FileName path=\"{P("sep.pdf")}\" allpageinfo=\"1\"/></PDFInfoReader>");
+            Assert.Equal(3, new PDFInfoReader(job.DocumentElement).GetLogicPageNum());
         }
 
         private static string[] Pages(string info)
@@ -78,6 +85,19 @@ namespace Beldevo.DocGenWrapper.Tests
             PdfDictionary xobjects = rotated.GetPageN(1).GetAsDict(PdfName.Resources).GetAsDict(PdfName.Xobject);
             PdfArray bbox = ((PdfDictionary)PdfReader.GetPdfObject(xobjects.Get(xobjects.Keys.Cast<PdfName>().First()))).GetAsArray(PdfName.Bbox);
             Assert.Equal("100x200", bbox.GetAsNumber(2).FloatValue + "x" + bbox.GetAsNumber(3).FloatValue);
+
+            // an image that is not a mask keeps its opacity and blend mode, on each page
+            Assert.Equal(0, PDFToolBox.PDF_WaterMark($"<WaterMark><FileName path=\"{P("a.pdf")}\" dstpath=\"{P("wt.pdf")}\" rangetype=\"0\" pagerange=\"1-2\"/>"
+                + $"<Image path=\"{P("img.png")}\" transparency=\"1\" objectopacity=\"0.5\" blendmode=\"2\"/></WaterMark>"));
+            PdfReader translucent = new PdfReader(Path.Combine(dir, "wt.pdf"));
+            for (int page = 1; page <= 2; page++)
+            {
+                PdfDictionary forms = translucent.GetPageN(page).GetAsDict(PdfName.Resources).GetAsDict(PdfName.Xobject);
+                PdfDictionary form = (PdfDictionary)PdfReader.GetPdfObject(forms.Get(forms.Keys.Cast<PdfName>().First()));
+                PdfDictionary states = form.GetAsDict(PdfName.Resources).GetAsDict(PdfName.Extgstate);
+                PdfDictionary state = (PdfDictionary)PdfReader.GetPdfObject(states.Get(states.Keys.Cast<PdfName>().First()));
+                Assert.Equal("0.5 /Multiply", state.GetAsNumber(new PdfName("ca")).FloatValue + " " + state.Get(PdfName.Bm));
+            }
         }
 
         private static int Forms(PdfReader reader, int page)
@@ -192,6 +212,28 @@ namespace Beldevo.DocGenWrapper.Tests
             Assert.Equal(0, PDFToolBox.PDF_InxAutoImpose(Impose("Simple", $"<FileName inxpath=\"{inx}\" overridesource=\"1\"/>")));
             Assert.Equal(2, Sheets("src", "job.inx").Length);
             Assert.Equal(2, Directory.GetFiles(Path.Combine(dir, "src")).Length);   // the new .inx and its sheets, no more the sources
+
+            // a file neither overriding its source nor given a destination is left out; the others are imposed
+            string other = MakeInx("other");
+            Directory.CreateDirectory(Path.Combine(dir, "dst"));
+            Assert.Equal(0, PDFToolBox.PDF_InxAutoImpose(Impose("Simple", $"<FileName inxpath=\"{other}\"/><FileName inxpath=\"{other}\" dstInxpath=\"{P("dst")}\"/>")));
+            Assert.Equal(2, Sheets("dst", "job.inx").Length);
+        }
+
+        // stacks of 0 pages (no stacks), and of -1 (each file's sheets in one stack, file by file)
+        [Fact]
+        public void InxAutoImpose_Stacks()
+        {
+            string inx = MakeInx("src");
+            File.WriteAllText(Path.Combine(dir, "src", "half.inx"), File.ReadAllText(Path.Combine(dir, "src", "job.inx")).Replace("Num=\"2\" TotalPages=\"8\"", "Num=\"1\" TotalPages=\"4\"").Replace("<Num2>", "<!--").Replace("</Num2>", "-->"));
+            string stack = "</NupType><Stack><StackEnable>1</StackEnable><PagesPerStack>{0}</PagesPerStack></Stack>";
+            Directory.CreateDirectory(Path.Combine(dir, "zero"));
+            Assert.Equal(0, PDFToolBox.PDF_InxAutoImpose(Impose("Simple", $"<FileName inxpath=\"{inx}\" dstInxpath=\"{P("zero")}\"/>").Replace("</NupType>", string.Format(stack, 0))));
+            Assert.Equal(new[] { "Page 1 Page 2 Page 3 Page 4", "Page 1 Page 2 Page 3 Page 4" }, Sheets("zero", "job.inx"));
+            Directory.CreateDirectory(Path.Combine(dir, "all"));
+            Assert.Equal(0, PDFToolBox.PDF_InxAutoImpose(Impose("Simple", $"<FileName inxpath=\"{P("src/half.inx")}\" dstInxpath=\"{P("all")}\"/><FileName inxpath=\"{inx}\" dstInxpath=\"{P("all")}\"/>").Replace("</NupType>", string.Format(stack, -1))));
+            Assert.Equal(new[] { "Page 1 Page 2 Page 3 Page 4" }, Sheets("all", "half.inx"));
+            Assert.Equal(new[] { "Page 1 Page 3 Page 1 Page 3", "Page 2 Page 4 Page 2 Page 4" }, Sheets("all", "job.inx"));
         }
 
         [Fact]

@@ -36,6 +36,9 @@ namespace Beldevo.DocGenWrapper.Tests
         {
             Assert.Equal(0, PDFToolBox.PDF_ReversePage($"<ReversePage><FileName path=\"{P("a.pdf")}\" dstpath=\"{P("r.pdf")}\"/></ReversePage>"));
             Assert.Equal(new[] { "Page 4", "Page 3", "Page 2", "Page 1" }, Texts(Path.Combine(dir, "r.pdf")));
+            // a job that begins with an XML declaration
+            Assert.Equal(0, PDFToolBox.PDF_ReversePage($"<?xml version=\"1.0\"?><ReversePage><FileName path=\"{P("a.pdf")}\" dstpath=\"{P("r2.pdf")}\"/></ReversePage>"));
+            Assert.Equal("Page 4", Texts(Path.Combine(dir, "r2.pdf"))[0]);
         }
 
         [Fact]
@@ -54,6 +57,10 @@ namespace Beldevo.DocGenWrapper.Tests
             Assert.Equal(0, PDFToolBox.PDF_Burst($"<Burst><FileName path=\"{P("a.pdf")}\" dstpath=\"{P("out/")}\" prefix=\"p_\" keepstem=\"1\"/></Burst>"));
             Assert.Equal(new[] { "p_a_001.pdf", "p_a_002.pdf", "p_a_003.pdf", "p_a_004.pdf" }, Directory.GetFiles(Path.Combine(dir, "out")).Select(Path.GetFileName).OrderBy(f => f));
             Assert.Equal(new[] { "Page 3" }, Texts(Path.Combine(dir, "out", "p_a_003.pdf")));
+            // keepstem is on unless the job says otherwise
+            Directory.CreateDirectory(Path.Combine(dir, "out2"));
+            Assert.Equal(0, PDFToolBox.PDF_Burst($"<Burst><FileName path=\"{P("a.pdf")}\" dstpath=\"{P("out2/")}\" prefix=\"p_\"/></Burst>"));
+            Assert.Equal("p_a_001.pdf", Directory.GetFiles(Path.Combine(dir, "out2")).Select(Path.GetFileName).OrderBy(f => f).First());
         }
 
         [Fact]
@@ -72,6 +79,9 @@ namespace Beldevo.DocGenWrapper.Tests
             Make(Path.Combine(dir, "b.pdf"), "500x500");
             Assert.Equal(0, PDFToolBox.PDF_Concat($"<Concat><DstFile path=\"{P("c.pdf")}\"/><SrcFile><FileName path=\"{P("a.pdf")}\"/><FileName path=\"{P("b.pdf")}\"/></SrcFile></Concat>"));
             Assert.Equal(new[] { "300x400", "400x300", "400x300", "200x200", "500x500" }, Sizes(Path.Combine(dir, "c.pdf")));
+            // a source that does not open fails the job with the code of an unreadable source
+            File.WriteAllText(Path.Combine(dir, "bad.pdf"), "not a PDF");
+            Assert.Equal(1, PDFToolBox.PDF_Concat($"<Concat><DstFile path=\"{P("c2.pdf")}\"/><SrcFile><FileName path=\"{P("a.pdf")}\"/><FileName path=\"{P("bad.pdf")}\"/><FileName path=\"{P("b.pdf")}\"/></SrcFile></Concat>"));
             Assert.Equal(0, PDFToolBox.PDF_Concat($"<Concat><DstFile path=\"{P("f.pdf")}\" width=\"600\" height=\"600\" margin=\"10\"/><SrcFile aligntype=\"0\"><FileName path=\"{P("a.pdf")}\"/></SrcFile></Concat>"));
             Assert.Equal(Enumerable.Repeat("600x600", 4), Sizes(Path.Combine(dir, "f.pdf")));
         }
@@ -84,6 +94,11 @@ namespace Beldevo.DocGenWrapper.Tests
             string[] texts = Texts(Path.Combine(dir, "d.pdf"));
             Assert.Equal(9, texts.Length);
             Assert.Equal(2, texts.Count(t => t == "Page 1"));   // in the corner tile, and again in its overlap
+            // a range past the last page takes the pages there are; a range of no page gives a blank page
+            Assert.Equal(0, PDFToolBox.PDF_Divide($"<Divide><FileName path=\"{P("big.pdf")}\" dstpath=\"{P("d2.pdf")}\" width=\"400\" height=\"400\" overlapx=\"20\" overlapy=\"20\" rangetype=\"0\" pagerange=\"1-3\"/></Divide>"));
+            Assert.Equal(9, PageCount(Path.Combine(dir, "d2.pdf")));
+            Assert.Equal(0, PDFToolBox.PDF_Divide($"<Divide><FileName path=\"{P("big.pdf")}\" dstpath=\"{P("d3.pdf")}\" rangetype=\"0\" pagerange=\"3\"/></Divide>"));
+            Assert.Equal(new[] { "" }, Texts(Path.Combine(dir, "d3.pdf")));
         }
 
         [Fact]
@@ -145,6 +160,19 @@ namespace Beldevo.DocGenWrapper.Tests
             MakePreSeparated(Path.Combine(dir, "sep.pdf"), new[] { "Cyan", "Magenta" });
             Assert.Equal(0, PDFToolBox.PDF_CropPages($"<CropPages><FileName path=\"{P("sep.pdf")}\" dstpath=\"{P("y.pdf")}\"><Crop pageindex=\"2\" width=\"200\" height=\"100\"/></FileName></CropPages>"));
             Assert.Equal(new[] { "Plain" }, Texts(Path.Combine(dir, "y.pdf")));
+
+            // point decimals under a comma-decimal culture
+            System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(0, PDFToolBox.PDF_CropPages($"<CropPages><FileName path=\"{P("a.pdf")}\" dstpath=\"{P("z.pdf")}\"><Crop pageindex=\"1\" width=\"120.4\" height=\"80.4\"/></FileName></CropPages>"));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+            Assert.Equal(new[] { "120x80" }, Sizes(Path.Combine(dir, "z.pdf")));
         }
 
         // a page whose MediaBox does not start at 0,0 keeps its text where a viewer shows it
@@ -186,6 +214,7 @@ namespace Beldevo.DocGenWrapper.Tests
             Assert.Equal(-1, PDFToolBox.PDF_DeletePages($"<DeletePages><FileName path=\"{P("missing.pdf")}\" dstpath=\"{P("d.pdf")}\"/></DeletePages>"));
             Assert.Equal(-1, PDFToolBox.PDF_Split($"<Split><FileName path=\"{P("a.pdf")}\" dstpath=\"{P("nofolder/")}\"/></Split>"));
             Assert.Equal(-1, PDFToolBox.PDF_Burst($"<Burst><FileName path=\"{P("a.pdf")}\" dstpath=\"{P("nofolder/")}\"/></Burst>"));
+            Assert.Equal(-1, PDFToolBox.PDF_Divide($"<Divide><FileName path=\"{P("a.pdf")}\" dstpath=\"{P("r.pdf")}\" width=\"200\" height=\"200\" overlapx=\"250\" overlapy=\"10\"/></Divide>"));   // overlap not smaller than a tile
             Assert.False(File.Exists(Path.Combine(dir, "r.pdf")));
         }
 

@@ -100,6 +100,18 @@ namespace Beldevo.DocGenWrapper.Tests
             Assert.Equal(new[] { "G1 Cyan", "G1 Black" }, Texts(sheet));
             string info = PDFToolBox.PDF_PDFInfoReader($"<PDFInfoReader><FileName path=\"{Win(sheet)}\" allpageinfo=\"1\"/></PDFInfoReader>");
             Assert.Equal(new[] { "1Cyan", "1Black" }, Regex.Matches(info, "preseparated=\"(\\d)\" devicecolorant=\"([^\"]*)\"").Cast<Match>().Select(m => m.Groups[1].Value + m.Groups[2].Value));
+
+            // scaled into a clip smaller than the page, the separations stand where a composite sheet puts the page
+            foreach (bool separated in new[] { false, true })
+            {
+                merge = new PDFMerge();
+                Assert.Equal(0, merge.Create2(F(separated + ".pdf"), "", "", -1));
+                Assert.Equal(0, merge.CreateSheet(0, 0, 400, 500, separated));
+                Assert.Equal(0, merge.Place(src, "", 1, 0, 0, 200, 300, new Matrix(0.5f, 0, 0, 0.5f, 50, 50), false));
+                Assert.Equal(0, merge.Finishsheet());
+                Assert.Equal(0, merge.Close(false));
+            }
+            Assert.Equal(Placed(F("False.pdf")), Placed(F("True.pdf")));
         }
 
         [Fact]
@@ -112,7 +124,13 @@ namespace Beldevo.DocGenWrapper.Tests
             Assert.Equal(0, merge.CreateSheet(0, 0, 100, 100, false));
             Assert.Equal(-1, merge.Place(F("missing.pdf"), "", 1, 0, 0, 10, 10, new Matrix(), false));   // an internal PDF not there
             Assert.Equal(-1, merge.SelectOverLay("undefined"));
+            // a rotated image mask drawn while an overlay is selected goes into the overlay, not onto the page
+            Assert.Equal(0, merge.DefineOverLay("ov", 100, 50));
+            Assert.Equal(0, merge.SelectOverLay("ov"));
+            Assert.Equal(0, merge.Graphics_ImageMask(new byte[] { 0xF0, 0x0F }, 2, 8, 2, 40, 10, 30, 50, 25, false));
+            Assert.Equal(0, merge.UnSelectOverLay());
             Assert.Equal(0, merge.Close(false));
+            Assert.DoesNotContain(" Do", Content(F("sheet.pdf"), 1));
         }
 
         [Fact]
@@ -126,16 +144,20 @@ namespace Beldevo.DocGenWrapper.Tests
                 Assert.Equal(0, add.AddImage(Win(image), 0, 4, 90));
             }
             Assert.Equal(0, add.AddImage(Win(F("a.tif")), 1, 4, 90));   // a TIFF through JPEG
+            Assert.Equal(0, add.AddImage(Win(MakeTiff(F("turned.tif"), 8, orientation: 6)), 1, 4, 90));   // turned a quarter, kept a TIFF
+            Assert.Equal(0, add.AddImage(Win(MakeJpegWithoutResolution(F("nodpi.jpg"))), 0, 4, 90));   // no resolution: 72 dpi
             Assert.Equal(-1, add.AddImage(Win(F("missing.png")), 0, 4, 90));
             Assert.Equal(0, add.Close());
 
             string pdf = F("images.pdf");
             string[] sizes = Sizes(pdf);
-            Assert.Equal(7, sizes.Length);
+            Assert.Equal(9, sizes.Length);
             Assert.Equal("144x72", sizes[4]);                            // 200x100 px at 100 dpi
             Assert.Equal("144x72", sizes[6]);
+            Assert.Equal("72x144", sizes[7]);
+            Assert.Equal("200x100", sizes[8]);
             PdfReader reader = new PdfReader(pdf);
-            Assert.Equal(new[] { "a.png", "a.jpg", "a.gif", "a.bmp", "a.tif", "m.tif", "a.tif" }, PdfPageLabels.GetPageLabelFormats(reader).Select(f => f.Prefix));
+            Assert.Equal(new[] { "a.png", "a.jpg", "a.gif", "a.bmp", "a.tif", "m.tif", "a.tif", "turned.tif", "nodpi.jpg" }, PdfPageLabels.GetPageLabelFormats(reader).Select(f => f.Prefix));
         }
 
         [Fact]

@@ -117,18 +117,18 @@ namespace Beldevo.DocGenWrapper.Tests
         }
 
         // an uncompressed TIFF of width x height at dpi, black in its top-left quarter: 1-bit (WhiteIsZero), or 8-bit grey
-        // (System.Drawing's TIFF writer clashes with ImageMagick's in one process)
-        public static string MakeTiff(string path, int bits = 1, int width = 200, int height = 100, int dpi = 100)
+        // (System.Drawing's TIFF writer clashes with ImageMagick's in one process); its Orientation tag, when not 1
+        public static string MakeTiff(string path, int bits = 1, int width = 200, int height = 100, int dpi = 100, int orientation = 1)
         {
             int stride = (width * bits + 7) / 8;
-            int[,] tags = { { 256, 3, width }, { 257, 3, height }, { 258, 3, bits }, { 259, 3, 1 }, { 262, 3, bits == 1 ? 0 : 1 }, { 273, 4, 8 + 2 + 12 * 12 + 4 + 16 },
-                { 277, 3, 1 }, { 278, 3, height }, { 279, 4, stride * height }, { 282, 5, 8 + 2 + 12 * 12 + 4 }, { 283, 5, 8 + 2 + 12 * 12 + 4 + 8 }, { 296, 3, 2 } };
+            int[,] tags = { { 256, 3, width }, { 257, 3, height }, { 258, 3, bits }, { 259, 3, 1 }, { 262, 3, bits == 1 ? 0 : 1 }, { 273, 4, 8 + 2 + 12 * 13 + 4 + 16 },
+                { 274, 3, orientation }, { 277, 3, 1 }, { 278, 3, height }, { 279, 4, stride * height }, { 282, 5, 8 + 2 + 12 * 13 + 4 }, { 283, 5, 8 + 2 + 12 * 13 + 4 + 8 }, { 296, 3, 2 } };
             using (BinaryWriter w = new BinaryWriter(File.Create(path)))
             {
                 w.Write(new byte[] { (byte)'I', (byte)'I', 42, 0 });
                 w.Write(8);
-                w.Write((short)12);
-                for (int i = 0; i < 12; i++)
+                w.Write((short)13);
+                for (int i = 0; i < 13; i++)
                 {
                     w.Write((short)tags[i, 0]); w.Write((short)tags[i, 1]); w.Write(1); w.Write(tags[i, 2]);
                 }
@@ -139,6 +139,25 @@ namespace Beldevo.DocGenWrapper.Tests
                         w.Write((byte)((y < height / 2 && x < stride / 2) == (bits == 1) ? 0xFF : 0x00));
             }
             return path;
+        }
+
+        // the JPEG of MakeImage with no resolution in its JFIF header
+        public static string MakeJpegWithoutResolution(string path)
+        {
+            byte[] jpeg = File.ReadAllBytes(MakeImage(path));
+            int jfif = System.Text.Encoding.ASCII.GetString(jpeg).IndexOf("JFIF\0");
+            for (int i = jfif + 7; i < jfif + 12; i++) jpeg[i] = 0;   // units, X and Y density
+            File.WriteAllBytes(path, jpeg);
+            return path;
+        }
+
+        // each word of a page with where it begins, from the bottom left: "word@x,y"
+        public static string Placed(string path, int page = 1)
+        {
+            using (UglyToad.PdfPig.PdfDocument document = UglyToad.PdfPig.PdfDocument.Open(path))
+            {
+                return string.Join(" ", document.GetPage(page).GetWords().Select(w => w.Text + "@" + Math.Round(w.BoundingBox.Left) + "," + Math.Round(w.BoundingBox.Bottom)));
+            }
         }
 
         private static void WriteText(PdfWriter writer, string text, float x = 20, float y = 20)
