@@ -162,6 +162,26 @@ namespace Beldevo.DocGenWrapper.Tests
             Assert.Equal(Placed(Path.Combine(dir, "page.pdf")), Placed(Path.Combine(dir, "saved2.pdf")));
         }
 
+        // a flow area takes its content's XML with a declaration before it, and a list of no Type
+        [Fact]
+        public void FlowAreaContainer_TakesDeclaredXml_AndListsOfNoType()
+        {
+            iTextSharp.text.Document document = new iTextSharp.text.Document(new iTextSharp.text.Rectangle(400, 300));
+            iTextSharp.text.pdf.PdfWriter writer = iTextSharp.text.pdf.PdfWriter.GetInstance(document, new FileStream(Path.Combine(dir, "area.pdf"), FileMode.Create));
+            document.Open();
+            FlowAreaContainer container = new FlowAreaContainer(writer);
+            container.CreateNewFlowArea(300, 200);
+            string font = "<Font Name=\"DejaVu Sans\" Size=\"12\"/>";
+            Assert.Equal(0, container.AddChunk($"<?xml version=\"1.0\"?><Chunk>{font}<S>Declared </S></Chunk>"));
+            Assert.Equal(0, container.AddList($"<List><ListItem>{font}<Chunk>{font}<S>NoType</S></Chunk></ListItem></List>"));
+            container.FlushContents(false);
+            container.OutputFlowArea(container.PDFTemplateList[0], 300, 200, 0, 200, 150);
+            document.Close();
+            string text = Texts(Path.Combine(dir, "area.pdf")).Single();
+            Assert.StartsWith("Declared", text);
+            Assert.EndsWith("NoType", text);
+        }
+
         // point decimals read and written under a comma-decimal culture
         [Fact]
         public void CommaDecimalCulture_ReadsAndWritesPointDecimals()

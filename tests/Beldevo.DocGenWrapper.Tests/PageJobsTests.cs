@@ -82,6 +82,10 @@ namespace Beldevo.DocGenWrapper.Tests
             // a source that does not open fails the job with the code of an unreadable source
             File.WriteAllText(Path.Combine(dir, "bad.pdf"), "not a PDF");
             Assert.Equal(1, PDFToolBox.PDF_Concat($"<Concat><DstFile path=\"{P("c2.pdf")}\"/><SrcFile><FileName path=\"{P("a.pdf")}\"/><FileName path=\"{P("bad.pdf")}\"/><FileName path=\"{P("b.pdf")}\"/></SrcFile></Concat>"));
+            // a source whose pages may not be imported fails the job, and leaves its output free for the next
+            MakeRestricted(a, Path.Combine(dir, "locked.pdf"));
+            Assert.Equal(2, PDFToolBox.PDF_Concat($"<Concat><DstFile path=\"{P("c3.pdf")}\"/><SrcFile><FileName path=\"{P("locked.pdf")}\"/></SrcFile></Concat>"));
+            Assert.Equal(0, PDFToolBox.PDF_Concat($"<Concat><DstFile path=\"{P("c3.pdf")}\"/><SrcFile><FileName path=\"{P("b.pdf")}\"/></SrcFile></Concat>"));
             Assert.Equal(0, PDFToolBox.PDF_Concat($"<Concat><DstFile path=\"{P("f.pdf")}\" width=\"600\" height=\"600\" margin=\"10\"/><SrcFile aligntype=\"0\"><FileName path=\"{P("a.pdf")}\"/></SrcFile></Concat>"));
             Assert.Equal(Enumerable.Repeat("600x600", 4), Sizes(Path.Combine(dir, "f.pdf")));
         }
@@ -115,6 +119,10 @@ namespace Beldevo.DocGenWrapper.Tests
             Assert.Equal(0, PDFToolBox.PDF_Booklet($"<Booklet><FileName path=\"{P("e.pdf")}\" dstpath=\"{P("bk.pdf")}\" width=\"842\" height=\"595\" bookletsubset=\"0\" binding=\"0\"/></Booklet>"));
             string[] sheets = Texts(Path.Combine(dir, "bk.pdf")).Select(t => string.Join("|", Regex.Matches(t, @"\d+").Cast<Match>().Select(m => m.Value).OrderBy(int.Parse))).ToArray();
             Assert.Equal(new[] { "1|8", "2|7", "3|6", "4|5" }, sheets);
+            // a source whose pages may not be imported fails the job, and leaves its output free for the next
+            MakeRestricted(Path.Combine(dir, "e.pdf"), Path.Combine(dir, "locked.pdf"));
+            Assert.Equal(2, PDFToolBox.PDF_Booklet($"<Booklet><FileName path=\"{P("locked.pdf")}\" dstpath=\"{P("bk2.pdf")}\" width=\"842\" height=\"595\"/></Booklet>"));
+            Assert.Equal(0, PDFToolBox.PDF_Booklet($"<Booklet><FileName path=\"{P("e.pdf")}\" dstpath=\"{P("bk2.pdf")}\" width=\"842\" height=\"595\"/></Booklet>"));
         }
 
         [Fact]

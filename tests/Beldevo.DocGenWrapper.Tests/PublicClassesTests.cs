@@ -101,13 +101,17 @@ namespace Beldevo.DocGenWrapper.Tests
             string info = PDFToolBox.PDF_PDFInfoReader($"<PDFInfoReader><FileName path=\"{Win(sheet)}\" allpageinfo=\"1\"/></PDFInfoReader>");
             Assert.Equal(new[] { "1Cyan", "1Black" }, Regex.Matches(info, "preseparated=\"(\\d)\" devicecolorant=\"([^\"]*)\"").Cast<Match>().Select(m => m.Groups[1].Value + m.Groups[2].Value));
 
-            // scaled into a clip smaller than the page, the separations stand where a composite sheet puts the page
+            // a page turned a quarter and placed scaled: the separations stand where a composite sheet puts the page
+            PdfReader turn = new PdfReader(src);
+            turn.GetPageN(1).Put(PdfName.Rotate, new PdfNumber(90));
+            turn.GetPageN(2).Put(PdfName.Rotate, new PdfNumber(90));
+            new PdfStamper(turn, new FileStream(F("turned.pdf"), FileMode.Create)).Close();
             foreach (bool separated in new[] { false, true })
             {
                 merge = new PDFMerge();
                 Assert.Equal(0, merge.Create2(F(separated + ".pdf"), "", "", -1));
                 Assert.Equal(0, merge.CreateSheet(0, 0, 400, 500, separated));
-                Assert.Equal(0, merge.Place(src, "", 1, 0, 0, 200, 300, new Matrix(0.5f, 0, 0, 0.5f, 50, 50), false));
+                Assert.Equal(0, merge.Place(F("turned.pdf"), "", 1, 0, 0, 400, 500, new Matrix(0.5f, 0, 0, 0.5f, 50, 50), false));
                 Assert.Equal(0, merge.Finishsheet());
                 Assert.Equal(0, merge.Close(false));
             }
@@ -144,8 +148,8 @@ namespace Beldevo.DocGenWrapper.Tests
                 Assert.Equal(0, add.AddImage(Win(image), 0, 4, 90));
             }
             Assert.Equal(0, add.AddImage(Win(F("a.tif")), 1, 4, 90));   // a TIFF through JPEG
-            Assert.Equal(0, add.AddImage(Win(MakeTiff(F("turned.tif"), 8, orientation: 6)), 1, 4, 90));   // turned a quarter, kept a TIFF
-            Assert.Equal(0, add.AddImage(Win(MakeJpegWithoutResolution(F("nodpi.jpg"))), 0, 4, 90));   // no resolution: 72 dpi
+            Assert.Equal(0, add.AddImage(Win(MakeTiff(F("quarter.tif"), 8, orientation: 6)), 1, 4, 90));   // kept a TIFF, turned a quarter
+            Assert.Equal(0, add.AddImage(Win(MakeTiff(F("half.tif"), 8, orientation: 3)), 1, 4, 90));      // and a half
             Assert.Equal(-1, add.AddImage(Win(F("missing.png")), 0, 4, 90));
             Assert.Equal(0, add.Close());
 
@@ -155,9 +159,9 @@ namespace Beldevo.DocGenWrapper.Tests
             Assert.Equal("144x72", sizes[4]);                            // 200x100 px at 100 dpi
             Assert.Equal("144x72", sizes[6]);
             Assert.Equal("72x144", sizes[7]);
-            Assert.Equal("200x100", sizes[8]);
+            Assert.Equal("144x72", sizes[8]);
             PdfReader reader = new PdfReader(pdf);
-            Assert.Equal(new[] { "a.png", "a.jpg", "a.gif", "a.bmp", "a.tif", "m.tif", "a.tif", "turned.tif", "nodpi.jpg" }, PdfPageLabels.GetPageLabelFormats(reader).Select(f => f.Prefix));
+            Assert.Equal(new[] { "a.png", "a.jpg", "a.gif", "a.bmp", "a.tif", "m.tif", "a.tif", "quarter.tif", "half.tif" }, PdfPageLabels.GetPageLabelFormats(reader).Select(f => f.Prefix));
         }
 
         [Fact]

@@ -141,13 +141,12 @@ namespace Beldevo.DocGenWrapper.Tests
             return path;
         }
 
-        // the JPEG of MakeImage with no resolution in its JFIF header
-        public static string MakeJpegWithoutResolution(string path)
+        // a copy that opens with no password but whose owner password (not given) is needed to import its pages
+        public static string MakeRestricted(string source, string path)
         {
-            byte[] jpeg = File.ReadAllBytes(MakeImage(path));
-            int jfif = System.Text.Encoding.ASCII.GetString(jpeg).IndexOf("JFIF\0");
-            for (int i = jfif + 7; i < jfif + 12; i++) jpeg[i] = 0;   // units, X and Y density
-            File.WriteAllBytes(path, jpeg);
+            PdfStamper stamper = new PdfStamper(new PdfReader(source), new FileStream(path, FileMode.Create));
+            stamper.SetEncryption(null, System.Text.Encoding.ASCII.GetBytes("owner"), 0, PdfWriter.STANDARD_ENCRYPTION_128);
+            stamper.Close();
             return path;
         }
 
