@@ -178,8 +178,9 @@ namespace Beldevo.DocGenWrapper
 
             //----new source doc           
             Document sDoc = new Document();
+            System.IO.FileStream dstStream = new System.IO.FileStream(this.dstpath, System.IO.FileMode.Create);
             PdfWriter sWriter = PdfWriter.GetInstance(
-              sDoc, new System.IO.FileStream(this.dstpath, System.IO.FileMode.Create));
+              sDoc, dstStream);
 
             if (passwordout.Length > 0)
             {
@@ -210,6 +211,7 @@ namespace Beldevo.DocGenWrapper
             }
             catch (Exception e)
             {
+                dstStream.Close();
                 throw (new ExcpetionPDFReadPermission(e.Message));
             }
 
@@ -260,6 +262,8 @@ namespace Beldevo.DocGenWrapper
                     }
                     catch (Exception e)
                     {
+                        dstStream.Close();
+                        reader.Close();
                         throw (new ExcpetionPDFFullPermission(e.Message));
                     }
 

@@ -301,7 +301,8 @@ namespace Beldevo.DocGenWrapper
                 strDstFileName += strPageLabel;
 
                 Document document = new Document(reader.GetPageSizeWithRotation(pageIndex));
-                PdfWriter writer = PdfWriter.GetInstance(document, new FileStream(strDstFileName, System.IO.FileMode.Create));
+                FileStream dstStream = new FileStream(strDstFileName, System.IO.FileMode.Create);
+                PdfWriter writer = PdfWriter.GetInstance(document, dstStream);
                 document.AddCreator("EpxService");
                 document.AddAuthor("EpxService PDF Output");
 
@@ -317,6 +318,8 @@ namespace Beldevo.DocGenWrapper
                 }
                 catch (Exception e)
                 {
+                    dstStream.Close();
+                    reader.Close();
                     throw new ExcpetionPDFFullPermission(e.Message);
                 }
 

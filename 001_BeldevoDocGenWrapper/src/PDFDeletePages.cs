@@ -223,7 +223,8 @@ namespace Beldevo.DocGenWrapper
             if (bCopyAll == false)
             {
                 Document doc = new Document();
-                PdfWriter pdfWrite = PdfWriter.GetInstance(doc, new FileStream(dstpath, FileMode.Create));
+                FileStream dstStream = new FileStream(dstpath, FileMode.Create);
+                PdfWriter pdfWrite = PdfWriter.GetInstance(doc, dstStream);
                 if (passwordout.Length > 0)
                 {
                     pdfWrite.SetEncryption(1, passwordout, passwordout, -1);
@@ -247,6 +248,8 @@ namespace Beldevo.DocGenWrapper
                         catch (System.Exception ex)
                         {
                             // permission error.
+                            dstStream.Close();
+                            reader.Close();
                             throw new ExcpetionPDFFullPermission(ex.Message);
                         }
                         float width = page.Width;
@@ -289,6 +292,7 @@ namespace Beldevo.DocGenWrapper
                         }
                     }
                 }
+                pdfWrite.PageEmpty = false;
                 doc.Close();
             }
             else

@@ -590,6 +590,7 @@ namespace Beldevo.DocGenWrapper
                 }
             }
 
+            writer.PageEmpty = false;
             document.Close();
             Dictionary<string, PdfReader>.ValueCollection vals = mapFilePdfReader.Values;
             foreach(PdfReader pp in vals)

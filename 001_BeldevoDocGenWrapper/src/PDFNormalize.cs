@@ -142,7 +142,8 @@ namespace Beldevo.DocGenWrapper
             }
 
             Document pdfDoc = new Document();
-            PdfWriter pdfWrite = PdfWriter.GetInstance(pdfDoc, new FileStream(this.dstpath, FileMode.Create));
+            FileStream dstStream = new FileStream(this.dstpath, FileMode.Create);
+            PdfWriter pdfWrite = PdfWriter.GetInstance(pdfDoc, dstStream);
             if(passwordout.Length > 0)
             {
                 pdfWrite.SetEncryption(1, passwordout, passwordout, -1);
@@ -169,6 +170,7 @@ namespace Beldevo.DocGenWrapper
             catch(System.Exception e)
             { 
                 // permission error
+                dstStream.Close();
                 throw new ExcpetionPDFReadPermission(e.Message);
             }
             int totalPage = reader.NumberOfPages;
@@ -292,6 +294,8 @@ namespace Beldevo.DocGenWrapper
                 catch (System.Exception ex)
                 {
                     // permission error
+                    dstStream.Close();
+                    reader.Close();
                     throw new ExcpetionPDFFullPermission(ex.Message);
                 }
 

@@ -151,7 +151,8 @@ namespace Beldevo.DocGenWrapper
 			Rectangle destPageSize = new Rectangle( this.width, this.height );
 			Rectangle srcPageSize = null;
 			Document document = new Document( destPageSize );
-			PdfWriter writer = PdfWriter.GetInstance( document, new FileStream( strDstPath, FileMode.Create ) );
+			FileStream dstStream = new FileStream( strDstPath, FileMode.Create );
+			PdfWriter writer = PdfWriter.GetInstance( document, dstStream );
 
 			if ( passwordout.Length > 0 )
 			{
@@ -230,6 +231,8 @@ namespace Beldevo.DocGenWrapper
 				}
 				catch (Exception e)
 				{
+					dstStream.Close();
+					reader.Close();
 					throw new ExcpetionPDFFullPermission( e.Message );
 				}
 

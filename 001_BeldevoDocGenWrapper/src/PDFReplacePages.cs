@@ -198,7 +198,8 @@ namespace Beldevo.DocGenWrapper
             // 创建新合成的文件
             Document document = new Document();
             PdfWriter writer;//使用DocGen的writer
-            writer = PdfWriter.GetInstance(document, new FileStream(dstpath, FileMode.Create));
+            FileStream dstStream = new FileStream(dstpath, FileMode.Create);
+            writer = PdfWriter.GetInstance(document, dstStream);
             if (passwordout.Length > 0) writer.SetEncryption(1, passwordout, passwordout, -1);
 
 
@@ -220,6 +221,7 @@ namespace Beldevo.DocGenWrapper
             }
             catch (Exception ex)
             {
+                dstStream.Close();
                 throw new ExcpetionPDFReadPermission(ex.Message);
             }
             int nPageCount = someReader.NumberOfPages;  //原始PDF文档页面个数

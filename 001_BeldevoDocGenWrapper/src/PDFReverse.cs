@@ -124,7 +124,8 @@ namespace Beldevo.DocGenWrapper
 
 
                 Document doc = new Document(reader.GetPageSizeWithRotation(1));
-                PdfCopy writer = new PdfCopy(doc, new FileStream(keyPair.strDst, FileMode.Create));
+                FileStream dstStream = new FileStream(keyPair.strDst, FileMode.Create);
+                PdfCopy writer = new PdfCopy(doc, dstStream);
 
                 if (keyPair.passwordout.Length > 0)
                 {
@@ -145,6 +146,8 @@ namespace Beldevo.DocGenWrapper
                     }
                     catch (Exception e)
                     {
+                        dstStream.Close();
+                        reader.Close();
                         throw new ExcpetionPDFFullPermission(e.Message);
                     }
                     writer.AddPage(page);

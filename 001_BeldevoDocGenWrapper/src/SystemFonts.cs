@@ -77,7 +77,7 @@ namespace Beldevo.DocGenWrapper
             }
             catch (Exception ex)
             {
-                String e = ex.Message;
+                Trace.WriteLine(ex.Message);
             }
 
         }
