@@ -297,7 +297,8 @@ namespace Beldevo.DocGenWrapper
             m_nPageOfLastStack = 0;
 
             int nSubPagesPerSheet = m_nNumX * m_nNumY;
-            int nStack = m_nPagesPerStack;
+            m_InxAutoImposeLayout.PagesPerStack = m_nPagesPerStack;
+            int nStack = m_InxAutoImposeLayout.PagesPerStack;
 
             if (m_InxAutoImposeLayout.IsStack && nStack != 0)
             {
