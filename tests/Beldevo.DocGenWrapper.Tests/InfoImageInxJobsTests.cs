@@ -134,12 +134,12 @@ namespace Beldevo.DocGenWrapper.Tests
             Assert.Contains("200 0 0 100 10 190 cm", System.Text.Encoding.ASCII.GetString(reader.GetPageContent(3)));
             Assert.Contains("0 200 -100 0 110 90 cm", System.Text.Encoding.ASCII.GetString(reader.GetPageContent(4)));
 
-            // with TIFFs made JPEG, a TGA is still made JPEG too: an uncompressed 20x10 true-colour TGA
+            // with TIFFs made JPEG, a TGA is still made JPEG too (an uncompressed 20x10 true-colour TGA); a small TIFF turned a half stays as wide
             byte[] tga = new byte[18 + 20 * 10 * 3];
             tga[2] = 2; tga[12] = 20; tga[14] = 10; tga[16] = 24;
             File.WriteAllBytes(Path.Combine(dir, "img.tga"), tga);
-            Assert.Equal(0, PDFToolBox.PDF_ImageConvert($"<ImageConvert><DstFile path=\"{P("tga.pdf")}\" tif2jpg=\"1\"/><SrcFile><FileName path=\"{P("img.tga")}\"/></SrcFile></ImageConvert>"));
-            Assert.Equal(new[] { "20x10" }, Sizes(Path.Combine(dir, "tga.pdf")));
+            Assert.Equal(0, PDFToolBox.PDF_ImageConvert($"<ImageConvert><DstFile path=\"{P("tga.pdf")}\" tif2jpg=\"1\"/><SrcFile><FileName path=\"{P("img.tga")}\"/><FileName path=\"{Win(MakeTiff(Path.Combine(dir, "half.tif"), 8, orientation: 3))}\"/></SrcFile></ImageConvert>"));
+            Assert.Equal(new[] { "20x10", "144x72" }, Sizes(Path.Combine(dir, "tga.pdf")));
         }
 
         [Fact]
