@@ -149,7 +149,7 @@ namespace Beldevo.DocGenWrapper.Tests
         [Fact]
         public void Lists_WrittenByToXml_ReadBackAsTheSameType()
         {
-            // a list of no Type is numbered; a symbol indent of 0 stays 0
+            // a list whose symbol indent is 0 keeps it through Save and Load
             Assert.Equal(0, DocPage(Page(Lists() + "<List SymbolIndent=\"0\"><ListItem><Chunk><S>NoType</S></Chunk></ListItem></List>")));
             DocPageHelper helper = new DocPageHelper();
             helper.Load(Path.Combine(dir, "page.xml"));
