@@ -1,268 +1,716 @@
 using System;
-using System.Globalization;
-using System.Collections;
-using System.Xml;
 using System.IO;
+using System.Xml;
+using System.Text;
+using System.Collections.Generic;
+
+using System.Drawing.Drawing2D;
+
 using iTextSharp.text;
 using iTextSharp.text.pdf;
 
+/** 
+ * Concatenates several PDF documents into one output PDF.
+ */
 namespace Beldevo.DocGenWrapper
 {
-    public class PDFConcat_DstFile
-    {
-        public bool bFixedPageSize;
-        public float width;
-        public float height;
 
-        public float margin_left;
-        public float margin_top;
-        public float margin_right;
-        public float margin_bottom;
+    public class PDFConcat
+	{
+        private PDFConcat_DstFile dstFile = null;
+        private PDFConcat_SrcDirList srcDir = null;
+        private PDFConcat_SrcFileList srcFile = null;
+        private System.Collections.ArrayList pdffiles = null;
+
+        /** Constructs a Handler.
+		* @param root The root element's node(List).
+        * @exception Exception error in constructor
+		*/
+		public PDFConcat(XmlNode root)
+		{
+            XmlNode dstFileNode = root["DstFile"];
+            XmlNode srcDirNode = root["SrcDir"];
+            XmlNode srcFileNode = root["SrcFile"];
+
+            if (dstFileNode == null)
+                throw(new Exception("PDFConcat: dstFileNode is empty\n"));
+            if (srcDirNode == null && srcFileNode == null)
+                throw(new Exception("PDFConcat: srcDirNode and srcFileNode are empty\n"));
 
 
-        public string path;
-        public string passwordout;
-        public string breaksignal;
 
-        public PDFConcat_DstFile(XmlNode root)
+            this.dstFile = new PDFConcat_DstFile(dstFileNode);
+            this.srcDir = null;
+            if (srcDirNode != null)
+                this.srcDir = new PDFConcat_SrcDirList(srcDirNode);
+            this.srcFile = null;
+            if (srcFileNode != null)
+                this.srcFile = new PDFConcat_SrcFileList(srcFileNode);
+
+
+
+            this.pdffiles = new System.Collections.ArrayList();    
+            if (this.srcDir != null)
+                this.pdffiles.AddRange(this.srcDir.pdfConcatFileList);
+            if (this.srcFile != null)
+                this.pdffiles.AddRange(this.srcFile.pdfConcatFileList);
+            if (this.pdffiles.Count == 0)
+                throw(new Exception("PDFConcat: no file found in directory or specified\n"));
+
+		}
+
+
+		public int Concat()
         {
-            bFixedPageSize = false;
-            width = 0;
-            height = 0;
+            int iRet = 0;
+            Dictionary<string, PdfReader> pdfReaders = new Dictionary<string, PdfReader>();//所有要处理文件的读入支持对象
 
-            margin_left = 0;
-            margin_top = 0;
-            margin_right = 0;
-            margin_bottom = 0;
 
-            path = "";
-            passwordout = "";
-            breaksignal = "";
+            Document document = new Document();
 
-            if (root != null)
+            
+            FileStream dstStream = new FileStream(dstFile.path, FileMode.Create);
+            PdfWriter writer = PdfWriter.GetInstance(document, dstStream);
+            if (dstFile.passwordout.Length > 0)
+                writer.SetEncryption(1, dstFile.passwordout, dstFile.passwordout, -1);
+
+
+
+            document.AddCreator("EpxService");
+            document.AddAuthor("EpxService PDF Output");
+            document.Open();
+            PdfContentByte cb = writer.DirectContent;
+            
+
+            if (dstFile.bFixedPageSize)
             {
-                XmlElement element = (XmlElement)(root);
-                if (element.HasAttribute("width") && element.HasAttribute("height"))
-                {
-                    bFixedPageSize = true;
-                    string strValue = element.GetAttribute("width");
-                    width = float.Parse(strValue, CultureInfo.InvariantCulture);
-
-                    strValue = element.GetAttribute("height");
-                    height = float.Parse(strValue, CultureInfo.InvariantCulture);
-                }
-
-                if (element.HasAttribute("margin"))
-                {
-                    string strMargin = element.GetAttribute("margin");
-                    string[] margins = strMargin.Split(';');
-                    if (margins.Length == 4)
-                    {
-                        margin_left = float.Parse(margins[0], CultureInfo.InvariantCulture);
-                        margin_top = float.Parse(margins[1], CultureInfo.InvariantCulture);
-                        margin_right = float.Parse(margins[2], CultureInfo.InvariantCulture);
-                        margin_bottom = float.Parse(margins[3], CultureInfo.InvariantCulture);
-                    }                    
-                }
-
-
-                if (element.HasAttribute("path"))
-                {
-                    path = element.GetAttribute("path");
-                }
-
-                if (element.HasAttribute("passwordout"))
-                {
-                    passwordout = element.GetAttribute("passwordout");
-                }
-
-                if (element.HasAttribute("breaksignal"))
-                {
-                    breaksignal = element.GetAttribute("breaksignal");
-                }
+                document.SetPageSize(new Rectangle(dstFile.width, dstFile.height));
             }
 
-            if (path.Length == 0)
+            PdfDocument pdfDocument = writer.PdfDocument;//for separation
+            foreach (object obj in pdffiles)
             {
-                throw new Exception("PDFConcat_DstFile:: path attribute is empty\n");
-            }
-        }
-    }
+                PDFConcat_SrcFile concatSrcFile = (PDFConcat_SrcFile)obj;
 
-    public class PDFConcat_SrcDirList
-    {
-        //每个 SrcDir 都有自己的独立的属性
-        public int aligntype;
-        public int rotate;
-        public string password;
-
-        //每个 SrcDir 都有自己独立的文件List
-        public ArrayList pdfConcatFileList;
-
-        public PDFConcat_SrcDirList(XmlNode root)
-        {
-            pdfConcatFileList = new ArrayList();
-            aligntype = 0;
-            rotate = 0;
-            password = "";
-
-            if (root != null)
-            {
-                XmlElement element = (XmlElement)(root);
-                string strValue;
-                if (element.HasAttribute("aligntype"))
+                String srcPdfFile = concatSrcFile.path;
+                string password = concatSrcFile.password;
+                PdfReader reader = null;
+                if (pdfReaders.ContainsKey(srcPdfFile))
                 {
-                    strValue = element.GetAttribute("aligntype");
-                    aligntype = Int32.Parse(strValue);
+                    reader = pdfReaders[srcPdfFile];
                 }
-                if (element.HasAttribute("rotate"))
+                else
                 {
-                    strValue = element.GetAttribute("rotate");
-                    rotate = Int32.Parse(strValue);
+                    try
+                    {
+                        if (password.Length > 0)
+                            reader = new PdfReader(srcPdfFile, Encoding.UTF8.GetBytes(password));
+                        else
+                            reader = new PdfReader(srcPdfFile);
+                        pdfReaders[srcPdfFile] = reader;
+                    }
+                    catch (Exception e)
+                    {
+                        dstStream.Close();
+                        foreach (PdfReader openReader in pdfReaders.Values)
+                            openReader.Close();
+                        throw new ExcpetionPDFReadPermission(e.Message);
+                    }
                 }
 
-                if (element.HasAttribute("password"))
+                int PageNums = reader.NumberOfPages;
+                PdfArray PreSeparationPageArray = null;
+                pdfDocument.EndPreSeparatedPage();
+                bool bPreSeparatedPageFlag = false;
+                for (int page = 0; page < PageNums; )
                 {
-                    password = element.GetAttribute("password");
-                }
+                    PdfImportedPage Page = null;
+                    ++page;
+                     try
+                     {
+                         Page = writer.GetImportedPage(reader, page);
+                     }
+                    catch (Exception ex)
+                     {
+                         dstStream.Close();
+                         foreach (PdfReader openReader in pdfReaders.Values)
+                             openReader.Close();
+                         throw new ExcpetionPDFFullPermission(ex.Message);
+                     }
+                     float pw = Page.Width;
+                     float ph = Page.Height;
+                     int pr = reader.GetPageRotation(page);
+                     pr = 360 - pr;//Concat_SrcFile中描述的是相反的旋转方向
+                     if (pr == 360) pr = 0;
 
-                XmlNodeList nodelist = element.SelectNodes("DirPath");
-                foreach (XmlNode node in nodelist)
-                {
-                    XmlElement elementFile = (XmlElement)(node);
-                    int loc_aligntype = aligntype;
-                    int loc_rotate = rotate;
-                    string loc_path = "";
-                    string loc_password = password;
-                    if (elementFile.HasAttribute("aligntype"))
-                    {
-                        strValue = elementFile.GetAttribute("aligntype");
-                        loc_aligntype = Int32.Parse(strValue);
-                    }
+                     if (concatSrcFile.rotate == 0)//保持原样
+                     {
+                     }
+                     else if(concatSrcFile.rotate == 1)//顺90度
+                     {
+                         pr += 90;
+                     }
+                     else if (concatSrcFile.rotate == 4)//逆90度
+                     {
+                         pr += 270;
+                     }
+                     else if (concatSrcFile.rotate == 2)//180度
+                     {
+                         pr += 180;
+                     }
+                     if (pr >= 360) pr -= 360;
+                     if (pr == 90 || pr == 270)
+                     {
+                         pw = Page.Height;
+                         ph = Page.Width;
+                     }
 
-                    if (elementFile.HasAttribute("rotate"))
-                    {
-                        strValue = elementFile.GetAttribute("rotate");
-                        loc_rotate = Int32.Parse(strValue);
-                    }
-
-                    if (elementFile.HasAttribute("path"))
-                    {
-                        loc_path = elementFile.GetAttribute("path");
-                    }
-                    if (Directory.Exists(loc_path))
-                    {
-                        if (elementFile.HasAttribute("password"))
+                     //换页
+                     if (!dstFile.bFixedPageSize)
+                     {
+                         document.SetPageSize(new Rectangle(pw + dstFile.margin_left + dstFile.margin_right, ph + dstFile.margin_top + dstFile.margin_bottom));
+                     }
+                     document.NewPage();
+                    
+                     string preSeparationName = reader.GetPagePreSeparationName(page);
+                     if (preSeparationName.Length != 0)
+                     {
+                         if (!bPreSeparatedPageFlag)
+                         {
+                             bPreSeparatedPageFlag = true;
+                             pdfDocument.BeginPreSeparatedPage();
+                             PreSeparationPageArray = reader.GetPagePreSeparationPageArray(page);
+                         }
+                         else
+                         {
+                             PrIndirectReference OrigRef = reader.GetPageOrigRef(page);
+                             if (!PDFToolBox.IsInDirectObjExist(OrigRef, PreSeparationPageArray))
+                             {
+                                 pdfDocument.EndPreSeparatedPage();
+                                 pdfDocument.BeginPreSeparatedPage();
+                                 PreSeparationPageArray = reader.GetPagePreSeparationPageArray(page);
+                             }
+                         }
+                         pdfDocument.SetSeparationInfo(new PdfString(preSeparationName));
+                     }
+                     else
+                     {
+                        if(bPreSeparatedPageFlag)
                         {
-                            loc_password = elementFile.GetAttribute("password");
+                            bPreSeparatedPageFlag = false;
+                            pdfDocument.EndPreSeparatedPage();
                         }
+                     }
+                     float deltaX = 0;
+                     float deltaY = 0;
+                     if (!dstFile.bFixedPageSize)//弹性页面大小
+                     {
+                         deltaX = 0;
+                         deltaY = 0;
+                         float width = pw;
+                         float height = ph;
+                         Matrix Mat = new Matrix(1, 0, 0, 1, 0, 0);
+                         Rectangle BBox = Page.BoundingBox;
+                         float offsetx = 0;
+                         float offsety = 0;
+                         deltaX = pw / 2 + dstFile.margin_left;
+                         deltaY = ph / 2 + dstFile.margin_bottom;
+                         if(pr==90)
+                         {
+                            Mat.Multiply(new Matrix(0, 1, -1, 0, deltaX, deltaY));
+                            Mat.Multiply(new Matrix(1, 0, 0, 1, -(height) / 2 - offsetx, -(width) / 2 - offsety));
+                         }
+                         else if(pr==270)
+                         {
+                            Mat.Multiply(new Matrix(0, -1, 1, 0, deltaX, deltaY));
+                            Mat.Multiply(new Matrix(1, 0, 0, 1, -(height) / 2 - offsetx, -(width) / 2 - offsety));
+                         }
+                         else if(pr==180)
+                         {
+                            Mat.Multiply(new Matrix(-1, 0, 0, -1, deltaX, deltaY));
+                            Mat.Multiply(new Matrix(1, 0, 0, 1, -(width) / 2 - offsetx, -(height) / 2 - offsety));
+                         } 
+                         else
+                         {
+                            Mat.Multiply(new Matrix(1, 0, 0, 1, deltaX, deltaY));
+                            Mat.Multiply(new Matrix(1, 0, 0, 1, -(width) / 2 - offsetx, -(height) / 2 - offsety));
+                         }
 
-                        String strSearchPattern = "*.pdf";
-                        string[] pdfFilenames = Directory.GetFiles(loc_path, strSearchPattern);
 
-                        foreach (string pdffilename in pdfFilenames)
-                        {
-                            pdfConcatFileList.Add(new PDFConcat_SrcFile(loc_password, loc_aligntype, loc_rotate, pdffilename));
-                        }
+
+                         float[] elements = Mat.Elements;
+                         cb.AddTemplate(Page, elements[0], elements[1], elements[2], elements[3], elements[4], elements[5]);
+
+                     }
+                     else
+                     {
+                         deltaX = 0;
+                         deltaY = 0;
+                         float Xendd = 0;
+                         float Yendd = 0;
+
+                         float X = 0;
+                         float Y = 0;
+
+                         float Width = 0;
+                         float Height = 0;
+                         float width = dstFile.width;
+                         float left = dstFile.margin_left;
+                         float right = dstFile.margin_right;
+                         float height = dstFile.height;
+                         float top = dstFile.margin_top;
+                         float bottom = dstFile.margin_bottom;
+
+                         float COS = 0;
+                         float SIN = 0;
+                         if (pr == 90)
+                         {
+                             COS = 0; SIN = 1;
+                         }
+                         else if (pr == 270)
+                         {
+                             COS = 0; SIN = -1;
+                         }
+                         else if (pr == 180)
+                         {
+                             COS = -1; SIN = 0;
+                         }
+                         else
+                         {
+                             COS = 1; SIN = 0;
+                         }
+
+                         Matrix Mat = new Matrix(1, 0, 0, 1, 0, 0);
+                         Rectangle BBox = Page.BoundingBox;
+                         float offsetx = 0;
+                         float offsety = 0;
+                         Width = pw;
+                         Height = ph;
+                         if (pr == 270 || pr == 90)
+                         {
+                             Width = ph;
+                             Height = pw;
+                         }
+                         deltaX = (width - left - right) / 2 + left;
+                         deltaY = (height - top - bottom) / 2 + bottom;
+
+                         int aligntype = concatSrcFile.aligntype;
+
+                         switch (aligntype)
+                         {
+                             case 0:
+                                 Mat = new Matrix(COS, SIN, -SIN, COS, deltaX, deltaY);
+                                 Mat.Multiply(new Matrix(1, 0, 0, 1, -(Width) / 2 - offsetx, -(Height) / 2 - offsety));
+                                 break;
+                             case 1:
+                                 Mat = new Matrix(COS, SIN, -SIN, COS, deltaX, deltaY);
+                                 Mat.Multiply(new Matrix(1, 0, 0, 1, -(Width) / 2, -(Height) / 2));
+                                 Xendd = 0; Yendd = 0;
+                                 if (pr == 0)
+                                 {
+                                     Yendd = dstFile.height - deltaY - Height / 2 - dstFile.margin_top;
+                                 }
+                                 else if (pr == 90)
+                                 {
+                                     Xendd = dstFile.height - deltaY - Width / 2 - dstFile.margin_top;
+                                 }
+                                 else if (pr == 180)
+                                 {
+                                     Yendd = dstFile.height - deltaY - Height / 2 - dstFile.margin_top;
+                                     Yendd = -Yendd;
+                                 }
+                                 else if (pr == 270)
+                                 {
+                                     Xendd = dstFile.height - deltaY - Width / 2 - dstFile.margin_top;
+                                     Xendd = -Xendd;
+                                 }
+                                 Mat.Multiply(new Matrix(1, 0, 0, 1, Xendd - offsetx, Yendd - offsety));
+                                 break;
+                             case 2:
+                                 Mat = new Matrix(COS, SIN, -SIN, COS, deltaX, deltaY);
+                                 Mat.Multiply(new Matrix(1, 0, 0, 1, -(Width) / 2, -(Height) / 2));
+                                 Xendd = 0; Yendd = 0;
+                                 if (pr == 0)
+                                 {
+                                     Yendd = deltaY - Height / 2 - dstFile.margin_bottom;
+                                     Yendd = -Yendd;
+                                 }
+                                 if (pr == 90)
+                                 {
+                                     Xendd = deltaY - Width / 2 - dstFile.margin_bottom;
+                                     Xendd = -Xendd;
+                                 }
+                                 else if(pr == 180)
+                                 {
+                                     Yendd = deltaY - Height / 2 - dstFile.margin_bottom;
+                                 }
+                                 else if (pr == 270)
+                                 {
+                                     Xendd = deltaY - Width / 2 - dstFile.margin_bottom;
+                                 }
+                                 Mat.Multiply(new Matrix(1, 0, 0, 1, Xendd - offsetx, Yendd - offsety));
+                                 break;
+                             case 4:
+                                 Mat = new Matrix(COS, SIN, -SIN, COS, deltaX, deltaY);
+                                 Mat.Multiply(new Matrix(1, 0, 0, 1, -(Width) / 2, -(Height) / 2));
+                                 Xendd = 0; Yendd = 0;
+                                 if (pr == 0)
+                                 {
+                                     Xendd = deltaX - Width / 2 - dstFile.margin_left;
+                                     Xendd = -Xendd;
+                                 }
+                                 if (pr == 90)
+                                 {
+                                     Yendd = deltaX - Height / 2 - dstFile.margin_left;
+                                 }
+                                 else if (pr == 180)
+                                 {
+                                     Xendd = deltaX - Width / 2 - dstFile.margin_left;
+                                 }
+                                 else if (pr == 270)
+                                 {
+                                     Yendd = deltaX - Height / 2 - dstFile.margin_left;
+                                     Yendd = -Yendd;
+                                 }
+                                 Mat.Multiply(new Matrix(1, 0, 0, 1, Xendd - offsetx, Yendd - offsety));
+                                 break;
+                             case 8:
+                                 Mat = new Matrix(COS, SIN, -SIN, COS, deltaX, deltaY);
+                                 Mat.Multiply(new Matrix(1, 0, 0, 1, -(Width) / 2, -(Height) / 2));
+                                 Xendd = 0; Yendd = 0;
+                                 if (pr == 0)
+                                 {
+                                     Xendd = (width - deltaX) - Width / 2 - right;
+                                 }
+                                 if (pr == 90)
+                                 {
+                                     Yendd = (width - deltaX) - Height / 2 - right;
+                                     Yendd = -Yendd;
+                                 }
+                                 else if (pr == 180)
+                                 {
+                                     Xendd = (width - deltaX) - Width / 2 - right;
+                                     Xendd = -Xendd;
+                                 }
+                                 else if (pr == 270)
+                                 {
+                                     Yendd = (width - deltaX) - Height / 2 - right;
+                                 }
+                                 Mat.Multiply(new Matrix(1, 0, 0, 1, Xendd - offsetx, Yendd - offsety));
+                                 break;
+                             case 5:
+                                 Mat = new Matrix(COS, SIN, -SIN, COS, deltaX, deltaY);
+                                 Mat.Multiply(new Matrix(1, 0, 0, 1, -(Width) / 2, -(Height) / 2));
+                                 Xendd = 0; Yendd = 0;
+                                 if (pr == 0)
+                                 {
+                                     Xendd = deltaX - Width / 2 - dstFile.margin_left;
+                                     Xendd = -Xendd;
+                                     Yendd = height - deltaY - Height / 2 - top;
+                                 }
+                                 if (pr == 90)
+                                 {
+                                     Xendd = height - deltaY - Width / 2 - top;
+                                     Yendd = deltaX - Height / 2 - dstFile.margin_left;
+                                 }
+                                 else if (pr == 180)
+                                 {
+                                     Xendd = deltaX - Width / 2 - dstFile.margin_left;
+                                     Yendd = height - deltaY - Height / 2 - top;
+                                     Yendd = -Yendd;
+                                 }
+                                 else if (pr == 270)
+                                 {
+                                     Xendd = height - deltaY - Width / 2 - top;
+                                     Xendd = -Xendd;
+                                     Yendd = deltaX - Height / 2 - dstFile.margin_left;
+                                     Yendd = -Yendd;
+                                 }
+                                 Mat.Multiply(new Matrix(1, 0, 0, 1, Xendd - offsetx, Yendd - offsety));
+                                 break;
+                             case 9:
+                                 Mat = new Matrix(COS, SIN, -SIN, COS, deltaX, deltaY);
+                                 Mat.Multiply(new Matrix(1, 0, 0, 1, -(Width) / 2, -(Height) / 2));
+                                 Xendd = 0; Yendd = 0;
+                                 if (pr == 0)
+                                 {
+                                     Xendd = (width - deltaX) - Width / 2 - right;
+                                     Yendd = height - deltaY - Height / 2 - top;
+                                 }
+                                 if (pr == 90)
+                                 {
+                                     Xendd = height - deltaY - Width / 2 - top;
+                                     Yendd = (width - deltaX) - Height / 2 - right;
+                                     Yendd = -Yendd;
+                                 }
+                                 else if (pr == 180)
+                                 {
+                                     Xendd = (width - deltaX) - Width / 2 - right;
+                                     Xendd = -Xendd;
+                                     Yendd = height - deltaY - Height / 2 - top;
+                                     Yendd = -Yendd;
+                                 }
+                                 else if (pr == 270)
+                                 {
+                                     Yendd = (width - deltaX) - Height / 2 - right;
+                                     Xendd = height - deltaY - Width / 2 - top;
+                                     Xendd = -Xendd;
+                                 }
+                                 Mat.Multiply(new Matrix(1, 0, 0, 1, Xendd - offsetx, Yendd - offsety));
+                                 break;
+                             case 6:
+                                 Mat = new Matrix(COS, SIN, -SIN, COS, deltaX, deltaY);
+                                 Mat.Multiply(new Matrix(1, 0, 0, 1, -(Width) / 2, -(Height) / 2));
+                                 Xendd = 0; Yendd = 0;
+                                 if (pr == 0)
+                                 {
+                                     Xendd = deltaX - Width / 2 - dstFile.margin_left;
+                                     Xendd = -Xendd;
+                                     Yendd = deltaY - Height / 2 - dstFile.margin_bottom;
+                                     Yendd = -Yendd;
+                                 }
+                                 if (pr == 90)
+                                 {
+                                     Xendd = deltaY - Width / 2 - dstFile.margin_bottom;
+                                     Xendd = -Xendd;
+                                     Yendd = deltaX - Height / 2 - dstFile.margin_left;
+                                 }
+                                 else if (pr == 180)
+                                 {
+                                     Xendd = deltaX - Width / 2 - dstFile.margin_left;
+                                     Yendd = deltaY - Height / 2 - dstFile.margin_bottom;
+                                 }
+                                 else if (pr == 270)
+                                 {
+                                     Xendd = deltaY - Width / 2 - dstFile.margin_bottom;
+                                     Yendd = deltaX - Height / 2 - dstFile.margin_left;
+                                     Yendd = -Yendd;
+                                 }
+                                 Mat.Multiply(new Matrix(1, 0, 0, 1, Xendd - offsetx, Yendd - offsety));
+                                 break;
+                             case 10:
+                                 Mat = new Matrix(COS, SIN, -SIN, COS, deltaX, deltaY);
+                                 Mat.Multiply(new Matrix(1, 0, 0, 1, -(Width) / 2, -(Height) / 2));
+                                 Xendd = 0; Yendd = 0;
+                                 if (pr == 0)
+                                 {
+                                     Xendd = (width - deltaX) - Width / 2 - right;
+                                     Yendd = deltaY - Height / 2 - dstFile.margin_bottom;
+                                     Yendd = -Yendd;
+                                 }
+                                 if (pr == 90)
+                                 {
+                                     Xendd = deltaY - Width / 2 - dstFile.margin_bottom;
+                                     Xendd = -Xendd;
+                                     Yendd = (width - deltaX) - Height / 2 - right;
+                                     Yendd = -Yendd;
+                                 }
+                                 else if (pr == 180)
+                                 {
+                                     Xendd = (width - deltaX) - Width / 2 - right;
+                                     Xendd = -Xendd;
+                                     Yendd = deltaY - Height / 2 - dstFile.margin_bottom;
+                                 }
+                                 else if (pr == 270)
+                                 {
+                                     Xendd = deltaY - Width / 2 - dstFile.margin_bottom;
+                                     Yendd = (width - deltaX) - Height / 2 - right;
+                                 }
+                                 Mat.Multiply(new Matrix(1, 0, 0, 1, Xendd - offsetx, Yendd - offsety));
+                                 break;
+                             case 12://full width
+                                 {
+                                     float fXScale = 1;
+                                     float fYScale = 1;
+                                     if (pr == 90 || pr == 270)
+                                     {
+                                         Width = (float)(width - left - right);
+                                         fXScale = ((float)Width) / pw;
+                                         fYScale = fXScale;
+                                         Height = ph * fYScale;
+                                     }
+                                     else
+                                     {
+                                         Width = (float)(width - left - right);
+                                         fXScale = ((float)Width) / pw;
+                                         fYScale = fXScale;
+                                         Height = ph * fYScale;
+                                     }
+                                     Mat = new Matrix(COS, SIN, -SIN, COS, deltaX, deltaY);
+                                     if (pr == 90 || pr == 270)
+                                     {
+                                         Mat.Multiply(new Matrix(1, 0, 0, 1, -(Height) / 2, -(Width) / 2));
+                                         Mat.Multiply(new Matrix(fYScale, 0, 0, fXScale, 0, 0));
+                                         Xendd = 0; Yendd = 0;
+                                         Mat.Multiply(new Matrix(1, 0, 0, 1, Xendd - offsetx, Yendd - offsety));
+                                     }
+                                     else
+                                     {
+                                         Mat.Multiply(new Matrix(1, 0, 0, 1, -(Width) / 2, -(Height) / 2));
+                                         Mat.Multiply(new Matrix(fXScale, 0, 0, fYScale, 0, 0));
+                                         Xendd = 0; Yendd = 0;
+                                         Mat.Multiply(new Matrix(1, 0, 0, 1, Xendd - offsetx, Yendd - offsety));
+                                     }
+                                 }
+                                 break;
+                             case 3://full height
+                                 {
+                                     float fXScale = 1;
+                                     float fYScale = 1;
+                                     if (pr == 90 || pr == 270)
+                                     {
+                                         Height = (float)(height - top - bottom);
+                                         fYScale = ((float)Height) / ph;
+                                         fXScale = fYScale;
+                                         Width = pw * fXScale;
+                                     }
+                                     else
+                                     {
+                                         Height = (float)(height - top - bottom);
+                                         fYScale = ((float)Height) / ph;
+                                         fXScale = fYScale;
+                                         Width = pw * fXScale;
+                                     }
+                                     Mat = new Matrix(COS, SIN, -SIN, COS, deltaX, deltaY);
+                                     if (pr == 90 || pr == 270)
+                                     {
+                                         Mat.Multiply(new Matrix(1, 0, 0, 1, -(Height) / 2, -(Width) / 2));
+                                         Mat.Multiply(new Matrix(fYScale, 0, 0, fXScale, 0, 0));
+                                         Xendd = 0; Yendd = 0;
+                                         Mat.Multiply(new Matrix(1, 0, 0, 1, Xendd - offsetx, Yendd - offsety));
+                                     }
+                                     else
+                                     {
+                                         Mat.Multiply(new Matrix(1, 0, 0, 1, -(Width) / 2, -(Height) / 2));
+                                         Mat.Multiply(new Matrix(fXScale, 0, 0, fYScale, 0, 0));
+                                         Xendd = 0; Yendd = 0;
+                                         Mat.Multiply(new Matrix(1, 0, 0, 1, Xendd - offsetx, Yendd - offsety));
+                                     }
+                                 }
+                                 break;
+                             case 15://full width and height
+                                 {
+                                     float fXScale = 1;
+                                     float fYScale = 1;
+                                     if (pr == 90 || pr == 270)
+                                     {
+                                         Width = (float)(width - left - right);
+                                         fXScale = ((float)Width) / pw;
+                                         Height = (float)(height - top - bottom);
+                                         fYScale = ((float)Height) / ph;
+                                     }
+                                     else
+                                     {
+                                         Width = (float)(width - left - right);
+                                         fXScale = ((float)Width) / pw;
+                                         Height = (float)(height - top - bottom);
+                                         fYScale = ((float)Height) / ph;
+                                     }
+                                     Mat = new Matrix(COS, SIN, -SIN, COS, deltaX, deltaY);
+                                     if (pr == 90 || pr == 270)
+                                     {
+                                         Mat.Multiply(new Matrix(1, 0, 0, 1, -(Height) / 2, -(Width) / 2));
+                                         Mat.Multiply(new Matrix(fYScale, 0, 0, fXScale, 0, 0));
+                                         Xendd = 0; Yendd = 0;
+                                         Mat.Multiply(new Matrix(1, 0, 0, 1, Xendd - offsetx, Yendd - offsety));
+                                     }
+                                     else
+                                     {
+                                         Mat.Multiply(new Matrix(1, 0, 0, 1, -(Width) / 2, -(Height) / 2));
+                                         Mat.Multiply(new Matrix(fXScale, 0, 0, fYScale, 0, 0));
+                                         Xendd = 0; Yendd = 0;
+                                         Mat.Multiply(new Matrix(1, 0, 0, 1, Xendd - offsetx, Yendd - offsety));
+                                     }
+                                 }
+                                 break;
+                             case 16://constraint width and height
+                                 {
+                                     float fXScale = 1;
+                                     float fYScale = 1;
+                                     float fScale = 1;
+                                     if (pr == 90 || pr == 270)
+                                     {
+                                         Width = (float)(width - left - right);
+                                         fXScale = ((float)Width) / pw;
+                                         Height = (float)(height - top - bottom);
+                                         fYScale = ((float)Height) / ph;
+                                         fScale = System.Math.Min(fXScale, fYScale);
+                                         Width = pw * fScale;
+                                         Height = ph * fScale;
+                                     }
+                                     else
+                                     {
+                                         Width = (float)(width - left - right);
+                                         fXScale = ((float)Width) / pw;
+                                         Height = (float)(height - top - bottom);
+                                         fYScale = ((float)Height) / ph;
+                                         fScale = System.Math.Min(fXScale, fYScale);
+                                         Width = pw * fScale;
+                                         Height = ph * fScale;
+                                     }
+                                     Mat = new Matrix(COS, SIN, -SIN, COS, deltaX, deltaY);
+                                     if (pr == 90 || pr == 270)
+                                     {
+                                         Mat.Multiply(new Matrix(1, 0, 0, 1, -(Height) / 2, -(Width) / 2));
+                                         Mat.Multiply(new Matrix(fScale, 0, 0, fScale, 0, 0));
+                                         Xendd = 0; Yendd = 0;
+                                         Mat.Multiply(new Matrix(1, 0, 0, 1, Xendd - offsetx, Yendd - offsety));
+                                     }
+                                     else
+                                     {
+                                         Mat.Multiply(new Matrix(1, 0, 0, 1, -(Width) / 2, -(Height) / 2));
+                                         Mat.Multiply(new Matrix(fScale, 0, 0, fScale, 0, 0));
+                                         Xendd = 0; Yendd = 0;
+                                         Mat.Multiply(new Matrix(1, 0, 0, 1, Xendd - offsetx, Yendd - offsety));
+                                     }
+                                 }
+                                 break;
+                             default:
+                                 Mat.Multiply(new Matrix(1, 0, 0, 1, dstFile.margin_left, dstFile.margin_top));
+                                 break;
+                         }
+
+                         cb.Rectangle(dstFile.margin_left, dstFile.margin_bottom, dstFile.width - (dstFile.margin_left + dstFile.margin_right), dstFile.height - (dstFile.margin_top + dstFile.margin_bottom));
+                         cb.Clip();
+                         cb.NewPath();
+                         float[] elements = Mat.Elements;
+                         cb.AddTemplate(Page, elements[0], elements[1], elements[2], elements[3], elements[4], elements[5]);
+
                     }
+
+                     if (dstFile.breaksignal.Length > 0)
+                     {
+                         if (File.Exists(dstFile.breaksignal))
+                         {
+                             break;
+                         }
+                     }
                 }
 
+                if (dstFile.breaksignal.Length > 0)
+                {
+                    if (File.Exists(dstFile.breaksignal))
+                    {
+                        break;
+                    }
+                }
             }
-        }
-    }
+			document.Close();
 
-    public class PDFConcat_SrcFileList
-    {
-        //每个 SrcFileList 都有自己的独立的属性
-        public int aligntype;
-        public int rotate;
-        public string password;
-        
-        //每个 SrcFileList 都有自己独立的文件List
-        public ArrayList pdfConcatFileList;
 
-        /// <summary>
-        /// 保存单个SrcFile xml配置信息
-        /// </summary>
-        public PDFConcat_SrcFileList(XmlNode root)
-        {
-            pdfConcatFileList = new ArrayList();
-            aligntype = 0;
-            rotate = 0;
-            password = "";
-
-            if (root != null)
+            //释放所有对读入文件的支持
+            Dictionary<string, PdfReader>.ValueCollection valueColl = pdfReaders.Values;
+            foreach (PdfReader reader in valueColl)
             {
-                XmlElement element = (XmlElement)(root);
-                string strValue;
-                if (element.HasAttribute("aligntype"))
-                {
-                    strValue = element.GetAttribute("aligntype");
-                    aligntype = Int32.Parse(strValue);
-                }
-                if (element.HasAttribute("rotate"))
-                {
-                    strValue = element.GetAttribute("rotate");
-                    rotate = Int32.Parse(strValue);
-                }
-
-                if (element.HasAttribute("password"))
-                {
-                    password = element.GetAttribute("password");
-                }
-
-                XmlNodeList nodelist = element.SelectNodes("FileName");
-                foreach (XmlNode node in nodelist)
-                {
-                    XmlElement elementFile = (XmlElement)(node);
-                    int loc_aligntype = aligntype;
-                    int loc_rotate = rotate;
-                    string loc_path = "";
-                    string loc_password = password;
-                    if (elementFile.HasAttribute("password"))
-                    {
-                        loc_password = elementFile.GetAttribute("password");
-                    }
-
-                    if (elementFile.HasAttribute("aligntype"))
-                    {
-                        strValue = elementFile.GetAttribute("aligntype");
-                        loc_aligntype = Int32.Parse(strValue);
-                    }
-
-                    if (elementFile.HasAttribute("rotate"))
-                    {
-                        strValue = elementFile.GetAttribute("rotate");
-                        loc_rotate = Int32.Parse(strValue);
-                    }
-
-                    if (elementFile.HasAttribute("path"))
-                    {
-                        loc_path = elementFile.GetAttribute("path");
-                    }
-                    if (File.Exists(loc_path))
-                    {
-                        pdfConcatFileList.Add(new PDFConcat_SrcFile(loc_password, loc_aligntype, loc_rotate, loc_path));
-                    }
-                }
+                if(reader!=null)
+                reader.Close();
             }
-        }
+            pdfReaders.Clear();
+
+            return iRet;
+		}
+
     }
 
-    public class PDFConcat_SrcFile
-    {
-        public string password;
-        public int aligntype;        
-        public int rotate;
-        public string path;
-        
-        public PDFConcat_SrcFile(string password, int aligntype, int rotate, string path)
-        {
-            this.password = password;
-            this.aligntype = Align.GetAlign(aligntype);
-            this.rotate = RotateOrient.GetRotateOrient(rotate);
-            this.path = path;
-        }
-        
-    }
+
 }
