@@ -132,8 +132,8 @@ namespace Beldevo.DocGenWrapper
 
                 if (bStroke)
                 {
-                    XmlNode strokeColorooElement = root.SelectSingleNode("StrokeColor");
-                    strokeColor = ColorObj.CreateColorObjFromXML(strokeColorooElement);
+                    XmlNode strokeColorElement = root.SelectSingleNode("StrokeColor");
+                    strokeColor = ColorObj.CreateColorObjFromXML(strokeColorElement);
                 }
             }
 

@@ -75,15 +75,15 @@ namespace Beldevo.DocGenWrapper
       {
         return null;
       }
-      XmlElement srcDevielementRoot = (XmlElement)(root);
+      XmlElement colorElement = (XmlElement)(root);
       char[] blankSeparator = { ' ' };
-      if (srcDevielementRoot.HasAttribute("Type"))
+      if (colorElement.HasAttribute("Type"))
       {
-        String strValue = srcDevielementRoot.GetAttribute("Type");
+        String strValue = colorElement.GetAttribute("Type");
         Int32 nValue = Int32.Parse(strValue);
         if (nValue == 0)
         {
-          strValue = srcDevielementRoot.GetAttribute("RGB");
+          strValue = colorElement.GetAttribute("RGB");
           String[] colorStr = strValue.Split(blankSeparator,StringSplitOptions.RemoveEmptyEntries);
           if (colorStr.Length >= 3)
           {
@@ -95,7 +95,7 @@ namespace Beldevo.DocGenWrapper
         }
         else if (nValue == 1)
         {
-          strValue = srcDevielementRoot.GetAttribute("CMYK");
+          strValue = colorElement.GetAttribute("CMYK");
           String[] colorStr = strValue.Split(blankSeparator, StringSplitOptions.RemoveEmptyEntries);
           if (colorStr.Length >= 4)
           {

@@ -206,9 +206,9 @@ namespace Beldevo.DocGenWrapper
                     //rotateType = 0，旋转90度或者270度，0度或者180度
                     if (rotateType == 0)
                     {
-                        float foo = resY;
+                        float fTemp = resY;
                         resY = resX;
-                        resX = foo;
+                        resX = fTemp;
                     }
                 }
 

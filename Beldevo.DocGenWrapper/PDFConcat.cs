@@ -246,8 +246,8 @@ namespace Beldevo.DocGenWrapper
                      {
                          deltaX = 0;
                          deltaY = 0;
-                         float Xendd = 0;
-                         float Yendd = 0;
+                         float shiftX = 0;
+                         float shiftY = 0;
 
                          float X = 0;
                          float Y = 0;
@@ -305,218 +305,218 @@ namespace Beldevo.DocGenWrapper
                              case 1:
                                  Mat = new Matrix(COS, SIN, -SIN, COS, deltaX, deltaY);
                                  Mat.Multiply(new Matrix(1, 0, 0, 1, -(Width) / 2, -(Height) / 2));
-                                 Xendd = 0; Yendd = 0;
+                                 shiftX = 0; shiftY = 0;
                                  if (pr == 0)
                                  {
-                                     Yendd = dstFile.height - deltaY - Height / 2 - dstFile.margin_top;
+                                     shiftY = dstFile.height - deltaY - Height / 2 - dstFile.margin_top;
                                  }
                                  else if (pr == 90)
                                  {
-                                     Xendd = dstFile.height - deltaY - Width / 2 - dstFile.margin_top;
+                                     shiftX = dstFile.height - deltaY - Width / 2 - dstFile.margin_top;
                                  }
                                  else if (pr == 180)
                                  {
-                                     Yendd = dstFile.height - deltaY - Height / 2 - dstFile.margin_top;
-                                     Yendd = -Yendd;
+                                     shiftY = dstFile.height - deltaY - Height / 2 - dstFile.margin_top;
+                                     shiftY = -shiftY;
                                  }
                                  else if (pr == 270)
                                  {
-                                     Xendd = dstFile.height - deltaY - Width / 2 - dstFile.margin_top;
-                                     Xendd = -Xendd;
+                                     shiftX = dstFile.height - deltaY - Width / 2 - dstFile.margin_top;
+                                     shiftX = -shiftX;
                                  }
-                                 Mat.Multiply(new Matrix(1, 0, 0, 1, Xendd - offsetx, Yendd - offsety));
+                                 Mat.Multiply(new Matrix(1, 0, 0, 1, shiftX - offsetx, shiftY - offsety));
                                  break;
                              case 2:
                                  Mat = new Matrix(COS, SIN, -SIN, COS, deltaX, deltaY);
                                  Mat.Multiply(new Matrix(1, 0, 0, 1, -(Width) / 2, -(Height) / 2));
-                                 Xendd = 0; Yendd = 0;
+                                 shiftX = 0; shiftY = 0;
                                  if (pr == 0)
                                  {
-                                     Yendd = deltaY - Height / 2 - dstFile.margin_bottom;
-                                     Yendd = -Yendd;
+                                     shiftY = deltaY - Height / 2 - dstFile.margin_bottom;
+                                     shiftY = -shiftY;
                                  }
                                  if (pr == 90)
                                  {
-                                     Xendd = deltaY - Width / 2 - dstFile.margin_bottom;
-                                     Xendd = -Xendd;
+                                     shiftX = deltaY - Width / 2 - dstFile.margin_bottom;
+                                     shiftX = -shiftX;
                                  }
                                  else if(pr == 180)
                                  {
-                                     Yendd = deltaY - Height / 2 - dstFile.margin_bottom;
+                                     shiftY = deltaY - Height / 2 - dstFile.margin_bottom;
                                  }
                                  else if (pr == 270)
                                  {
-                                     Xendd = deltaY - Width / 2 - dstFile.margin_bottom;
+                                     shiftX = deltaY - Width / 2 - dstFile.margin_bottom;
                                  }
-                                 Mat.Multiply(new Matrix(1, 0, 0, 1, Xendd - offsetx, Yendd - offsety));
+                                 Mat.Multiply(new Matrix(1, 0, 0, 1, shiftX - offsetx, shiftY - offsety));
                                  break;
                              case 4:
                                  Mat = new Matrix(COS, SIN, -SIN, COS, deltaX, deltaY);
                                  Mat.Multiply(new Matrix(1, 0, 0, 1, -(Width) / 2, -(Height) / 2));
-                                 Xendd = 0; Yendd = 0;
+                                 shiftX = 0; shiftY = 0;
                                  if (pr == 0)
                                  {
-                                     Xendd = deltaX - Width / 2 - dstFile.margin_left;
-                                     Xendd = -Xendd;
+                                     shiftX = deltaX - Width / 2 - dstFile.margin_left;
+                                     shiftX = -shiftX;
                                  }
                                  if (pr == 90)
                                  {
-                                     Yendd = deltaX - Height / 2 - dstFile.margin_left;
+                                     shiftY = deltaX - Height / 2 - dstFile.margin_left;
                                  }
                                  else if (pr == 180)
                                  {
-                                     Xendd = deltaX - Width / 2 - dstFile.margin_left;
+                                     shiftX = deltaX - Width / 2 - dstFile.margin_left;
                                  }
                                  else if (pr == 270)
                                  {
-                                     Yendd = deltaX - Height / 2 - dstFile.margin_left;
-                                     Yendd = -Yendd;
+                                     shiftY = deltaX - Height / 2 - dstFile.margin_left;
+                                     shiftY = -shiftY;
                                  }
-                                 Mat.Multiply(new Matrix(1, 0, 0, 1, Xendd - offsetx, Yendd - offsety));
+                                 Mat.Multiply(new Matrix(1, 0, 0, 1, shiftX - offsetx, shiftY - offsety));
                                  break;
                              case 8:
                                  Mat = new Matrix(COS, SIN, -SIN, COS, deltaX, deltaY);
                                  Mat.Multiply(new Matrix(1, 0, 0, 1, -(Width) / 2, -(Height) / 2));
-                                 Xendd = 0; Yendd = 0;
+                                 shiftX = 0; shiftY = 0;
                                  if (pr == 0)
                                  {
-                                     Xendd = (width - deltaX) - Width / 2 - right;
+                                     shiftX = (width - deltaX) - Width / 2 - right;
                                  }
                                  if (pr == 90)
                                  {
-                                     Yendd = (width - deltaX) - Height / 2 - right;
-                                     Yendd = -Yendd;
+                                     shiftY = (width - deltaX) - Height / 2 - right;
+                                     shiftY = -shiftY;
                                  }
                                  else if (pr == 180)
                                  {
-                                     Xendd = (width - deltaX) - Width / 2 - right;
-                                     Xendd = -Xendd;
+                                     shiftX = (width - deltaX) - Width / 2 - right;
+                                     shiftX = -shiftX;
                                  }
                                  else if (pr == 270)
                                  {
-                                     Yendd = (width - deltaX) - Height / 2 - right;
+                                     shiftY = (width - deltaX) - Height / 2 - right;
                                  }
-                                 Mat.Multiply(new Matrix(1, 0, 0, 1, Xendd - offsetx, Yendd - offsety));
+                                 Mat.Multiply(new Matrix(1, 0, 0, 1, shiftX - offsetx, shiftY - offsety));
                                  break;
                              case 5:
                                  Mat = new Matrix(COS, SIN, -SIN, COS, deltaX, deltaY);
                                  Mat.Multiply(new Matrix(1, 0, 0, 1, -(Width) / 2, -(Height) / 2));
-                                 Xendd = 0; Yendd = 0;
+                                 shiftX = 0; shiftY = 0;
                                  if (pr == 0)
                                  {
-                                     Xendd = deltaX - Width / 2 - dstFile.margin_left;
-                                     Xendd = -Xendd;
-                                     Yendd = height - deltaY - Height / 2 - top;
+                                     shiftX = deltaX - Width / 2 - dstFile.margin_left;
+                                     shiftX = -shiftX;
+                                     shiftY = height - deltaY - Height / 2 - top;
                                  }
                                  if (pr == 90)
                                  {
-                                     Xendd = height - deltaY - Width / 2 - top;
-                                     Yendd = deltaX - Height / 2 - dstFile.margin_left;
+                                     shiftX = height - deltaY - Width / 2 - top;
+                                     shiftY = deltaX - Height / 2 - dstFile.margin_left;
                                  }
                                  else if (pr == 180)
                                  {
-                                     Xendd = deltaX - Width / 2 - dstFile.margin_left;
-                                     Yendd = height - deltaY - Height / 2 - top;
-                                     Yendd = -Yendd;
+                                     shiftX = deltaX - Width / 2 - dstFile.margin_left;
+                                     shiftY = height - deltaY - Height / 2 - top;
+                                     shiftY = -shiftY;
                                  }
                                  else if (pr == 270)
                                  {
-                                     Xendd = height - deltaY - Width / 2 - top;
-                                     Xendd = -Xendd;
-                                     Yendd = deltaX - Height / 2 - dstFile.margin_left;
-                                     Yendd = -Yendd;
+                                     shiftX = height - deltaY - Width / 2 - top;
+                                     shiftX = -shiftX;
+                                     shiftY = deltaX - Height / 2 - dstFile.margin_left;
+                                     shiftY = -shiftY;
                                  }
-                                 Mat.Multiply(new Matrix(1, 0, 0, 1, Xendd - offsetx, Yendd - offsety));
+                                 Mat.Multiply(new Matrix(1, 0, 0, 1, shiftX - offsetx, shiftY - offsety));
                                  break;
                              case 9:
                                  Mat = new Matrix(COS, SIN, -SIN, COS, deltaX, deltaY);
                                  Mat.Multiply(new Matrix(1, 0, 0, 1, -(Width) / 2, -(Height) / 2));
-                                 Xendd = 0; Yendd = 0;
+                                 shiftX = 0; shiftY = 0;
                                  if (pr == 0)
                                  {
-                                     Xendd = (width - deltaX) - Width / 2 - right;
-                                     Yendd = height - deltaY - Height / 2 - top;
+                                     shiftX = (width - deltaX) - Width / 2 - right;
+                                     shiftY = height - deltaY - Height / 2 - top;
                                  }
                                  if (pr == 90)
                                  {
-                                     Xendd = height - deltaY - Width / 2 - top;
-                                     Yendd = (width - deltaX) - Height / 2 - right;
-                                     Yendd = -Yendd;
+                                     shiftX = height - deltaY - Width / 2 - top;
+                                     shiftY = (width - deltaX) - Height / 2 - right;
+                                     shiftY = -shiftY;
                                  }
                                  else if (pr == 180)
                                  {
-                                     Xendd = (width - deltaX) - Width / 2 - right;
-                                     Xendd = -Xendd;
-                                     Yendd = height - deltaY - Height / 2 - top;
-                                     Yendd = -Yendd;
+                                     shiftX = (width - deltaX) - Width / 2 - right;
+                                     shiftX = -shiftX;
+                                     shiftY = height - deltaY - Height / 2 - top;
+                                     shiftY = -shiftY;
                                  }
                                  else if (pr == 270)
                                  {
-                                     Yendd = (width - deltaX) - Height / 2 - right;
-                                     Xendd = height - deltaY - Width / 2 - top;
-                                     Xendd = -Xendd;
+                                     shiftY = (width - deltaX) - Height / 2 - right;
+                                     shiftX = height - deltaY - Width / 2 - top;
+                                     shiftX = -shiftX;
                                  }
-                                 Mat.Multiply(new Matrix(1, 0, 0, 1, Xendd - offsetx, Yendd - offsety));
+                                 Mat.Multiply(new Matrix(1, 0, 0, 1, shiftX - offsetx, shiftY - offsety));
                                  break;
                              case 6:
                                  Mat = new Matrix(COS, SIN, -SIN, COS, deltaX, deltaY);
                                  Mat.Multiply(new Matrix(1, 0, 0, 1, -(Width) / 2, -(Height) / 2));
-                                 Xendd = 0; Yendd = 0;
+                                 shiftX = 0; shiftY = 0;
                                  if (pr == 0)
                                  {
-                                     Xendd = deltaX - Width / 2 - dstFile.margin_left;
-                                     Xendd = -Xendd;
-                                     Yendd = deltaY - Height / 2 - dstFile.margin_bottom;
-                                     Yendd = -Yendd;
+                                     shiftX = deltaX - Width / 2 - dstFile.margin_left;
+                                     shiftX = -shiftX;
+                                     shiftY = deltaY - Height / 2 - dstFile.margin_bottom;
+                                     shiftY = -shiftY;
                                  }
                                  if (pr == 90)
                                  {
-                                     Xendd = deltaY - Width / 2 - dstFile.margin_bottom;
-                                     Xendd = -Xendd;
-                                     Yendd = deltaX - Height / 2 - dstFile.margin_left;
+                                     shiftX = deltaY - Width / 2 - dstFile.margin_bottom;
+                                     shiftX = -shiftX;
+                                     shiftY = deltaX - Height / 2 - dstFile.margin_left;
                                  }
                                  else if (pr == 180)
                                  {
-                                     Xendd = deltaX - Width / 2 - dstFile.margin_left;
-                                     Yendd = deltaY - Height / 2 - dstFile.margin_bottom;
+                                     shiftX = deltaX - Width / 2 - dstFile.margin_left;
+                                     shiftY = deltaY - Height / 2 - dstFile.margin_bottom;
                                  }
                                  else if (pr == 270)
                                  {
-                                     Xendd = deltaY - Width / 2 - dstFile.margin_bottom;
-                                     Yendd = deltaX - Height / 2 - dstFile.margin_left;
-                                     Yendd = -Yendd;
+                                     shiftX = deltaY - Width / 2 - dstFile.margin_bottom;
+                                     shiftY = deltaX - Height / 2 - dstFile.margin_left;
+                                     shiftY = -shiftY;
                                  }
-                                 Mat.Multiply(new Matrix(1, 0, 0, 1, Xendd - offsetx, Yendd - offsety));
+                                 Mat.Multiply(new Matrix(1, 0, 0, 1, shiftX - offsetx, shiftY - offsety));
                                  break;
                              case 10:
                                  Mat = new Matrix(COS, SIN, -SIN, COS, deltaX, deltaY);
                                  Mat.Multiply(new Matrix(1, 0, 0, 1, -(Width) / 2, -(Height) / 2));
-                                 Xendd = 0; Yendd = 0;
+                                 shiftX = 0; shiftY = 0;
                                  if (pr == 0)
                                  {
-                                     Xendd = (width - deltaX) - Width / 2 - right;
-                                     Yendd = deltaY - Height / 2 - dstFile.margin_bottom;
-                                     Yendd = -Yendd;
+                                     shiftX = (width - deltaX) - Width / 2 - right;
+                                     shiftY = deltaY - Height / 2 - dstFile.margin_bottom;
+                                     shiftY = -shiftY;
                                  }
                                  if (pr == 90)
                                  {
-                                     Xendd = deltaY - Width / 2 - dstFile.margin_bottom;
-                                     Xendd = -Xendd;
-                                     Yendd = (width - deltaX) - Height / 2 - right;
-                                     Yendd = -Yendd;
+                                     shiftX = deltaY - Width / 2 - dstFile.margin_bottom;
+                                     shiftX = -shiftX;
+                                     shiftY = (width - deltaX) - Height / 2 - right;
+                                     shiftY = -shiftY;
                                  }
                                  else if (pr == 180)
                                  {
-                                     Xendd = (width - deltaX) - Width / 2 - right;
-                                     Xendd = -Xendd;
-                                     Yendd = deltaY - Height / 2 - dstFile.margin_bottom;
+                                     shiftX = (width - deltaX) - Width / 2 - right;
+                                     shiftX = -shiftX;
+                                     shiftY = deltaY - Height / 2 - dstFile.margin_bottom;
                                  }
                                  else if (pr == 270)
                                  {
-                                     Xendd = deltaY - Width / 2 - dstFile.margin_bottom;
-                                     Yendd = (width - deltaX) - Height / 2 - right;
+                                     shiftX = deltaY - Width / 2 - dstFile.margin_bottom;
+                                     shiftY = (width - deltaX) - Height / 2 - right;
                                  }
-                                 Mat.Multiply(new Matrix(1, 0, 0, 1, Xendd - offsetx, Yendd - offsety));
+                                 Mat.Multiply(new Matrix(1, 0, 0, 1, shiftX - offsetx, shiftY - offsety));
                                  break;
                              case 12://full width
                                  {
@@ -541,15 +541,15 @@ namespace Beldevo.DocGenWrapper
                                      {
                                          Mat.Multiply(new Matrix(1, 0, 0, 1, -(Height) / 2, -(Width) / 2));
                                          Mat.Multiply(new Matrix(fYScale, 0, 0, fXScale, 0, 0));
-                                         Xendd = 0; Yendd = 0;
-                                         Mat.Multiply(new Matrix(1, 0, 0, 1, Xendd - offsetx, Yendd - offsety));
+                                         shiftX = 0; shiftY = 0;
+                                         Mat.Multiply(new Matrix(1, 0, 0, 1, shiftX - offsetx, shiftY - offsety));
                                      }
                                      else
                                      {
                                          Mat.Multiply(new Matrix(1, 0, 0, 1, -(Width) / 2, -(Height) / 2));
                                          Mat.Multiply(new Matrix(fXScale, 0, 0, fYScale, 0, 0));
-                                         Xendd = 0; Yendd = 0;
-                                         Mat.Multiply(new Matrix(1, 0, 0, 1, Xendd - offsetx, Yendd - offsety));
+                                         shiftX = 0; shiftY = 0;
+                                         Mat.Multiply(new Matrix(1, 0, 0, 1, shiftX - offsetx, shiftY - offsety));
                                      }
                                  }
                                  break;
@@ -576,15 +576,15 @@ namespace Beldevo.DocGenWrapper
                                      {
                                          Mat.Multiply(new Matrix(1, 0, 0, 1, -(Height) / 2, -(Width) / 2));
                                          Mat.Multiply(new Matrix(fYScale, 0, 0, fXScale, 0, 0));
-                                         Xendd = 0; Yendd = 0;
-                                         Mat.Multiply(new Matrix(1, 0, 0, 1, Xendd - offsetx, Yendd - offsety));
+                                         shiftX = 0; shiftY = 0;
+                                         Mat.Multiply(new Matrix(1, 0, 0, 1, shiftX - offsetx, shiftY - offsety));
                                      }
                                      else
                                      {
                                          Mat.Multiply(new Matrix(1, 0, 0, 1, -(Width) / 2, -(Height) / 2));
                                          Mat.Multiply(new Matrix(fXScale, 0, 0, fYScale, 0, 0));
-                                         Xendd = 0; Yendd = 0;
-                                         Mat.Multiply(new Matrix(1, 0, 0, 1, Xendd - offsetx, Yendd - offsety));
+                                         shiftX = 0; shiftY = 0;
+                                         Mat.Multiply(new Matrix(1, 0, 0, 1, shiftX - offsetx, shiftY - offsety));
                                      }
                                  }
                                  break;
@@ -611,15 +611,15 @@ namespace Beldevo.DocGenWrapper
                                      {
                                          Mat.Multiply(new Matrix(1, 0, 0, 1, -(Height) / 2, -(Width) / 2));
                                          Mat.Multiply(new Matrix(fYScale, 0, 0, fXScale, 0, 0));
-                                         Xendd = 0; Yendd = 0;
-                                         Mat.Multiply(new Matrix(1, 0, 0, 1, Xendd - offsetx, Yendd - offsety));
+                                         shiftX = 0; shiftY = 0;
+                                         Mat.Multiply(new Matrix(1, 0, 0, 1, shiftX - offsetx, shiftY - offsety));
                                      }
                                      else
                                      {
                                          Mat.Multiply(new Matrix(1, 0, 0, 1, -(Width) / 2, -(Height) / 2));
                                          Mat.Multiply(new Matrix(fXScale, 0, 0, fYScale, 0, 0));
-                                         Xendd = 0; Yendd = 0;
-                                         Mat.Multiply(new Matrix(1, 0, 0, 1, Xendd - offsetx, Yendd - offsety));
+                                         shiftX = 0; shiftY = 0;
+                                         Mat.Multiply(new Matrix(1, 0, 0, 1, shiftX - offsetx, shiftY - offsety));
                                      }
                                  }
                                  break;
@@ -653,15 +653,15 @@ namespace Beldevo.DocGenWrapper
                                      {
                                          Mat.Multiply(new Matrix(1, 0, 0, 1, -(Height) / 2, -(Width) / 2));
                                          Mat.Multiply(new Matrix(fScale, 0, 0, fScale, 0, 0));
-                                         Xendd = 0; Yendd = 0;
-                                         Mat.Multiply(new Matrix(1, 0, 0, 1, Xendd - offsetx, Yendd - offsety));
+                                         shiftX = 0; shiftY = 0;
+                                         Mat.Multiply(new Matrix(1, 0, 0, 1, shiftX - offsetx, shiftY - offsety));
                                      }
                                      else
                                      {
                                          Mat.Multiply(new Matrix(1, 0, 0, 1, -(Width) / 2, -(Height) / 2));
                                          Mat.Multiply(new Matrix(fScale, 0, 0, fScale, 0, 0));
-                                         Xendd = 0; Yendd = 0;
-                                         Mat.Multiply(new Matrix(1, 0, 0, 1, Xendd - offsetx, Yendd - offsety));
+                                         shiftX = 0; shiftY = 0;
+                                         Mat.Multiply(new Matrix(1, 0, 0, 1, shiftX - offsetx, shiftY - offsety));
                                      }
                                  }
                                  break;

@@ -373,9 +373,9 @@ namespace Beldevo.DocGenWrapper
         ArrayList realPageArr = new ArrayList();
         if (logicPage.IsSeparated)
         {
-          foreach (KeyValuePair<int, PageInfo> rgba in logicPage.SepPageInfoDict)
+          foreach (KeyValuePair<int, PageInfo> kvPair in logicPage.SepPageInfoDict)
           {
-            realPageArr.Add(rgba.Key);
+            realPageArr.Add(kvPair.Key);
           }
         }
         else

@@ -378,9 +378,9 @@ namespace Beldevo.DocGenWrapper
                 {
                     if (customPageList != null)
                     {
-                        foreach (object ppp in customPageList)
+                        foreach (object obj in customPageList)
                         {
-                            int i = (int)ppp;              
+                            int i = (int)obj;              
                             PdfImportedPage page;
                             try
                             {

@@ -1045,9 +1045,9 @@ namespace Beldevo.DocGenWrapper
             }
 
             Dictionary<string, ArrayList> separationMap = new Dictionary<string, ArrayList>();
-            foreach (object spPageOzj in separationPageFileList)
+            foreach (object spPageObj in separationPageFileList)
             {
-                SeparationFilePage page = (SeparationFilePage)spPageOzj;
+                SeparationFilePage page = (SeparationFilePage)spPageObj;
                 foreach(string colorName in page.nameList)
                 {
                     if (separationMap.ContainsKey(colorName))

@@ -243,9 +243,9 @@ namespace Beldevo.DocGenWrapper
             bool bPresDocBegin = false; // Is the Separation document is been created
             // get the page number from the result array
             // and copy the page to new document
-            foreach (object ret in pageList)
+            foreach (object o in pageList)
             {
-                int pageNumber = (int)ret;
+                int pageNumber = (int)o;
                 nTotalMarkNum += 1;
 
                 int userunit = reader.GetPageUserUnit(pageNumber);

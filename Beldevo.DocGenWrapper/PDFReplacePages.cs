@@ -234,18 +234,18 @@ namespace Beldevo.DocGenWrapper
                 if (replacePageDict.ContainsKey(nSrcPageIndex))
                 {
                     var dstpagestr = replacePageDict[nSrcPageIndex];
-                    PdfReader match_someReader2 = replaceFileDict[dstpagestr.path];
+                    PdfReader replaceReader = replaceFileDict[dstpagestr.path];
                     int nDstPageIndex = dstpagestr.dstPageindex;
                     if (nDstPageIndex == -1)
                     {
-                        nDstPageIndex = match_someReader2.NumberOfPages;
+                        nDstPageIndex = replaceReader.NumberOfPages;
                     }
 
                     //替换这一页
                     PdfImportedPage page = null;
                     try
                     {
-                        page = writer.GetImportedPage(match_someReader2, nDstPageIndex);
+                        page = writer.GetImportedPage(replaceReader, nDstPageIndex);
                     }
                     catch (Exception ex)
                     {
@@ -258,7 +258,7 @@ namespace Beldevo.DocGenWrapper
                     float fx = 0;
                     float fy = 0;
 
-                    int nrotate = match_someReader2.GetPageRotation(nDstPageIndex);
+                    int nrotate = replaceReader.GetPageRotation(nDstPageIndex);
 
                     //错开90度，因为DocGen上面有个BUG
                     nrotate = nrotate - 180;
