@@ -34,7 +34,7 @@ namespace Beldevo.DocGenWrapper
 			bleed2_left = bleed2_top = bleed2_right = bleed2_bottom = 0;
 			rotate = 0; // not rotate as default
 
-            rangetype = 0; // according to page range
+            rangetype = BleedRangeType_Custom; // according to page range
             pagerange = "1--1"; // all page
             ConfigProperty();
 		}
@@ -45,7 +45,7 @@ namespace Beldevo.DocGenWrapper
 			bleed2_left = bleed2_top = bleed2_right = bleed2_bottom = 0;
 			rotate = 0; // not rotate as default
 
-            rangetype = 0; // according to page range
+            rangetype = BleedRangeType_Custom; // according to page range
             pagerange = "1"; // be the first page
 
             if(root != null)
@@ -98,7 +98,7 @@ namespace Beldevo.DocGenWrapper
                 // 若PageRange[Type, Content] 非法，则需要进行处理
                 if (false == IsValidBleedPageRangeType(rangetype))
                 {
-                    rangetype = 0; // according to page range
+                    rangetype = BleedRangeType_Custom; // according to page range
                     pagerange = "1"; // be the first page
                 }
 

@@ -1012,7 +1012,7 @@ namespace Beldevo.DocGenWrapper
         }
         public int Type
         {
-            get { return 1; }
+            get { return BaseFlowType.FLOW_TYPE_CHUNK; }
         }
         #endregion
 

@@ -1439,7 +1439,7 @@ namespace Beldevo.DocGenWrapper
 
             foreach (IBaseFlowObj flowObj in paragraphObj.FlowObjList)
             {
-                if(flowObj.Type == 1)//Chunk
+                if(flowObj.Type == BaseFlowType.FLOW_TYPE_CHUNK)
                 {
                     Chunk chunk = GetChunk((ChunkObj)flowObj, imageDict);
                     if (chunk != null)
@@ -1447,7 +1447,7 @@ namespace Beldevo.DocGenWrapper
                         paragraph.Add(chunk);
                     }
                 }
-                else if(flowObj.Type == 2)//Phrase
+                else if(flowObj.Type == BaseFlowType.FLOW_TYPE_PHRASE)
                 {
                     Phrase phrase = GetPhrase((PhraseObj)flowObj, imageDict);
                     if(phrase != null)
@@ -1718,7 +1718,7 @@ namespace Beldevo.DocGenWrapper
 
             foreach (IBaseFlowObj flowObj in listItemObj.FlowObjList)
             {
-                if (flowObj.Type == 1)//Chunk
+                if (flowObj.Type == BaseFlowType.FLOW_TYPE_CHUNK)
                 {
                     Chunk chunk = GetChunk((ChunkObj)flowObj, imageDict);
                     if (chunk != null)
@@ -1726,7 +1726,7 @@ namespace Beldevo.DocGenWrapper
                         listItem.Add(chunk);
                     }
                 }
-                else if (flowObj.Type == 2)//Phrase
+                else if (flowObj.Type == BaseFlowType.FLOW_TYPE_PHRASE)
                 {
                     Phrase phrase = GetPhrase((PhraseObj)flowObj, imageDict);
                     if (phrase != null)
@@ -1992,7 +1992,7 @@ namespace Beldevo.DocGenWrapper
 
             foreach (IBaseFlowObj flowObj in listObj.FlowObjList)
             {
-                if (flowObj.Type == 5)//List
+                if (flowObj.Type == BaseFlowType.FLOW_TYPE_LIST)
                 {
                     List childList = GetList((ListObj)flowObj, imageDict);
                     if (childList != null)
@@ -2000,7 +2000,7 @@ namespace Beldevo.DocGenWrapper
                         list.Add(childList);
                     }
                 }
-                else if (flowObj.Type == 7)//ListItem
+                else if (flowObj.Type == BaseFlowType.FLOW_TYPE_LISTITEM)
                 {
                     ListItem listItem = GetListItem((ListItemObj)flowObj, imageDict);
                     if (listItem != null)
@@ -2646,23 +2646,23 @@ namespace Beldevo.DocGenWrapper
             {
                 return null;
             }
-            if(cellObj.BaseFlowObj.Type == 2)//Phrase
+            if(cellObj.BaseFlowObj.Type == BaseFlowType.FLOW_TYPE_PHRASE)
             {
                 Phrase phrase = GetPhrase((PhraseObj)cellObj.BaseFlowObj, imageDict);
                 cell = new PdfPCell(phrase);
             }
-            else if (cellObj.BaseFlowObj.Type == 3)//Paragraph
+            else if (cellObj.BaseFlowObj.Type == BaseFlowType.FLOW_TYPE_PARAGRAPH)
             {
                 Paragraph paragraph = GetParagraph((ParagraphObj)cellObj.BaseFlowObj, imageDict);
                 cell = new PdfPCell();
                 cell.AddElement(paragraph);
             }
-            else if (cellObj.BaseFlowObj.Type == 8)//Image
+            else if (cellObj.BaseFlowObj.Type == BaseFlowType.FLOW_TYPE_IMAGE)
             {
                 Image image = GetImage((ImageObj)cellObj.BaseFlowObj, imageDict);
                 cell = new PdfPCell(image, true);
             }
-            else if (cellObj.BaseFlowObj.Type == 4)//Table
+            else if (cellObj.BaseFlowObj.Type == BaseFlowType.FLOW_TYPE_TABLE)
             {
                 PdfPTable pdfPTable = GetTable((TableObj)cellObj.BaseFlowObj, imageDict);
                 cell = new PdfPCell(pdfPTable);

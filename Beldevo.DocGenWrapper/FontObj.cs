@@ -205,7 +205,7 @@ namespace Beldevo.DocGenWrapper
             XmlNode colorElement = root.SelectSingleNode("Color");
             ColorObj colorObj = ColorObj.CreateColorObjFromXML(colorElement);
 
-            font.FontName = (String) strFontFamily;
+            font.FontName = strFontFamily;
             font.FontSize = fontSize;
             font.Bold = bBold;
             font.Italic = bItalic;

@@ -118,7 +118,7 @@ namespace Beldevo.DocGenWrapper
 					sFileName = image.path;
 
 					int nLongFileNameSupport = 0;
-					if(image.imagetype == (int)ImageType.TIFF)
+					if(image.imagetype == ImageType.TIFF)
 					{
 						System.IO.FileInfo fileInfo = new System.IO.FileInfo(sCurrFile);
 						nLongFileNameSupport = (int)(fileInfo.Length/1048576L);
@@ -137,9 +137,9 @@ namespace Beldevo.DocGenWrapper
 							}
 						}
 					}
-					if(image.imagetype == (int)ImageType.JPEG ||
-							image.imagetype == (int)ImageType.PNG ||
-							image.imagetype == (int)ImageType.TGA)
+					if(image.imagetype == ImageType.JPEG ||
+							image.imagetype == ImageType.PNG ||
+							image.imagetype == ImageType.TGA)
 					{
 						string sTargetFile = System.IO.Path.GetTempFileName();
 						bConverted = Win32ImageConvertWrapper.ConvertImage2Jpg(sCurrFile, sTargetFile, dstFile.jpgquality);
@@ -153,7 +153,7 @@ namespace Beldevo.DocGenWrapper
 					int nImageDpiY = 72;
 
 					bool bLongFileName = false;
-					if(!bConverted && image.imagetype == (int)ImageType.TIFF)
+					if(!bConverted && image.imagetype == ImageType.TIFF)
 					{
 						Win32ImageConvertWrapper.IsBigSizeTIFF(sCurrFile);
 						bLongFileName = true;
@@ -170,16 +170,16 @@ namespace Beldevo.DocGenWrapper
 						itext_image = iTextSharp.text.Image.GetInstance(sCurrFile);
 					}
 
-					nImageDpiX = (int)itext_image.DpiX;
-					nImageDpiY = (int)itext_image.DpiY;
+					nImageDpiX = itext_image.DpiX;
+					nImageDpiY = itext_image.DpiY;
 
-					if(image.imagetype == (int)ImageType.TGA)
+					if(image.imagetype == ImageType.TGA)
 					{
 						nImageDpiX = 72;
 						nImageDpiY = 72;
 					}
 
-					if(image.imagetype == (int)ImageType.JPEG)
+					if(image.imagetype == ImageType.JPEG)
 					{
 						float fDpiX, fDpiY;
 						fDpiX = fDpiY = 0;
@@ -195,7 +195,7 @@ namespace Beldevo.DocGenWrapper
 					if(nImageDpiX <= 10 || nImageDpiY <= 10)
 					{
 						// some tiff image Dpi is not right.
-						if(image.imagetype == (int)ImageType.JPEG)
+						if(image.imagetype == ImageType.JPEG)
 						{
 							float fDpiX, fDpiY;
 							fDpiX = fDpiY = 0;
@@ -212,7 +212,7 @@ namespace Beldevo.DocGenWrapper
 					else if(nImageDpiX > 1200 || nImageDpiY > 1200)
 					{
 						// some image Dpi is too large.
-						if(image.imagetype == (int)ImageType.JPEG)
+						if(image.imagetype == ImageType.JPEG)
 						{
 							float fDpiX, fDpiY;
 							fDpiX = fDpiY = 0;
@@ -243,8 +243,8 @@ namespace Beldevo.DocGenWrapper
 							}
 						}
 
-						if(image.rotate == (int)RotateOrient.ANTICLOCKWISE90 ||
-							image.rotate == (int)RotateOrient.ANTICLOCKWISE270)
+						if(image.rotate == RotateOrient.ANTICLOCKWISE90 ||
+							image.rotate == RotateOrient.ANTICLOCKWISE270)
 						{
 							document.SetPageSize(new Rectangle(fTempHeight +dstFile.margin_left+dstFile.margin_right, fTempWidth +dstFile.margin_top+dstFile.margin_bottom));
 						}
@@ -261,17 +261,17 @@ namespace Beldevo.DocGenWrapper
 
 					if(!dstFile.bFixedPageSize)
 					{
-						if(image.rotate != (int)RotateOrient.NONE)
+						if(image.rotate != RotateOrient.NONE)
 						{
-							if(image.rotate == (int)RotateOrient.ANTICLOCKWISE90)
+							if(image.rotate == RotateOrient.ANTICLOCKWISE90)
 							{
 								itext_image.RotationDegrees = 90;
 							}
-							else if(image.rotate == (int)RotateOrient.ANTICLOCKWISE180)
+							else if(image.rotate == RotateOrient.ANTICLOCKWISE180)
 							{
 								itext_image.RotationDegrees = 180;
 							}
-							else if(image.rotate == (int)RotateOrient.ANTICLOCKWISE270)
+							else if(image.rotate == RotateOrient.ANTICLOCKWISE270)
 							{
 								itext_image.RotationDegrees = 270;
 							}
@@ -282,9 +282,9 @@ namespace Beldevo.DocGenWrapper
 					}
 					else
 					{
-						if(image.rotate != (int)RotateOrient.NONE)
+						if(image.rotate != RotateOrient.NONE)
 						{
-							if(image.rotate == (int)RotateOrient.ANTICLOCKWISE90)
+							if(image.rotate == RotateOrient.ANTICLOCKWISE90)
 							{
 								itext_image.RotationDegrees = 90;
 
@@ -292,11 +292,11 @@ namespace Beldevo.DocGenWrapper
 								fImagePointWidth = fImagePointHeight;
 								fImagePointHeight = fTemp;
 							}
-							else if(image.rotate == (int)RotateOrient.ANTICLOCKWISE180)
+							else if(image.rotate == RotateOrient.ANTICLOCKWISE180)
 							{
 								itext_image.RotationDegrees = 180;
 							}
-							else if(image.rotate == (int)RotateOrient.ANTICLOCKWISE270)
+							else if(image.rotate == RotateOrient.ANTICLOCKWISE270)
 							{
 								itext_image.RotationDegrees = 270;
 
@@ -311,50 +311,50 @@ namespace Beldevo.DocGenWrapper
 						float y=0;
 						switch(nAlignType)
 						{
-							case (int)Align.CENTER:
+							case Align.CENTER:
 								x = (dstFile.width-dstFile.margin_left-dstFile.margin_right-fImagePointWidth)/2;
 								y = (dstFile.height-dstFile.margin_top-dstFile.margin_bottom-fImagePointHeight)/2;
 								itext_image.SetAbsolutePosition(x+dstFile.margin_left, y+dstFile.margin_bottom);
 								break;
-							case (int)Align.TOP:
+							case Align.TOP:
 								x = (dstFile.width-dstFile.margin_left-dstFile.margin_right-fImagePointWidth)/2;
 								y = dstFile.height-dstFile.margin_top-dstFile.margin_bottom-fImagePointHeight;
 								itext_image.SetAbsolutePosition(x+dstFile.margin_left, y+dstFile.margin_bottom);
 								break;
-							case (int)Align.BOTTOM:
+							case Align.BOTTOM:
 								x = (dstFile.width-dstFile.margin_left-dstFile.margin_right-fImagePointWidth)/2;
 								itext_image.SetAbsolutePosition(x+dstFile.margin_left, dstFile.margin_bottom);
 								break;
-							case (int)Align.LEFT:
+							case Align.LEFT:
 								y = (dstFile.height-dstFile.margin_top-dstFile.margin_bottom-fImagePointHeight)/2;
 								itext_image.SetAbsolutePosition(dstFile.margin_left, y+dstFile.margin_bottom);
 								break;
-							case (int)Align.RIGHT:
+							case Align.RIGHT:
 								x = dstFile.width-dstFile.margin_left-dstFile.margin_right-fImagePointWidth;
 								y = (dstFile.height-dstFile.margin_top-dstFile.margin_bottom-fImagePointHeight)/2;
 								itext_image.SetAbsolutePosition(x+dstFile.margin_left, y+dstFile.margin_bottom);
 								break;
-							case (int)Align.TOP_LEFT:
+							case Align.TOP_LEFT:
 								y = dstFile.height-dstFile.margin_top-dstFile.margin_bottom-fImagePointHeight;
 								itext_image.SetAbsolutePosition(dstFile.margin_left, y+dstFile.margin_bottom);
 								break;
-							case (int)Align.TOP_RIGHT:
+							case Align.TOP_RIGHT:
 								x = dstFile.width-dstFile.margin_left-dstFile.margin_right-fImagePointWidth;
 								y = dstFile.height-dstFile.margin_top-dstFile.margin_bottom-fImagePointHeight;
 								itext_image.SetAbsolutePosition(x+dstFile.margin_left, y+dstFile.margin_bottom);
 								break;
-							case (int)Align.BOTTOM_LEFT:
+							case Align.BOTTOM_LEFT:
 								itext_image.SetAbsolutePosition(dstFile.margin_left, dstFile.margin_bottom);
 								break;
-							case (int)Align.BOTTOM_RIGHT:
+							case Align.BOTTOM_RIGHT:
 								x = dstFile.width-dstFile.margin_left-dstFile.margin_right-fImagePointWidth;
 								itext_image.SetAbsolutePosition(x+dstFile.margin_left, dstFile.margin_bottom);
 								break;
-							case (int)Align.FIT_HORIZONTAL:
+							case Align.FIT_HORIZONTAL:
 								float nNewImageWidth1 = dstFile.width-dstFile.margin_left-dstFile.margin_right;
 								float tempHeight1 = nNewImageWidth1/fImagePointWidth*fImagePointHeight;
-								if(image.rotate == (int)RotateOrient.ANTICLOCKWISE270 ||
-									image.rotate == (int)RotateOrient.ANTICLOCKWISE90)
+								if(image.rotate == RotateOrient.ANTICLOCKWISE270 ||
+									image.rotate == RotateOrient.ANTICLOCKWISE90)
 								{
 									itext_image.ScaleAbsolute(tempHeight1, nNewImageWidth1);
 								}
@@ -366,11 +366,11 @@ namespace Beldevo.DocGenWrapper
 								y = (dstFile.height-dstFile.margin_top-dstFile.margin_bottom-tempHeight1)/2;
 								itext_image.SetAbsolutePosition(dstFile.margin_left, y+dstFile.margin_bottom);
 								break;
-							case (int)Align.FIT_VERTICAL:
+							case Align.FIT_VERTICAL:
 								float nNewImageHeight2 = dstFile.height-dstFile.margin_top-dstFile.margin_bottom;
 								float nNewImageWidth2 = nNewImageHeight2/fImagePointHeight*fImagePointWidth;
-								if(image.rotate == (int)RotateOrient.ANTICLOCKWISE270 ||
-									image.rotate == (int)RotateOrient.ANTICLOCKWISE90)
+								if(image.rotate == RotateOrient.ANTICLOCKWISE270 ||
+									image.rotate == RotateOrient.ANTICLOCKWISE90)
 								{
 									itext_image.ScaleAbsolute(nNewImageHeight2, nNewImageWidth2);
 								}
@@ -382,11 +382,11 @@ namespace Beldevo.DocGenWrapper
 								x = (dstFile.width-dstFile.margin_left-dstFile.margin_right-nNewImageWidth2)/2;
 								itext_image.SetAbsolutePosition(x+dstFile.margin_left, dstFile.margin_bottom);
 								break;
-							case (int)Align.FIT:
+							case Align.FIT:
 								float nNewImageHeight3 = dstFile.height-dstFile.margin_top-dstFile.margin_bottom;
 								float nNewImageWidth3 = dstFile.width-dstFile.margin_left-dstFile.margin_right;
-								if(image.rotate == (int)RotateOrient.ANTICLOCKWISE270 ||
-									image.rotate == (int)RotateOrient.ANTICLOCKWISE90)
+								if(image.rotate == RotateOrient.ANTICLOCKWISE270 ||
+									image.rotate == RotateOrient.ANTICLOCKWISE90)
 								{
 									itext_image.ScaleAbsolute(nNewImageHeight3, nNewImageWidth3);
 								}
@@ -397,15 +397,15 @@ namespace Beldevo.DocGenWrapper
 
 								itext_image.SetAbsolutePosition(dstFile.margin_left, dstFile.margin_bottom);
 								break;
-							case (int)Align.FIT_AUTO:
+							case Align.FIT_AUTO:
 								float nNewImageWidth4 = dstFile.width-dstFile.margin_left-dstFile.margin_right;
 								float nNewImageHeight4 = dstFile.height-dstFile.margin_top-dstFile.margin_bottom;
 								float fRatio = Math.Min(nNewImageWidth4/fImagePointWidth, nNewImageHeight4/fImagePointHeight);
 								nNewImageWidth4 = fRatio*fImagePointWidth;
 								nNewImageHeight4 = fRatio*fImagePointHeight;
 
-								if(image.rotate == (int)RotateOrient.ANTICLOCKWISE270 ||
-									image.rotate == (int)RotateOrient.ANTICLOCKWISE90)
+								if(image.rotate == RotateOrient.ANTICLOCKWISE270 ||
+									image.rotate == RotateOrient.ANTICLOCKWISE90)
 								{
 									itext_image.ScaleAbsolute(nNewImageHeight4, nNewImageWidth4);
 								}
@@ -505,7 +505,7 @@ namespace Beldevo.DocGenWrapper
 				ImageConvert_SrcFile image = (ImageConvert_SrcFile)image_raw;
 				string sCurrFile = image.path;
 
-				if(image.imagetype == (int)ImageType.TIFF)	// only check the TIFF image files
+				if(image.imagetype == ImageType.TIFF)	// only check the TIFF image files
 				{
 					int nErrorCode = Win32ImageConvertWrapper.IsSupportedTIFFImage(sCurrFile);
 					if(nErrorCode != 0)

@@ -61,12 +61,12 @@ namespace Beldevo.DocGenWrapper
             m_FlowObjList = new List<IBaseFlowObj>();
             foreach (IBaseFlowObj iFlowObj in listObj.m_FlowObjList)
             {
-                if (iFlowObj.Type == (int)BaseFlowType.FLOW_TYPE_LIST)
+                if (iFlowObj.Type == BaseFlowType.FLOW_TYPE_LIST)
                 {
                     ListObj list = new ListObj((ListObj)iFlowObj);
                     m_FlowObjList.Add(list);
                 }
-                else if (iFlowObj.Type == (int)BaseFlowType.FLOW_TYPE_LISTITEM)
+                else if (iFlowObj.Type == BaseFlowType.FLOW_TYPE_LISTITEM)
                 {
                     ListItemObj item = new ListItemObj((ListItemObj)iFlowObj);
                     m_FlowObjList.Add(item);
@@ -166,12 +166,12 @@ namespace Beldevo.DocGenWrapper
             }
             foreach (IBaseFlowObj iFlowObj in m_FlowObjList)
             {
-                if (iFlowObj.Type == (int)BaseFlowType.FLOW_TYPE_LISTITEM)
+                if (iFlowObj.Type == BaseFlowType.FLOW_TYPE_LISTITEM)
                 {
                     ListItemObj item = (ListItemObj)iFlowObj;
                     item.ToXml(write);
                 }
-                else if (iFlowObj.Type == (int)BaseFlowType.FLOW_TYPE_LIST)
+                else if (iFlowObj.Type == BaseFlowType.FLOW_TYPE_LIST)
                 {
                     ListObj list = (ListObj)iFlowObj;
                     list.ToXml(write);
@@ -407,7 +407,7 @@ namespace Beldevo.DocGenWrapper
 
         public int Type
         {
-            get { return (int)BaseFlowType.FLOW_TYPE_LIST; }
+            get { return BaseFlowType.FLOW_TYPE_LIST; }
         }
 
     }

@@ -298,11 +298,11 @@ namespace Beldevo.DocGenWrapper
 
                          switch (aligntype)
                          {
-                             case 0:
+                             case Align.CENTER:
                                  Mat = new Matrix(COS, SIN, -SIN, COS, deltaX, deltaY);
                                  Mat.Multiply(new Matrix(1, 0, 0, 1, -(Width) / 2 - offsetx, -(Height) / 2 - offsety));
                                  break;
-                             case 1:
+                             case Align.TOP:
                                  Mat = new Matrix(COS, SIN, -SIN, COS, deltaX, deltaY);
                                  Mat.Multiply(new Matrix(1, 0, 0, 1, -(Width) / 2, -(Height) / 2));
                                  shiftX = 0; shiftY = 0;
@@ -326,7 +326,7 @@ namespace Beldevo.DocGenWrapper
                                  }
                                  Mat.Multiply(new Matrix(1, 0, 0, 1, shiftX - offsetx, shiftY - offsety));
                                  break;
-                             case 2:
+                             case Align.BOTTOM:
                                  Mat = new Matrix(COS, SIN, -SIN, COS, deltaX, deltaY);
                                  Mat.Multiply(new Matrix(1, 0, 0, 1, -(Width) / 2, -(Height) / 2));
                                  shiftX = 0; shiftY = 0;
@@ -350,7 +350,7 @@ namespace Beldevo.DocGenWrapper
                                  }
                                  Mat.Multiply(new Matrix(1, 0, 0, 1, shiftX - offsetx, shiftY - offsety));
                                  break;
-                             case 4:
+                             case Align.LEFT:
                                  Mat = new Matrix(COS, SIN, -SIN, COS, deltaX, deltaY);
                                  Mat.Multiply(new Matrix(1, 0, 0, 1, -(Width) / 2, -(Height) / 2));
                                  shiftX = 0; shiftY = 0;
@@ -374,7 +374,7 @@ namespace Beldevo.DocGenWrapper
                                  }
                                  Mat.Multiply(new Matrix(1, 0, 0, 1, shiftX - offsetx, shiftY - offsety));
                                  break;
-                             case 8:
+                             case Align.RIGHT:
                                  Mat = new Matrix(COS, SIN, -SIN, COS, deltaX, deltaY);
                                  Mat.Multiply(new Matrix(1, 0, 0, 1, -(Width) / 2, -(Height) / 2));
                                  shiftX = 0; shiftY = 0;
@@ -398,7 +398,7 @@ namespace Beldevo.DocGenWrapper
                                  }
                                  Mat.Multiply(new Matrix(1, 0, 0, 1, shiftX - offsetx, shiftY - offsety));
                                  break;
-                             case 5:
+                             case Align.TOP_LEFT:
                                  Mat = new Matrix(COS, SIN, -SIN, COS, deltaX, deltaY);
                                  Mat.Multiply(new Matrix(1, 0, 0, 1, -(Width) / 2, -(Height) / 2));
                                  shiftX = 0; shiftY = 0;
@@ -428,7 +428,7 @@ namespace Beldevo.DocGenWrapper
                                  }
                                  Mat.Multiply(new Matrix(1, 0, 0, 1, shiftX - offsetx, shiftY - offsety));
                                  break;
-                             case 9:
+                             case Align.TOP_RIGHT:
                                  Mat = new Matrix(COS, SIN, -SIN, COS, deltaX, deltaY);
                                  Mat.Multiply(new Matrix(1, 0, 0, 1, -(Width) / 2, -(Height) / 2));
                                  shiftX = 0; shiftY = 0;
@@ -458,7 +458,7 @@ namespace Beldevo.DocGenWrapper
                                  }
                                  Mat.Multiply(new Matrix(1, 0, 0, 1, shiftX - offsetx, shiftY - offsety));
                                  break;
-                             case 6:
+                             case Align.BOTTOM_LEFT:
                                  Mat = new Matrix(COS, SIN, -SIN, COS, deltaX, deltaY);
                                  Mat.Multiply(new Matrix(1, 0, 0, 1, -(Width) / 2, -(Height) / 2));
                                  shiftX = 0; shiftY = 0;
@@ -488,7 +488,7 @@ namespace Beldevo.DocGenWrapper
                                  }
                                  Mat.Multiply(new Matrix(1, 0, 0, 1, shiftX - offsetx, shiftY - offsety));
                                  break;
-                             case 10:
+                             case Align.BOTTOM_RIGHT:
                                  Mat = new Matrix(COS, SIN, -SIN, COS, deltaX, deltaY);
                                  Mat.Multiply(new Matrix(1, 0, 0, 1, -(Width) / 2, -(Height) / 2));
                                  shiftX = 0; shiftY = 0;
@@ -518,7 +518,7 @@ namespace Beldevo.DocGenWrapper
                                  }
                                  Mat.Multiply(new Matrix(1, 0, 0, 1, shiftX - offsetx, shiftY - offsety));
                                  break;
-                             case 12://full width
+                             case Align.FIT_HORIZONTAL://full width
                                  {
                                      float fXScale = 1;
                                      float fYScale = 1;
@@ -553,7 +553,7 @@ namespace Beldevo.DocGenWrapper
                                      }
                                  }
                                  break;
-                             case 3://full height
+                             case Align.FIT_VERTICAL://full height
                                  {
                                      float fXScale = 1;
                                      float fYScale = 1;
@@ -588,7 +588,7 @@ namespace Beldevo.DocGenWrapper
                                      }
                                  }
                                  break;
-                             case 15://full width and height
+                             case Align.FIT://full width and height
                                  {
                                      float fXScale = 1;
                                      float fYScale = 1;
@@ -623,7 +623,7 @@ namespace Beldevo.DocGenWrapper
                                      }
                                  }
                                  break;
-                             case 16://constraint width and height
+                             case Align.FIT_AUTO://constraint width and height
                                  {
                                      float fXScale = 1;
                                      float fYScale = 1;

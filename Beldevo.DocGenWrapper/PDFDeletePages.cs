@@ -58,7 +58,7 @@ namespace Beldevo.DocGenWrapper
             this.path = "";
             this.password = "";
             this.dstpath = "";
-            this.rangetype = 0;
+            this.rangetype = PageRangeType.PageRangeType_Custom;
             // Notice this pagerange means the deleted pages
             this.pagerange = "1";
             this.passwordout = "";
@@ -104,7 +104,7 @@ namespace Beldevo.DocGenWrapper
             if (false == PageRangeType.IsValidPageRangeType(rangetype)) 
             {
                 // this two value is wrong
-                rangetype = 0; // set default rangetype , single image
+                rangetype = PageRangeType.PageRangeType_Custom; // set default rangetype , single image
                 pagerange = "1"; // set default pagerange , first image
             }
 
@@ -328,7 +328,7 @@ namespace Beldevo.DocGenWrapper
             this.bMultipleTimesPageRange = false;
             // according to the rangetype of the page range
             // confige the various property of pagerange
-            if (this.rangetype == 0) // custom pages
+            if (this.rangetype == PageRangeType.PageRangeType_Custom) // custom pages
             {
                 this.bCustomPageRange = true;
 
@@ -357,7 +357,7 @@ namespace Beldevo.DocGenWrapper
                     this.customPageList.Add(pair);
                 }
             }
-            else if (this.rangetype == 1) // even or odd pages
+            else if (this.rangetype == PageRangeType.PageRangeType_EvenOrOdd) // even or odd pages
             {
                 this.bEvenOrOddPageRange = true;
 
@@ -365,7 +365,7 @@ namespace Beldevo.DocGenWrapper
                 this.bEvenPage = (pageNum == 1) ? true : false;
 
             }
-            else if (this.rangetype == 2) // multiple time pages
+            else if (this.rangetype == PageRangeType.PageRangeType_MultipleTimes) // multiple time pages
             {
                 this.bMultipleTimesPageRange = true;
                 int nPage = int.Parse(this.pagerange);

@@ -46,7 +46,7 @@ namespace Beldevo.DocGenWrapper
       this.path = "";
       this.password = "";
 
-      this.rangetype = 0;
+      this.rangetype = PageRangeType.PageRangeType_Custom;
       this.pagerange = "1";
 
       this.dstpath = "";
@@ -94,7 +94,7 @@ namespace Beldevo.DocGenWrapper
       //校验参数
       if (!PageRangeType.IsValidPageRangeType(rangetype))
       {
-        rangetype = 0;
+        rangetype = PageRangeType.PageRangeType_Custom;
         pagerange = "1";
       }
       ConfigProperty();
@@ -317,7 +317,7 @@ namespace Beldevo.DocGenWrapper
       this.bCustomPageRange = false;
       this.bEvenOrOddPageRange = false;
       this.bMultipleTimesPageRange = false;
-      if (rangetype == 0)
+      if (rangetype == PageRangeType.PageRangeType_Custom)
       {
         bCustomPageRange = true;
         customPageList = new ArrayList();
@@ -345,13 +345,13 @@ namespace Beldevo.DocGenWrapper
           this.customPageList.Add(pair);
         }
       }
-      else if (rangetype == 1)
+      else if (rangetype == PageRangeType.PageRangeType_EvenOrOdd)
       {
         bEvenOrOddPageRange = true;
         Int32 nSub = int.Parse(pagerange);
         bEvenPage = (nSub == 1 ? true : false);
       }
-      else if (rangetype == 2)
+      else if (rangetype == PageRangeType.PageRangeType_MultipleTimes)
       {
         bMultipleTimesPageRange = true;
         Int32 nmultiple = int.Parse(pagerange);

@@ -79,7 +79,7 @@ namespace Beldevo.DocGenWrapper
         public PDFExtract_SrcFileList(XmlNode root)
         {
             pdfExtractFileList = new ArrayList();
-            rangetype = 0;
+            rangetype = PageRangeType.PageRangeType_Custom;
             pagerange = "1";
             password = "";
             if (root != null)
@@ -157,7 +157,7 @@ namespace Beldevo.DocGenWrapper
 
             if (!PageRangeType.IsValidPageRangeType(rangetype))
             {
-                rangetype = 0;
+                rangetype = PageRangeType.PageRangeType_Custom;
                 this.pagerange = "1";
             }            
             this.rangetype = rangetype;
@@ -171,7 +171,7 @@ namespace Beldevo.DocGenWrapper
             bEvenOrOddPageRange = false;
             bMultipleTimesPageRange = false;
 
-            if (rangetype == 0)
+            if (rangetype == PageRangeType.PageRangeType_Custom)
             {
                 bCustomPageRange = true;
 
@@ -200,14 +200,14 @@ namespace Beldevo.DocGenWrapper
                     customPageList.Add(rangePair);
                 }
             }
-            else if (rangetype == 1)
+            else if (rangetype == PageRangeType.PageRangeType_EvenOrOdd)
             {
                 bEvenOrOddPageRange = true;
 
                 int nEvenOrOdd = int.Parse(pagerange);
                 bEvenPage = (nEvenOrOdd == 1 ? true : false);
             }
-            else if (rangetype == 2)
+            else if (rangetype == PageRangeType.PageRangeType_MultipleTimes)
             {
                 bMultipleTimesPageRange = true;
 
@@ -392,7 +392,7 @@ namespace Beldevo.DocGenWrapper
                             }
 
                             Rectangle rectCropbox = null;
-                            rectCropbox = ((PdfTemplate)page).BoundingBox;
+                            rectCropbox = page.BoundingBox;
 
                             f_width = rectCropbox.Width;
                             f_height = rectCropbox.Height;                            
@@ -505,7 +505,7 @@ namespace Beldevo.DocGenWrapper
                         }
 
                         Rectangle rectCropbox = null;
-                        rectCropbox = ((PdfTemplate)page).BoundingBox;
+                        rectCropbox = page.BoundingBox;
                         
                         f_width = rectCropbox.Width;
                         f_height = rectCropbox.Height;                        

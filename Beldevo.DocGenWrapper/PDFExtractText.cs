@@ -32,7 +32,7 @@ namespace Beldevo.DocGenWrapper
 		{
 			path = "";
 			password = "";
-			rangetype = 0;
+			rangetype = PageRangeType.PageRangeType_Custom;
 			pagerange = "1";
 			dstpath = "";
 
@@ -61,7 +61,7 @@ namespace Beldevo.DocGenWrapper
 			}
 			if(!PageRangeType.IsValidPageRangeType(rangetype))
 			{
-				rangetype = 0;
+				rangetype = PageRangeType.PageRangeType_Custom;
 				pagerange = "1";
 			}
 			ConfigProperty();
@@ -187,7 +187,7 @@ namespace Beldevo.DocGenWrapper
 			bCustomPageRange = false;
 			bEvenOrOddPageRange = false;
 			bMultipleTimesPageRange = false;
-			if(rangetype == 0)
+			if(rangetype == PageRangeType.PageRangeType_Custom)
 			{
 				bCustomPageRange = true;
 				customPageList = new ArrayList();
@@ -211,12 +211,12 @@ namespace Beldevo.DocGenWrapper
 					PageRangePair pair = new PageRangePair(nStart, nEnd);
 					customPageList.Add(pair);
 				}
-			}else if(rangetype == 1)
+			}else if(rangetype == PageRangeType.PageRangeType_EvenOrOdd)
 			{
 				bEvenOrOddPageRange = true;
 				int flag = int.Parse(pagerange);
 				bEvenPage = (flag == 1);
-			}else if(rangetype == 2){
+			}else if(rangetype == PageRangeType.PageRangeType_MultipleTimes){
 				bMultipleTimesPageRange = true;
 				int flag = int.Parse(pagerange);
 				if(flag < 2)

@@ -65,7 +65,7 @@ namespace Beldevo.DocGenWrapper
                 XmlElement elem = (XmlElement)node;
                 string srcfile = "";
                 string password = "";
-                int rangetype = 0;
+                int rangetype = PageRangeType.PageRangeType_Custom;
                 string pagerange = "1";
                 int insertafterindex = 0;
                 string strTemp = "";

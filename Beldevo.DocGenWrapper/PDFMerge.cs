@@ -129,7 +129,7 @@ namespace Beldevo.DocGenWrapper
                 writer = PdfWriter.GetInstance(pdfdoc, new FileStream(strMergePdfFile, FileMode.Create));
                 if (bEnableElecroEncrypt)
                 {
-                    writer.SetEncryption((byte[])null, (byte[])null, -1, 4);
+                    writer.SetEncryption(null, null, -1, 4);
                 }
 
                 iTextSharp.text.pdf.PdfDocument.PdfInfo info = (iTextSharp.text.pdf.PdfDocument.PdfInfo)writer.Info;
@@ -166,7 +166,7 @@ namespace Beldevo.DocGenWrapper
 
             if (internalPdfMap.ContainsKey(strFileName))
             {
-                iTextSharp.text.pdf.PdfReader pdfreader = (iTextSharp.text.pdf.PdfReader)(internalPdfMap[strFileName]);
+                iTextSharp.text.pdf.PdfReader pdfreader = internalPdfMap[strFileName];
                 if (pdfreader == null)
                 {
                     Trace.WriteLine("The PDF File: {0} must specifed in DefineInternalPdfList before the Place action!\n", strFileName);
@@ -693,7 +693,7 @@ namespace Beldevo.DocGenWrapper
                 {
                     bEmptyDoc = false;
                 }
-                iTextSharp.text.pdf.PdfReader pdfreader = (iTextSharp.text.pdf.PdfReader)(internalPdfMap[strPdfName]);
+                iTextSharp.text.pdf.PdfReader pdfreader = internalPdfMap[strPdfName];
                 if (pdfreader == null)
                 {
                     Trace.WriteLine("The PDF File: {0} must specifed in DefineInternalPdfList before the Place action!\n", strPdfName);
@@ -855,7 +855,7 @@ namespace Beldevo.DocGenWrapper
                 {
                     bEmptyDoc = false;
                 }
-                iTextSharp.text.pdf.PdfReader pdfreader = (iTextSharp.text.pdf.PdfReader)(internalPdfMap[strPdfName]);
+                iTextSharp.text.pdf.PdfReader pdfreader = internalPdfMap[strPdfName];
                 if (pdfreader == null)
                 {
                     Trace.WriteLine("The PDF File: {0} must specifed in DefineInternalPdfList before the Place action!\n", strPdfName);
@@ -1246,7 +1246,7 @@ namespace Beldevo.DocGenWrapper
                 {
                     bEmptyDoc = false;
                 }
-                iTextSharp.text.pdf.PdfReader pdfreader = (iTextSharp.text.pdf.PdfReader)(internalPdfMap[strPdfName]);
+                iTextSharp.text.pdf.PdfReader pdfreader = internalPdfMap[strPdfName];
                 if (pdfreader == null)
                 {
                     Trace.WriteLine("The PDF File: {0} must specifed in DefineInternalPdfList before the Place action!\n", strPdfName);
@@ -1418,7 +1418,7 @@ namespace Beldevo.DocGenWrapper
                         if (numberInfo.IsBold)
                         {
                             cb.SetTextRenderingMode(PdfContentByte.TEXT_RENDER_MODE_FILL_STROKE);
-                            cb.SetLineWidth((float)numberInfo.FixFontSize / 30f);
+                            cb.SetLineWidth(numberInfo.FixFontSize / 30f);
                         }
                         else
                         {
@@ -1447,7 +1447,7 @@ namespace Beldevo.DocGenWrapper
                         if (numberInfo.IsBold)
                         {
                             cb.SetTextRenderingMode(PdfContentByte.TEXT_RENDER_MODE_FILL_STROKE);
-                            cb.SetLineWidth((float)numberInfo.FontSize / 30f);
+                            cb.SetLineWidth(numberInfo.FontSize / 30f);
                         }
                         else
                         {
@@ -1695,7 +1695,7 @@ namespace Beldevo.DocGenWrapper
                         foreach (object o in li)
                         {
                             string key = (string)o;
-                            var objclass = (iTextSharp.text.pdf.PdfReader)internalPdfMap[key];
+                            var objclass = internalPdfMap[key];
                             if (objclass != null)
                             {
                                 objclass.Close();

@@ -33,7 +33,7 @@ namespace Beldevo.DocGenWrapper
         {
             path = "";
             password = "";
-            rangetype = 0;
+            rangetype = PageRangeType.PageRangeType_Custom;
             pagerange = "1";
             dstpath = "";
             passwordout = "";
@@ -69,7 +69,7 @@ namespace Beldevo.DocGenWrapper
             }
             if (PageRangeType.IsValidPageRangeType(rangetype) == false)
             {
-                rangetype = 0;
+                rangetype = PageRangeType.PageRangeType_Custom;
                 pagerange = "1";
             }
             this.ConfigProperty();
@@ -455,7 +455,7 @@ namespace Beldevo.DocGenWrapper
             bCustomPageRange = false;
             bEvenOrOddPageRange = false;
             bMultipleTimesPageRange = false;
-            if (rangetype == 0)
+            if (rangetype == PageRangeType.PageRangeType_Custom)
             {
                 bCustomPageRange = true;
                 customPageList = new ArrayList();
@@ -481,7 +481,7 @@ namespace Beldevo.DocGenWrapper
                     customPageList.Add(prp);
                 }
             }
-            else if (rangetype == 1)
+            else if (rangetype == PageRangeType.PageRangeType_EvenOrOdd)
             {
                 bEvenOrOddPageRange = true;
                 int evenvalue = int.Parse(pagerange);
@@ -494,7 +494,7 @@ namespace Beldevo.DocGenWrapper
                     bEvenPage = false;    //奇数
                 }
             }
-            else if (rangetype == 2)
+            else if (rangetype == PageRangeType.PageRangeType_MultipleTimes)
             {
                 bMultipleTimesPageRange = true;
                 int multipleValue = int.Parse(pagerange);

@@ -56,12 +56,12 @@ namespace Beldevo.DocGenWrapper
             PhraseObj phraseObj;
             foreach (IBaseFlowObj baseFlowObj in paragraphObj.FlowObjList)
             {
-                if (baseFlowObj.Type == (int)BaseFlowType.FLOW_TYPE_CHUNK)
+                if (baseFlowObj.Type == BaseFlowType.FLOW_TYPE_CHUNK)
                 {
                     chunkObj = new ChunkObj((ChunkObj)baseFlowObj);
                     this.m_FlowObjList.Add(chunkObj);
                 }
-                else if (baseFlowObj.Type == (int)BaseFlowType.FLOW_TYPE_PHRASE)
+                else if (baseFlowObj.Type == BaseFlowType.FLOW_TYPE_PHRASE)
                 {
                     phraseObj = new PhraseObj((PhraseObj)baseFlowObj);
                     this.m_FlowObjList.Add(phraseObj);
@@ -137,12 +137,12 @@ namespace Beldevo.DocGenWrapper
             PhraseObj phraseObj;
             foreach (IBaseFlowObj baseFlowObj in m_FlowObjList)
             {
-                if (baseFlowObj.Type == (int)BaseFlowType.FLOW_TYPE_CHUNK)
+                if (baseFlowObj.Type == BaseFlowType.FLOW_TYPE_CHUNK)
                 {
                     chunkObj = (ChunkObj)baseFlowObj;
                     chunkObj.ToXml(write);
                 }
-                else if (baseFlowObj.Type == (int)BaseFlowType.FLOW_TYPE_PHRASE)
+                else if (baseFlowObj.Type == BaseFlowType.FLOW_TYPE_PHRASE)
                 {
                     phraseObj = (PhraseObj)baseFlowObj;
                     phraseObj.ToXml(write);
@@ -336,7 +336,7 @@ namespace Beldevo.DocGenWrapper
 
         public virtual int Type
         {
-            get { return (int)BaseFlowType.FLOW_TYPE_PARAGRAPH; }
+            get { return BaseFlowType.FLOW_TYPE_PARAGRAPH; }
         }
 
         #endregion

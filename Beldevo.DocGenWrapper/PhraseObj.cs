@@ -159,7 +159,7 @@ namespace Beldevo.DocGenWrapper
         }
         public int Type
         {
-            get { return 2; }
+            get { return BaseFlowType.FLOW_TYPE_PHRASE; }
         }
         #endregion
     }

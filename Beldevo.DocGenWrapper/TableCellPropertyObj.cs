@@ -43,26 +43,26 @@ namespace Beldevo.DocGenWrapper
          */
         private void Default()
         {
-            m_CellAttribute.Add("HAlignment", (int)0);
-            m_CellAttribute.Add("VAlignment", (int)0);
+            m_CellAttribute.Add("HAlignment", 0);
+            m_CellAttribute.Add("VAlignment", 0);
             m_CellAttribute.Add("MinimumHeight", (float)0.0);
-            m_CellAttribute.Add("NoWrap", (bool)false);
+            m_CellAttribute.Add("NoWrap", false);
             m_CellAttribute.Add("FixedHeight", (float)0.0);
-            m_CellAttribute.Add("Rotation", (int)0);
+            m_CellAttribute.Add("Rotation", 0);
             m_CellAttribute.Add("Indent", (float)0.0);
             m_CellAttribute.Add("FollowingIndent", (float)0.0);
             m_CellAttribute.Add("RightIndent", (float)0.0);
             m_CellAttribute.Add("ExtraParagraphSpace", (float)0.0);
             m_CellAttribute.Add("SpaceCharRatio", (float)2.5);
-            m_CellAttribute.Add("UseAscender", (bool)false);
-            m_CellAttribute.Add("UseDescender", (bool)false);
+            m_CellAttribute.Add("UseAscender", false);
+            m_CellAttribute.Add("UseDescender", false);
             m_CellAttribute.Add("PaddingLeft", (float)2.0);
             m_CellAttribute.Add("PaddingRight", (float)2.0);
             m_CellAttribute.Add("PaddingTop", (float)2.0);
             m_CellAttribute.Add("PaddingBottom", (float)2.0);
-            m_CellAttribute.Add("UseBorder", (bool)false);
+            m_CellAttribute.Add("UseBorder", false);
             m_CellAttribute.Add("Border", new BorderObj());
-            m_CellAttribute.Add("UseBorderPadding", (bool)false);
+            m_CellAttribute.Add("UseBorderPadding", false);
             m_CellAttribute.Add("Leading", (float)1.1);
         }
 

@@ -481,7 +481,7 @@ namespace  Beldevo.DocGenWrapper
 		// IBaseFlowObj
 		public int Type
 		{
-			get { return 4; }
+			get { return BaseFlowType.FLOW_TYPE_TABLE; }
 		}
 	}
 }
