@@ -19,8 +19,8 @@ namespace Beldevo.DocGenWrapper
 		public ImageConvert_SrcDirList(XmlNode root)
 		{
 			imageConvertFileList = new ArrayList();
-			aligntype = 0;
-			rotate = 0;
+			aligntype = Align.CENTER;
+			rotate = RotateOrient.NONE;
 			
 			if(root != null){
 				XmlElement elem = (XmlElement)root;

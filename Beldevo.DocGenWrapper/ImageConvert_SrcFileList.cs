@@ -18,8 +18,8 @@ namespace Beldevo.DocGenWrapper
 		public ImageConvert_SrcFileList(XmlNode root)
 		{
 			imageConvertFileList = new ArrayList();
-			aligntype = 0;
-			rotate = 0;
+			aligntype = Align.CENTER;
+			rotate = RotateOrient.NONE;
 			
 			if(root != null){
 				XmlElement elem = (XmlElement)root;

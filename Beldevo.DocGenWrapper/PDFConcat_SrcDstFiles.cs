@@ -102,8 +102,8 @@ namespace Beldevo.DocGenWrapper
         public PDFConcat_SrcDirList(XmlNode root)
         {
             pdfConcatFileList = new ArrayList();
-            aligntype = 0;
-            rotate = 0;
+            aligntype = Align.CENTER;
+            rotate = RotateOrient.NONE;
             password = "";
 
             if (root != null)
@@ -187,8 +187,8 @@ namespace Beldevo.DocGenWrapper
         public PDFConcat_SrcFileList(XmlNode root)
         {
             pdfConcatFileList = new ArrayList();
-            aligntype = 0;
-            rotate = 0;
+            aligntype = Align.CENTER;
+            rotate = RotateOrient.NONE;
             password = "";
 
             if (root != null)

@@ -576,22 +576,22 @@ namespace Beldevo.DocGenWrapper
 					if (tempTrapped.CompareTo("False") == 0)
 					{
 						// 0 False
-						docInfo.nTrapped = 0;
+						docInfo.nTrapped = DocInfo.Trapped_False;
 					}
 					else if (tempTrapped.CompareTo("True") == 0)
 					{
 						// 1 True
-						docInfo.nTrapped = 1;
+						docInfo.nTrapped = DocInfo.Trapped_True;
 					}
 					else if (tempTrapped.CompareTo("Unknown") == 0)
 					{
 						// 2 Unknown
-						docInfo.nTrapped = 2;
+						docInfo.nTrapped = DocInfo.Trapped_Unknown;
 					}
 					else
 					{
 						// -1 : Not Exist
-						docInfo.nTrapped = -1;
+						docInfo.nTrapped = DocInfo.Trapped_NotExist;
 					}
 				}
 
@@ -892,22 +892,22 @@ namespace Beldevo.DocGenWrapper
 					if (strTrapped.CompareTo("False") == 0)
 					{
 						// 0 False
-						docInfo.nTrapped = 0;
+						docInfo.nTrapped = DocInfo.Trapped_False;
 					}
 					else if (strTrapped.CompareTo("True") == 0)
 					{
 						// 1 True
-						docInfo.nTrapped = 1;
+						docInfo.nTrapped = DocInfo.Trapped_True;
 					}
 					else if (strTrapped.CompareTo("Unknown") == 0)
 					{
 						// 2 Unknown
-						docInfo.nTrapped = 2;
+						docInfo.nTrapped = DocInfo.Trapped_Unknown;
 					}
 					else
 					{
 						// -1 : Not Exist
-						docInfo.nTrapped = -1;
+						docInfo.nTrapped = DocInfo.Trapped_NotExist;
 					}
 				}
 

@@ -41,7 +41,7 @@ namespace Beldevo.DocGenWrapper
             this.password = "";
             this.dstpath = "";
             this.passwordout = "";
-            this.bboxtype = 0;
+            this.bboxtype = PageBBoxType.MEDIA_BOXTYPE;
             this.breaksignal = "";
 
             // 解析 Preprocess.xml的内容到对象
@@ -260,23 +260,23 @@ namespace Beldevo.DocGenWrapper
 				    page = pdfWrite.GetImportedPage(reader, pageNumber);
                     orignTemplateCrop = page.BoundingBox;
 
-                    if (this.bboxtype == 0) // media box
+                    if (this.bboxtype == PageBBoxType.MEDIA_BOXTYPE) // media box
                     {
                         orignCrop = reader.GetBoxSize(pageNumber, "media");
                     }
-                    else if (this.bboxtype == 1) // crop box
+                    else if (this.bboxtype == PageBBoxType.CROP_BOXTYPE) // crop box
                     {
                         orignCrop = reader.GetBoxSize(pageNumber, "crop");
                     }
-                    else if (this.bboxtype == 2) // bleed box
+                    else if (this.bboxtype == PageBBoxType.BLEED_BOXTYPE) // bleed box
                     {
                         orignCrop = reader.GetBoxSize(pageNumber, "bleed");
                     }
-                    else if (this.bboxtype == 3) // art box
+                    else if (this.bboxtype == PageBBoxType.ART_BOXTYPE) // art box
                     {
                         orignCrop = reader.GetBoxSize(pageNumber, "art");
                     }
-                    else if (this.bboxtype == 4) // trim box
+                    else if (this.bboxtype == PageBBoxType.TRIM_BOXTYPE) // trim box
                     {
                         orignCrop = reader.GetBoxSize(pageNumber, "trim");
                     }
